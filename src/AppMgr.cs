@@ -1,0 +1,32 @@
+using UnityEngine;
+using SeldeNex;
+using UnityEngine.Networking;
+using DG.Tweening;
+
+public class AppMgr : EventNode
+{
+    
+    private string _innerResPath = string.Empty;
+    private string _externalResPath = string.Empty;
+
+    public string InnerResPathUrl
+    {
+        get { return "jar://" + this._innerResPath; }
+    }
+
+    public string ExternalResPathUrl
+    {
+        get { return "jar://" + this._externalResPath; }
+    }
+
+    public static AppMgr Instance { get; private set; }
+
+    private void Awake()
+    {
+        // The last AppMgr to awaken becomes Instance.
+        Instance = this;
+
+        this._innerResPath = Application.streamingAssetsPath;
+        this._externalResPath = Application.persistentDataPath;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty subclass; all behaviour comes from BaseController.
+/// </summary>
+public class HomeController : BaseController
+{
+}

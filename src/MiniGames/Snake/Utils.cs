@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace MiniGames.Snake
+{
+    public static class Utils
+    {
+        private static readonly string PLAYER_PREFS_BEST_SCORE = "SNAKE_BEST_SCORE";
+        public static void SetBestScore(int score)
+        {
+            // Writes only when the new score is higher, so a lower score never replaces the stored
+            // best.
+            if (GetBestScore() < score)
+            {
+                PlayerPrefs.SetInt(PLAYER_PREFS_BEST_SCORE, score);
+                PlayerPrefs.Save();
+            }
+        }
+
+        public static int GetBestScore()
+        {
+            return PlayerPrefs.GetInt(PLAYER_PREFS_BEST_SCORE, 0);
+        }
+    }
+}

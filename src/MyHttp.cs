@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//http请求管理
+public class MyHttp : MonoBehaviour
+{
+}

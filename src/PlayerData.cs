@@ -1,0 +1,35 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[System.Serializable]
+public class PlayerData
+{
+    public List<ScoreAmount> scores;
+
+    public PlayerData()
+    {
+        scores = new List<ScoreAmount>();
+    }
+
+    /// <summary>
+    /// Keeps the best score per index; a lower amount never replaces a higher one.
+    /// </summary>
+    public void AddScore(int index,float amount)
+    {
+        if(scores.Count > index)
+        {
+            if (scores[index].amount < amount)
+            {
+                scores[index].amount = amount;
+            }
+        }
+        else
+        {
+            ScoreAmount amounT = new ScoreAmount();
+            amounT.index = index;
+            amounT.amount = amount;
+            // Insert throws when index exceeds Count, so new indices must arrive in order from 0.
+            scores.Insert(index, amounT);
+        }
+    }
+}

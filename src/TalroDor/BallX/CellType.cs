@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace TalroDor.BallX
+{
+    /// <summary>
+    /// This enum is separate from TalroDor.CCBAN.CellType. The two do not convert implicitly even
+    /// though their members match.
+    /// </summary>
+    public enum CellType
+    {
+        Square,
+        Triangle0,
+        Triangle90,
+        Triangle180,
+        Triangle270
+    }
+}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SeldeNex;
-using UnityEngine.Networking;
 using DG.Tweening;
 
 public class AppMgr : EventNode
@@ -16,7 +15,7 @@ public class AppMgr : EventNode
 
     public string ExternalResPathUrl
     {
-        get { return "jar://" + this._externalResPath; }
+        get { return "file://" + this._externalResPath; }
     }
 
     public static AppMgr Instance { get; private set; }

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SYMETRO;
-using SYMETRO.Form;
 
 public class GotoHall : MonoBehaviour
 {

@@ -29,6 +29,10 @@ public class SDKManager : MonoBehaviour
             return _instance;
         }
     }
+    private void Awake()
+    {
+        lastRealTime = Time.realtimeSinceStartup;
+    }
     //退出游戏
     private void Update()
     {

@@ -61,19 +61,7 @@ public class SceneMgr : MonoBehaviour
     }
 }
 
-public enum E_SceneType
-{
-    SceneSelect,
-	Hall,
-	Game2048,
-	Memory,
-	Matching,
-	Robot,
-	TopColor,
-	BallTYT,
-	SnakeGame,
-	Mining
-} public enum E_MapNode
+public enum E_MapNode
 {
 	Map2048,
 	MapMemory,

@@ -90,7 +90,7 @@ namespace SeldeNex
                 string abName = strs[0];
                 string assetName = abName + strs[1];
                 string md5 = strs[2];
-                _dicAbInfoIni.Add(abName, new AbInfo(abName, assetName, md5));
+                _dicAbInfoIni.Add(abName, new AbInfo(abName, assetName, abName));
                 infostr = sr.ReadLine();
             }
             sr.Close();

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+namespace Host
+{
+    /// The scenes and prefabs the code names, built as their files would hold them; art is blank.
+    public static partial class Scenes
+    {
+        public static void RegisterAll()
+        {
+            Engine.RegisterPrefab("GameMgr", BuildGameMgrPrefab);
+            Engine.RegisterPrefab("GoEventMgr", () => new GameObject("GoEventMgr"));
+            Engine.RegisterScene("Start", BuildStart);
+            RegisterHall();
+        }
+
+        static GameObject BuildGameMgrPrefab()
+        {
+            var go = new GameObject("GameMgr");
+            var mgr = go.AddComponent<GameMgr>();
+            mgr.GoEventMgr = Engine.Prefab("GoEventMgr");
+            mgr.AudioBtnClick = Resources.Load<AudioClip>("Sound/BtnClick");
+            return go;
+        }
+
+        static void BuildStart()
+        {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            new GameObject("Login");
+            var start = new GameObject("StartGame").AddComponent<StartGame>();
+            start.GameManagerPrefab = Engine.Prefab("GameMgr");
+            start.gameObject.AddComponent<GotoHall>();
+        }
+
+        /// A child object at a path under parent, made with the components given.
+        public static GameObject Child(Transform parent, string name, params System.Type[] components)
+        {
+            var go = new GameObject(name, components);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+    }
+}

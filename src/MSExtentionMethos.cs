@@ -7,6 +7,13 @@ using UnityEngine;
 /// </summary>
 public static class MSExtentionMethos
 {
+    public static T GetOrAddComponent<T>(this GameObject go, string path = "") where T : Component
+    {
+        GameObject target = string.IsNullOrEmpty(path) ? go : go.transform.Find(path).gameObject;
+        T component = target.GetComponent<T>();
+        return component != null ? component : target.AddComponent<T>();
+    }
+
     public static Rect getWorldRect(this RectTransform transform)
     {
         var size = Vector2.Scale(transform.rect.size, transform.lossyScale);

@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public partial class AndroidJavaObject : IDisposable
     {
         internal object instance;
         internal Type type;
@@ -63,12 +63,12 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class AndroidJavaClass : AndroidJavaObject
+    public partial class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) { type = FindClass(className); }
     }
 
-    public class AndroidJavaProxy
+    public partial class AndroidJavaProxy
     {
         public readonly string javaInterface;
         public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }

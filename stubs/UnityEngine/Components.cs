@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class AudioSource : Behaviour
+    public partial class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
@@ -19,13 +19,13 @@ namespace UnityEngine
         public void Pause() => isPlaying = false;
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
-    public class AudioListener : Behaviour
+    public partial class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
     }
 
-    public class Material : Object
+    public partial class Material : Object
     {
         public Color color = Color.white;
         public Shader shader;
@@ -45,7 +45,7 @@ namespace UnityEngine
         public void DisableKeyword(string keyword) { }
         public void SetOverrideTag(string tag, string value) { }
     }
-    public class MaterialPropertyBlock
+    public partial class MaterialPropertyBlock
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public void SetColor(string name, Color c) => values[name] = c;
@@ -54,7 +54,7 @@ namespace UnityEngine
         public void Clear() => values.Clear();
     }
 
-    public class Renderer : Component
+    public partial class Renderer : Component
     {
         public bool enabled = true;
         Material shared;
@@ -79,8 +79,8 @@ namespace UnityEngine
         public void SetPropertyBlock(MaterialPropertyBlock b) => block = b;
         public void GetPropertyBlock(MaterialPropertyBlock b) { }
     }
-    public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer
+    public partial class MeshRenderer : Renderer { }
+    public partial class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
@@ -88,8 +88,8 @@ namespace UnityEngine
         public Vector2 size = Vector2.one;
         public override Bounds bounds => new Bounds(transform.position, Vector3.Scale(transform.lossyScale, new Vector3(size.x, size.y, 0)));
     }
-    public class TrailRenderer : Renderer { public float time = 1f; public bool emitting = true; public void Clear() { } }
-    public class LineRenderer : Renderer
+    public partial class TrailRenderer : Renderer { public float time = 1f; public bool emitting = true; public void Clear() { } }
+    public partial class LineRenderer : Renderer
     {
         readonly List<Vector3> points = new List<Vector3>();
         public int positionCount { get => points.Count; set { while (points.Count < value) points.Add(Vector3.zero); if (points.Count > value) points.RemoveRange(value, points.Count - value); } }
@@ -103,10 +103,10 @@ namespace UnityEngine
         public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
-    public class Mesh : Object { public Bounds bounds = new Bounds(Vector3.zero, Vector3.one); public Vector3[] vertices = new Vector3[0]; }
-    public class MeshFilter : Component { public Mesh mesh = new Mesh(); public Mesh sharedMesh; }
+    public partial class Mesh : Object { public Bounds bounds = new Bounds(Vector3.zero, Vector3.one); public Vector3[] vertices = new Vector3[0]; }
+    public partial class MeshFilter : Component { public Mesh mesh = new Mesh(); public Mesh sharedMesh; }
 
-    public class TextMesh : Component
+    public partial class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
@@ -117,7 +117,7 @@ namespace UnityEngine
     }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-    public class ParticleSystem : Component
+    public partial class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
         public bool isStopped => !isPlaying;
@@ -132,7 +132,7 @@ namespace UnityEngine
         public void Clear() { }
         public void Pause() => isPlaying = false;
         public void Emit(int count) { }
-        public struct MainModule
+        public partial struct MainModule
         {
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
@@ -140,7 +140,7 @@ namespace UnityEngine
             public bool loop { get => ps.loop; set => ps.loop = value; }
             public float duration => ps.duration;
         }
-        public struct MinMaxGradient
+        public partial struct MinMaxGradient
         {
             public Color color;
             public MinMaxGradient(Color c) { color = c; }
@@ -148,8 +148,8 @@ namespace UnityEngine
         }
     }
 
-    public class RuntimeAnimatorController : Object { }
-    public class Animator : Behaviour
+    public partial class RuntimeAnimatorController : Object { }
+    public partial class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
@@ -165,8 +165,8 @@ namespace UnityEngine
         public void Play(string state, int layer) => lastState = state;
         public void Play(string state, int layer, float normalizedTime) => lastState = state;
     }
-    public class AnimationClip : Object { public float length = 1f; }
-    public class Animation : Behaviour
+    public partial class AnimationClip : Object { public float length = 1f; }
+    public partial class Animation : Behaviour
     {
         public AnimationClip clip;
         public bool isPlaying { get; private set; }
@@ -176,7 +176,7 @@ namespace UnityEngine
     }
 
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public class Camera : Behaviour
+    public partial class Camera : Behaviour
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
@@ -230,5 +230,5 @@ namespace UnityEngine
         }
     }
 
-    public class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; }
+    public partial class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; }
 }

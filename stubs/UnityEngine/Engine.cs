@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     /// The engine's player loop, driven by the host: Frame() runs one fixed-step frame.
-    public static class Engine
+    public static partial class Engine
     {
         public const float Step = 0.02f;
         internal static int buildingPrefab, buildingScene;
@@ -307,32 +307,32 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-    public class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
-    public class Coroutine : YieldInstruction { internal Engine.Routine routine; }
-    public abstract class CustomYieldInstruction : IEnumerator
+    public partial class YieldInstruction { }
+    public partial class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public partial class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
+    public partial class WaitForEndOfFrame : YieldInstruction { }
+    public partial class WaitForFixedUpdate : YieldInstruction { }
+    public partial class Coroutine : YieldInstruction { internal Engine.Routine routine; }
+    public abstract partial class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
     }
-    public class WaitUntil : CustomYieldInstruction
+    public partial class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
     }
-    public class WaitWhile : CustomYieldInstruction
+    public partial class WaitWhile : CustomYieldInstruction
     {
         readonly Func<bool> predicate;
         public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => predicate();
     }
-    public class AsyncOperation : YieldInstruction
+    public partial class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
         public float progress => isDone ? 1f : 0f;
@@ -342,7 +342,7 @@ namespace UnityEngine
         internal void Finish() { isDone = true; completed?.Invoke(this); }
     }
 
-    public static class Time
+    public static partial class Time
     {
         public static int frameCount { get; private set; }
         public static float time { get; private set; }
@@ -373,7 +373,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
+    public partial struct Scene
     {
         public string name { get; internal set; }
         public bool isLoaded => !string.IsNullOrEmpty(name);
@@ -382,7 +382,7 @@ namespace UnityEngine.SceneManagement
     }
     public enum LoadSceneMode { Single, Additive }
 
-    public static class SceneManager
+    public static partial class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() => new Scene { name = Engine.ActiveScene };

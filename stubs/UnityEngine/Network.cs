@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWWForm
+    public partial class WWWForm
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string name, string value) => fields.Add(new KeyValuePair<string, string>(name, value));
@@ -48,7 +48,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public partial class WWW : CustomYieldInstruction, IDisposable
     {
         readonly Task<(byte[] data, string error)> task;
         public string url { get; }
@@ -65,7 +65,7 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class AssetBundle : Object
+    public partial class AssetBundle : Object
     {
         readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
         public static AssetBundle LoadFromMemory(byte[] data)
@@ -89,7 +89,7 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
-    public static class JsonUtility
+    public static partial class JsonUtility
     {
         public static string ToJson(object obj) => ToJson(obj, false);
         public static string ToJson(object obj, bool prettyPrint)

@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         public virtual string name { get; set; }
         internal bool destroyed;
@@ -69,7 +69,7 @@ namespace UnityEngine
 
     public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
-    public class GameObject : Object
+    public partial class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
@@ -182,7 +182,7 @@ namespace UnityEngine
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-    public class Component : Object
+    public partial class Component : Object
     {
         internal GameObject gameObjectRef;
         public GameObject gameObject => gameObjectRef;
@@ -202,7 +202,7 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object value = null) => gameObject.BroadcastMessage(methodName, value);
     }
 
-    public class Behaviour : Component
+    public partial class Behaviour : Component
     {
         internal bool enabledValue = true;
         public bool enabled
@@ -219,7 +219,7 @@ namespace UnityEngine
         public bool isActiveAndEnabled => enabledValue && gameObject.activeInHierarchy;
     }
 
-    public class Transform : Component, IEnumerable
+    public partial class Transform : Component, IEnumerable
     {
         internal Transform parentRef;
         internal readonly List<Transform> children = new List<Transform>();
@@ -339,7 +339,7 @@ namespace UnityEngine
 
     public enum Space { World, Self }
 
-    public class RectTransform : Transform
+    public partial class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
@@ -355,7 +355,7 @@ namespace UnityEngine
         public enum Axis { Horizontal, Vertical }
     }
 
-    public class MonoBehaviour : Behaviour
+    public partial class MonoBehaviour : Behaviour
     {
         internal bool awakened, started;
         internal readonly List<Engine.Routine> routines = new List<Engine.Routine>();
@@ -540,7 +540,7 @@ namespace UnityEngine
     internal interface ICloneWithMap { object CloneWithMap(Dictionary<Object, Object> map); }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute
+    public partial class RequireComponent : Attribute
     {
         public Type m_Type0, m_Type1;
         public RequireComponent(Type t) { m_Type0 = t; }
@@ -557,6 +557,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
     [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } }
-    public abstract class PropertyAttribute : Attribute { }
+    public abstract partial class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 }

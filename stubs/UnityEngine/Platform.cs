@@ -13,7 +13,7 @@ namespace UnityEngine
     public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
-    public static class Application
+    public static partial class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
@@ -44,7 +44,7 @@ namespace UnityEngine
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
     }
 
-    public static class Screen
+    public static partial class Screen
     {
         public static int width => 720;
         public static int height => 1280;
@@ -53,16 +53,16 @@ namespace UnityEngine
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static bool fullScreen { get; set; } = true;
     }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-    public static class QualitySettings { public static int vSyncCount { get; set; } }
-    public static class SystemInfo
+    public static partial class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public static partial class QualitySettings { public static int vSyncCount { get; set; } }
+    public static partial class SystemInfo
     {
         public static int processorCount => Environment.ProcessorCount;
         public static string deviceUniqueIdentifier => "device-0";
         public static string deviceModel => "stand-in";
     }
 
-    public static class Debug
+    public static partial class Debug
     {
         public static bool Quiet;
         static void Write(string kind, object message)
@@ -91,7 +91,7 @@ namespace UnityEngine
     }
 
     /// A real store kept in a file under Application.persistentDataPath, written on every change.
-    public static class PlayerPrefs
+    public static partial class PlayerPrefs
     {
         static Dictionary<string, string> values;
         static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
@@ -127,29 +127,32 @@ namespace UnityEngine
     }
 
     // ---- assets: text from Resources/ files, prefabs from the host's builders, art as blank placeholders ----
-    public class TextAsset : Object
+    public partial class TextAsset : Object
     {
         public string text { get; }
         public byte[] bytes { get; }
         public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] data) { bytes = data; text = System.Text.Encoding.UTF8.GetString(data); }
     }
-    public class Texture : Object { public int width = 1, height = 1; public FilterMode filterMode; public TextureWrapMode wrapMode; }
-    public class Texture2D : Texture
+    public partial class Texture : Object { public int width = 1, height = 1; public FilterMode filterMode; public TextureWrapMode wrapMode; }
+    public partial class Texture2D : Texture
     {
+        Color[] pixels = new Color[1];
         public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+        public Color[] GetPixels() => (Color[])pixels.Clone();
+        public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public bool LoadImage(byte[] data) => data != null && data.Length > 0;
         public void Apply() { }
-        public Color GetPixel(int x, int y) => Color.white;
-        public void SetPixel(int x, int y, Color c) { }
+        public Color GetPixel(int x, int y) => pixels[y * width + x];
+        public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
         public byte[] EncodeToPNG() => new byte[0];
     }
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
-    public class Sprite : Object
+    public partial class Sprite : Object
     {
         public Texture2D texture = new Texture2D();
         public Rect rect;
@@ -158,13 +161,13 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name };
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
     }
-    public class AudioClip : Object { public float length = 1f; }
-    public class Font : Object { public Font() { } public Font(string name) { this.name = name; } }
-    public class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; }
+    public partial class AudioClip : Object { public float length = 1f; }
+    public partial class Font : Object { public Font() { } public Font(string name) { this.name = name; } }
+    public partial class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; }
 
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
+    public partial class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
-    public static class Resources
+    public static partial class Resources
     {
         static readonly Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
         static readonly string[] textExtensions = { "", ".txt", ".bytes", ".csv", ".json", ".xml", ".html", ".tsv", ".yaml" };
@@ -220,7 +223,7 @@ namespace UnityEngine
     // ---- input fed by the host: keys, mouse button 0 and one touch ----
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Home = 278, Menu = 319, Mouse0 = 323 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch
+    public partial struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
@@ -230,7 +233,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public static class Input
+    public static partial class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static bool pointerHeld, pointerDown, pointerUp, pointerMoved;

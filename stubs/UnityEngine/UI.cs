@@ -13,7 +13,7 @@ namespace UnityEngine.Events
     /// Runtime listeners plus persistent calls (target, method name, argument) as the inspector wires them;
     /// Instantiate points persistent targets at the copies.
     [Serializable]
-    public abstract class UnityEventBase : ICloneWithMap
+    public abstract partial class UnityEventBase : ICloneWithMap
     {
         internal List<(Object target, string method, object arg)> persistent = new List<(Object, string, object)>();
         public void AddPersistentListener(Object target, string method, object arg = null) => persistent.Add((target, method, arg));
@@ -38,7 +38,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent : UnityEventBase
+    public partial class UnityEvent : UnityEventBase
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
@@ -52,7 +52,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public partial class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
@@ -68,9 +68,9 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour { }
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData
+    public partial class UIBehaviour : MonoBehaviour { }
+    public partial class BaseEventData { }
+    public partial class PointerEventData : BaseEventData
     {
         public Vector2 position, delta, pressPosition;
         public GameObject pointerPress, pointerEnter, pointerDrag;
@@ -88,7 +88,7 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     /// The host delivers clicks and drags to UI objects through here; IsPointerOverGameObject is true meanwhile.
-    public class EventSystem : UIBehaviour
+    public partial class EventSystem : UIBehaviour
     {
         static EventSystem fallback;
         internal static int delivering;
@@ -150,7 +150,7 @@ namespace UnityEngine.UI
     using UnityEngine.Events;
     using UnityEngine.EventSystems;
 
-    public class Graphic : UIBehaviour
+    public partial class Graphic : UIBehaviour
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
@@ -159,9 +159,9 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize() { }
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
-    public class MaskableGraphic : Graphic { public bool maskable = true; }
+    public partial class MaskableGraphic : Graphic { public bool maskable = true; }
 
-    public class Text : MaskableGraphic
+    public partial class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
@@ -174,7 +174,7 @@ namespace UnityEngine.UI
         public float preferredHeight => fontSize * 1.2f;
     }
 
-    public class Image : MaskableGraphic
+    public partial class Image : MaskableGraphic
     {
         public Sprite sprite;
         public Sprite overrideSprite;
@@ -185,9 +185,9 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
     }
-    public class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect; }
+    public partial class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect; }
 
-    public class Selectable : UIBehaviour
+    public partial class Selectable : UIBehaviour
     {
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
@@ -196,7 +196,7 @@ namespace UnityEngine.UI
         public bool IsInteractable() => m_Interactable;
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public partial class Button : Selectable, IPointerClickHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -208,7 +208,7 @@ namespace UnityEngine.UI
         bool IsActive() => isActiveAndEnabled;
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public partial class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
@@ -231,9 +231,9 @@ namespace UnityEngine.UI
             if (isActiveAndEnabled && interactable) isOn = !isOn;
         }
     }
-    public class ToggleGroup : UIBehaviour { public bool allowSwitchOff; }
+    public partial class ToggleGroup : UIBehaviour { public bool allowSwitchOff; }
 
-    public class Slider : Selectable
+    public partial class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
@@ -242,7 +242,7 @@ namespace UnityEngine.UI
         public float value { get => m_Value; set { m_Value = Mathf.Clamp(value, minValue, maxValue); onValueChanged.Invoke(m_Value); } }
     }
 
-    public class ScrollRect : UIBehaviour
+    public partial class ScrollRect : UIBehaviour
     {
         public RectTransform content;
         public bool horizontal = true, vertical = true;
@@ -250,29 +250,29 @@ namespace UnityEngine.UI
         public float horizontalNormalizedPosition, verticalNormalizedPosition = 1f;
     }
 
-    public class InputField : Selectable
+    public partial class InputField : Selectable
     {
         public string text = "";
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
     }
 
-    public class CanvasScaler : UIBehaviour { }
-    public class GraphicRaycaster : UIBehaviour { }
-    public class LayoutGroup : UIBehaviour { }
-    public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize, spacing; }
-    public class HorizontalLayoutGroup : LayoutGroup { public float spacing; }
-    public class VerticalLayoutGroup : LayoutGroup { public float spacing; }
-    public class ContentSizeFitter : UIBehaviour { }
-    public class Outline : UIBehaviour { public Color effectColor; }
-    public class Shadow : UIBehaviour { public Color effectColor; }
-    public class Mask : UIBehaviour { }
+    public partial class CanvasScaler : UIBehaviour { }
+    public partial class GraphicRaycaster : UIBehaviour { }
+    public partial class LayoutGroup : UIBehaviour { }
+    public partial class GridLayoutGroup : LayoutGroup { public Vector2 cellSize, spacing; }
+    public partial class HorizontalLayoutGroup : LayoutGroup { public float spacing; }
+    public partial class VerticalLayoutGroup : LayoutGroup { public float spacing; }
+    public partial class ContentSizeFitter : UIBehaviour { }
+    public partial class Outline : UIBehaviour { public Color effectColor; }
+    public partial class Shadow : UIBehaviour { public Color effectColor; }
+    public partial class Mask : UIBehaviour { }
 }
 
 namespace UnityEngine
 {
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public class Canvas : Behaviour { public int sortingOrder; public RenderMode renderMode; public Camera worldCamera; public bool overrideSorting; }
-    public class CanvasGroup : Behaviour { public float alpha = 1f; public bool interactable = true; public bool blocksRaycasts = true; }
+    public partial class Canvas : Behaviour { public int sortingOrder; public RenderMode renderMode; public Camera worldCamera; public bool overrideSorting; }
+    public partial class CanvasGroup : Behaviour { public float alpha = 1f; public bool interactable = true; public bool blocksRaycasts = true; }
 }

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -10,7 +11,9 @@ namespace Host
             Engine.RegisterPrefab("GameMgr", BuildGameMgrPrefab);
             Engine.RegisterPrefab("GoEventMgr", () => new GameObject("GoEventMgr"));
             Engine.RegisterScene("Start", BuildStart);
-            RegisterHall();
+            // Each game's file adds a static Register… method that registers its scenes and prefabs.
+            foreach (var m in typeof(Scenes).GetMethods(BindingFlags.Static | BindingFlags.NonPublic))
+                if (m.Name.StartsWith("Register") && m.GetParameters().Length == 0) m.Invoke(null, null);
         }
 
         static GameObject BuildGameMgrPrefab()

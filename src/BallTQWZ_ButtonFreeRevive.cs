@@ -63,7 +63,7 @@ public class BallTQWZ_ButtonFreeRevive : MonoBehaviour
 
     private void OnLoadAdFailed()
     {
-        GameManager.instance.tipUI.gameObject.SetActive(true);
+        TalroDor.CCBAN.GameManager.instance.tipUI.gameObject.SetActive(true);
         gameObject.SetActive(false);
     }
 

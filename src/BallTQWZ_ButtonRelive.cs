@@ -28,7 +28,7 @@ public class BallTQWZ_ButtonRelive : MonoBehaviour
     /// </summary>
     void ButtonRelive_OnClick()
     {
-        GameManager.instance.tipUI.gameObject.SetActive(true);
+        TalroDor.CCBAN.GameManager.instance.tipUI.gameObject.SetActive(true);
 
         // Only lanuageValue 0 and 1 produce a prompt. The tip UI is opened before this check
         // either way.
@@ -41,7 +41,7 @@ public class BallTQWZ_ButtonRelive : MonoBehaviour
                 if (CoinEntity.Instance.coin >= ReliveData.reliveCoin * ReliveData.reliveTime)
                 {
                     CoinSystem.instance.SubCoin(ReliveData.reliveCoin * ReliveData.reliveTime, null);
-                    GameManager.instance.tipUI.gameObject.SetActive(false);
+                    TalroDor.CCBAN.GameManager.instance.tipUI.gameObject.SetActive(false);
                     Relive();
                 }
                 else
@@ -58,7 +58,7 @@ public class BallTQWZ_ButtonRelive : MonoBehaviour
                 if (CoinEntity.Instance.coin >= ReliveData.reliveCoin * ReliveData.reliveTime)
                 {
                     CoinSystem.instance.SubCoin(ReliveData.reliveCoin * ReliveData.reliveTime, null);
-                    GameManager.instance.tipUI.gameObject.SetActive(false);
+                    TalroDor.CCBAN.GameManager.instance.tipUI.gameObject.SetActive(false);
                     Relive();
                 }
                 else

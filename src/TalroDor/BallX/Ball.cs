@@ -13,6 +13,8 @@ namespace TalroDor.BallX
 
         public Action<Ball> HitFloor;
 
+        public Action<Ball> OnFinishedUse { get { return HitFloor; } set { HitFloor = value; } }
+
         public float Speed { get; set; }
 
         public Vector3 Direction { get; set; }
@@ -88,6 +90,11 @@ namespace TalroDor.BallX
         /// Pooled balls are toggled on and off, so the stuck timer restarts with each use.
         /// </summary>
         private void OnEnable()
+        {
+            timer = 0f;
+        }
+
+        public void Reset()
         {
             timer = 0f;
         }

@@ -12,6 +12,10 @@ namespace TalroDor.CCBAN
     /// </summary>
     public class GameManager : MonoBehaviour
     {
+        public static GameManager instance;
+
+        public Transform tipUI;
+
         [SerializeField] private float speed = 10f;
 
         [SerializeField] private float startSpawnFrequency = .25f;
@@ -98,6 +102,11 @@ namespace TalroDor.CCBAN
         /// Setup runs in dependency order: the screen rectangle feeds stepX, and stepX feeds the
         /// player's and every spawned object's scale.
         /// </summary>
+        void Awake()
+        {
+            instance = this;
+        }
+
         void Start()
         {
             // CreateCell reads brickProbabilities by prefab index, so both arrays must line up one

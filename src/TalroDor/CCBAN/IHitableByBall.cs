@@ -1,4 +1,5 @@
 using UnityEngine;
+using TalroDor.BallX;
 
 namespace TalroDor.CCBAN
 {

@@ -1,3 +1,4 @@
+using TalroDor.BallX;
 using TalroDor.Utils;
 using UnityEngine;
 using System;

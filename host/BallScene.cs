@@ -1,0 +1,159 @@
+using System.Reflection;
+using MiniGamesBall;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// Ball TYT: the launcher at the top, rows of shapes rising from the bottom, the floor with side lifts.
+    public static partial class Scenes
+    {
+        /// The project's layer for balls: balls pass through each other (layer collision matrix).
+        const int BallLayer = 11;
+
+        static void RegisterBall()
+        {
+            Physics2D.IgnoreLayerCollision(BallLayer, BallLayer);
+            Engine.RegisterScene("BallTYT", BuildBallTYT);
+            Engine.RegisterPrefab("Ball/Circular", () => BallShape<CircularShape>("Circular", new GameObject().AddComponent<CircleCollider2D>(), 0.46f));
+            Engine.RegisterPrefab("Ball/Cross", () => BallShape<CrossShape>("Cross", new GameObject().AddComponent<BoxCollider2D>(), 0.74f));
+            Engine.RegisterPrefab("Ball/Square", () => BallShape<SquareShape>("Square", new GameObject().AddComponent<BoxCollider2D>(), 0.8f));
+            Engine.RegisterPrefab("Ball/Triangle", () => BallShape<TriangleShape>("Triangle", new GameObject().AddComponent<PolygonCollider2D>(), 1f));
+            Engine.RegisterPrefab("Ball/Ball_1", BuildBallPrefab);
+        }
+
+        /// Sets a component's inspector field, private ones too.
+        internal static void BallField(object target, string field, object value)
+        {
+            var t = target.GetType();
+            FieldInfo f = null;
+            for (; f == null && t != null; t = t.BaseType)
+                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            f.SetValue(target, value);
+        }
+
+        static GameObject BallShape<T>(string name, Collider2D collider, float size) where T : Shape
+        {
+            var go = collider.gameObject;
+            go.name = name;
+            go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Ball/" + name);
+            if (collider is CircleCollider2D circle) circle.radius = size / 2;
+            else if (collider is BoxCollider2D box) box.size = new Vector2(size, size);
+            else go.transform.localScale = new Vector3(size, size, 1);
+            go.AddComponent<T>();
+            Child(go.transform, "Text", typeof(TextMesh));
+            return go;
+        }
+
+        static GameObject BuildBallPrefab()
+        {
+            var go = new GameObject("Ball_1", typeof(SpriteRenderer), typeof(Rigidbody2D)) { layer = BallLayer };
+            go.AddComponent<CircleCollider2D>().radius = 0.12f;
+            go.AddComponent<MiniGamesBall.Ball>();
+            return go;
+        }
+
+        static GameObject BallBox(string name, Vector3 position, Vector2 size, bool trigger)
+        {
+            var go = new GameObject(name);
+            go.transform.position = position;
+            var box = go.AddComponent<BoxCollider2D>();
+            box.size = size;
+            box.isTrigger = trigger;
+            return go;
+        }
+
+        static Text BallText(Transform parent, string name, string text)
+        {
+            var t = Child(parent, name, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
+            t.text = text;
+            return t;
+        }
+
+        static Button BallButton(Transform parent, string name, string label)
+        {
+            var b = Child(parent, name, typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>();
+            BallText(b.transform, "Text", label);
+            return b;
+        }
+
+        static void BuildBallTYT()
+        {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.transform.position = new Vector3(0, 0, -10);
+            camera.AddComponent<Camera>().orthographicSize = 6;
+
+            var launch = new GameObject("launch", typeof(SpriteRenderer));
+            launch.transform.position = new Vector3(0, 4.6f, 0);
+            launch.transform.rotation = Quaternion.Euler(0, 0, 180);
+            Child(launch.transform, "line", typeof(SpriteRenderer)).SetActive(false);
+            Child(launch.transform, "LaunchPos").transform.localPosition = new Vector3(0, 0.5f, 0);
+            Child(launch.transform, "Text", typeof(TextMesh)).transform.rotation = Quaternion.identity;
+
+            var spwan = new GameObject("SpwanManager").AddComponent<SpwanManager>();
+            var container = Child(spwan.transform, "container");
+            container.transform.position = new Vector3(-2.75f, -5.7f, 0);
+            for (int i = 0; i < spwan.Rows; i++) Child(container.transform, "SpawnPoint", typeof(SpawnPoint));
+
+            var gameOverPos = new GameObject("GameOverLine", typeof(SpriteRenderer)).transform;
+            gameOverPos.position = new Vector3(0, -5.7f + 8.5f, 0);
+
+            // The floor is deep: balls rolling on it sink into it (contacts bounce only on entry) until a lift takes
+            // them up its lane beyond the wall, to the recycler above the screen.
+            BallBox("buttom", new Vector3(0, -9.5f, 0), new Vector2(9f, 8f), false);
+            BallBox("WallLeft", new Vector3(-3.25f, 0.4f, 0), new Vector2(1f, 11.2f), false);
+            BallBox("WallRight", new Vector3(3.25f, 0.4f, 0), new Vector2(1f, 11.2f), false);
+            BallBox("LiftL", new Vector3(-4.1f, -3.75f, 0), new Vector2(0.4f, 19.5f), true);
+            BallBox("LiftR", new Vector3(4.1f, -3.75f, 0), new Vector2(0.4f, 19.5f), true);
+            BallBox("Recycle", new Vector3(0, 8f, 0), new Vector2(10f, 4f), true);
+
+            var guide = new GameObject("Guide", typeof(SpriteRenderer));
+            Child(guide.transform, "Text", typeof(TextMesh)).GetComponent<TextMesh>().text = "按住屏幕瞄准，松开发射";
+
+            var pool = new GameObject("PoolMgr").AddComponent<PoolMgr>();
+            var ui = BuildBallUI(out Button buttonHome, out Transform tipUI);
+
+            var mgr = new GameObject("GameMgrBall").AddComponent<GameMgrBall>();
+            BallField(mgr, "GameOverPos", gameOverPos);
+            mgr.buttonHome = buttonHome;
+            mgr.tipUI = tipUI;
+            mgr.ObjectPoolManager = pool;
+            mgr.SpwanManager = spwan;
+            mgr.UIBallMgr = ui;
+            mgr.cellColors = new Color[] { new Color32(90, 200, 250, 255), new Color32(76, 217, 100, 255), new Color32(255, 204, 0, 255), new Color32(255, 149, 0, 255), new Color32(255, 59, 48, 255) };
+            var states = Child(mgr.transform, "States", typeof(InitState), typeof(GuideState), typeof(InputState),
+                typeof(BallMoveState), typeof(CreateShapeState), typeof(GameOverState));
+            BallField(states.GetComponent<InputState>(), "launch", launch);
+            foreach (var s in states.GetComponents<BaseState>()) s.enabled = s is InitState;
+        }
+
+        static MiniGamesBall.UIManager BuildBallUI(out Button buttonHome, out Transform tipUI)
+        {
+            var canvas = new GameObject("UIManager", typeof(RectTransform), typeof(Canvas));
+            var ui = canvas.AddComponent<MiniGamesBall.UIManager>();
+
+            var hud = Child(canvas.transform, "HUD", typeof(RectTransform));
+            BallField(ui, "hud", hud);
+            BallField(ui, "textCurrentScore", BallText(hud.transform, "TextScore", "0"));
+            BallField(ui, "textBestScore", BallText(hud.transform, "TextBestScore", "0"));
+            buttonHome = BallButton(hud.transform, "ButtonHome", "大厅");
+            BallButton(hud.transform, "ButtonMenu", "菜单").onClick.AddListener(ui.OnMainMenuButton);
+            var speed = BallButton(hud.transform, "ButtonSpeed", "加速");
+            speed.onClick.AddListener(ui.OnSpeedButton);
+            BallField(ui, "buttonSpeed", speed.gameObject);
+            BallField(ui, "textSpeeding", BallText(hud.transform, "TextSpeeding", "加速中").gameObject);
+
+            var again = Child(canvas.transform, "UIPlayAgain", typeof(RectTransform));
+            BallButton(again.transform, "ButtonHome", "返回大厅");
+            BallButton(again.transform, "ButtonRestart", "再玩一次");
+            Child(again.transform, "GoScoreCurrent", typeof(RectTransform), typeof(Image));
+            Child(again.transform, "GoHighScore", typeof(RectTransform), typeof(Image));
+            foreach (var name in new[] { "TextScore", "TextHighScore", "TextOverHead", "TextTips" }) BallText(again.transform, name, "");
+            BallField(ui, "uiPlayAgain", again.AddComponent<UIPlayAgain>());
+            again.SetActive(false);
+
+            tipUI = Child(canvas.transform, "TipUI", typeof(RectTransform)).transform;
+            return ui;
+        }
+    }
+}

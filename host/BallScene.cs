@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using MiniGamesBall;
 using UnityEngine;
@@ -93,7 +94,8 @@ namespace Host
             var spwan = new GameObject("SpwanManager").AddComponent<SpwanManager>();
             var container = Child(spwan.transform, "container");
             container.transform.position = new Vector3(-2.75f, -5.7f, 0);
-            for (int i = 0; i < spwan.Rows; i++) Child(container.transform, "SpawnPoint", typeof(SpawnPoint));
+            for (int i = 0; i < spwan.Rows; i++)
+                Child(container.transform, "SpawnPoint", typeof(SpawnPoint)).GetComponent<SpawnPoint>().Shapes = new List<Shape>();
 
             var gameOverPos = new GameObject("GameOverLine", typeof(SpriteRenderer)).transform;
             gameOverPos.position = new Vector3(0, -5.7f + 8.5f, 0);

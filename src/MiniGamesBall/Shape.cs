@@ -138,13 +138,13 @@ namespace MiniGamesBall
         private Color GetColorFromCount(int count)
         {
             // Band i covers counts below (i+1)*colorStep. Example: step 10 and count 15 gives band
-            // 1, but the blend factor 1.5 clamps to colors[2].
+            // 1, halfway from colors[1] to colors[2].
             for(int i=0;i<colors.Length-1;i++)
             {
                 int cellCount        = (i + 1) * colorStep;
                 if(count < cellCount)
                 {
-                    return Color.Lerp(colors[i], colors[i + 1], count * 1.0f / colorStep);
+                    return Color.Lerp(colors[i], colors[i + 1], (count - i * colorStep) * 1.0f / colorStep);
                 }
             }
             return colors[colors.Length-1];

@@ -190,6 +190,7 @@ namespace TalroDor.CCBAN
             // Starting the brick timer at its threshold makes the first brick spawn on the first
             // frame of the round.
             bricksTimer = currentTimeToSpawnBricks;
+            levelUpTimer = 0f;
 
             currentMinCellCount = startMinCellCount;
             // Both bounds start at the same value, so the first bricks all carry
@@ -225,6 +226,8 @@ namespace TalroDor.CCBAN
             ManageBricks();
 
             ManageLevelUp();
+
+            ManageAddCoin();
 
             ManageDifficulty();
         }

@@ -206,7 +206,7 @@ namespace TalroDor.CCBAN
                 trajectoryDots[i].position = pos;
                 trajectoryDots[i].gameObject.SetActive(true);
                 // Trajectory dots rotation
-                trajectoryDots[i].eulerAngles = new Vector3(0, 0, Mathf.Atan2(direction.y, direction.x));
+                trajectoryDots[i].eulerAngles = new Vector3(0, 0, angle);
 
                 fTime += 0.1f;
             }

@@ -1,4 +1,4 @@
-using MiniGames.Snake2;
+using MiniGames.Snake;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -78,9 +78,9 @@ public class Snake_ButtonFreeRevive : MonoBehaviour
         // Score is saved before ContinueGame so the resumed run can pick it up from ReliveData.
         ReliveData.isGameSnakeRelive = true;
 
-        ReliveData.gameSnakeScore = ScoreManager.Instance.Score;
+        ReliveData.gameSnakeScore = GameMgrSnake.Instance.Score;
 
-        GameController.Instance.ContinueGame();
+        GameMgrSnake.Instance.ContinueGame();
         uiPlayAgainPanel.SetActive(false);
     }
 

@@ -1,7 +1,6 @@
-using MiniGames.Snake2;
+using MiniGames.Snake;
 using UnityEngine;
 using UnityEngine.UI;
-using ZKWCryptoPlayerPrefs;
 using GameCore;
 using MiniGames;
 public class Snake_ButtonRelive : MonoBehaviour
@@ -21,7 +20,7 @@ public class Snake_ButtonRelive : MonoBehaviour
     private void ButtonRelive_OnClick()
     {
         // Activates the tip panel first, so it is visible and listening when ShowTip arrives.
-        GameController.Instance.tipUI.gameObject.SetActive(true);
+        GameMgrSnake.Instance.tipUI.gameObject.SetActive(true);
         // 0 selects Chinese text and 1 English. Any other value shows nothing.
         if (ReliveData.lanuageValue == 0)
         {
@@ -33,7 +32,7 @@ public class Snake_ButtonRelive : MonoBehaviour
                 if (CoinEntity.Instance.coin >= ReliveData.reliveCoin * ReliveData.reliveTime)
                 {
                     CoinSystem.instance.SubCoin(ReliveData.reliveCoin * ReliveData.reliveTime, null);
-                    GameController.Instance.tipUI.gameObject.SetActive(true);
+                    GameMgrSnake.Instance.tipUI.gameObject.SetActive(true);
                     Relive();
                 }
                 else
@@ -50,7 +49,7 @@ public class Snake_ButtonRelive : MonoBehaviour
                 if (CoinEntity.Instance.coin >= ReliveData.reliveCoin * ReliveData.reliveTime)
                 {
                     CoinSystem.instance.SubCoin(ReliveData.reliveCoin * ReliveData.reliveTime, null);
-                    GameController.Instance.tipUI.gameObject.SetActive(true);
+                    GameMgrSnake.Instance.tipUI.gameObject.SetActive(true);
                     Relive();
                 }
                 else
@@ -68,8 +67,8 @@ public class Snake_ButtonRelive : MonoBehaviour
         ReliveData.reliveTime *= 2;
         ReliveData.isGameSnakeRelive = true;
         // Saves the score before the game continues.
-        ReliveData.gameSnakeScore = ScoreManager.Instance.Score;
-        GameController.Instance.ContinueGame();
+        ReliveData.gameSnakeScore = GameMgrSnake.Instance.Score;
+        GameMgrSnake.Instance.ContinueGame();
         uiPlayAgainPanel.SetActive(false);
     }
 

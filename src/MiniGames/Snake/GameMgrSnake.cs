@@ -65,6 +65,7 @@ namespace MiniGames.Snake
         private Text _labelScore;
         [SerializeField]
         private GameObject _goTipLabel;
+        public Transform tipUI;
 
         public static GameMgrSnake Instance { get; private set; }
         private bool _isGameOver = true;
@@ -84,6 +85,10 @@ namespace MiniGames.Snake
                 _score = value;
                 _labelScore.text = _score.ToString();
             }
+        }
+        public int Score
+        {
+            get { return _score; }
         }
 
         public Color[] cellColors;
@@ -447,6 +452,15 @@ namespace MiniGames.Snake
             ClearAllGo();
             _player.gameObject.SetActive(true);
             StartCoroutine(StartGame(true));
+        }
+
+        /// <summary>
+        /// 复活：重新开一局，接着复活前记下的分数
+        /// </summary>
+        public void ContinueGame()
+        {
+            ReStartGame();
+            score = ReliveData.gameSnakeScore;
         }
     }
 }

@@ -1,0 +1,11 @@
+namespace MiniGames.Snake
+{
+    public enum E_GoType
+    {
+        Snake,
+        Block,
+        Food,
+        Wall,
+        Empty
+    }
+}

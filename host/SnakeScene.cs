@@ -110,10 +110,7 @@ namespace Host
             SnakeText(panel.transform, "TextHighScore", "");
             SnakeText(panel.transform, "TextOverHead", "");
 
-            var relive = SnakeButton(panel.transform, "ButtonRelive", "").gameObject.AddComponent<Snake_ButtonRelive>();
-            relive.textContent = relive.transform.Find("Text").GetComponent<Text>();
-            relive.textCoins = SnakeText(relive.transform, "TextCoins", "");
-            relive.uiPlayAgainPanel = panel;
+            //RELIVE
             var video = SnakeButton(panel.transform, "ButtonFreeRevive", "免费复活");
             video.image.material = new Material { name = "Video" };
             var free = video.gameObject.AddComponent<Snake_ButtonFreeRevive>();
@@ -147,7 +144,7 @@ namespace Host
             SnakeButton(panel, "ButtonPositive", "确定");
             SnakeButton(panel, "ButtonNegative", "取消");
             SnakeButton(panel, "ButtonConfirm", "确定");
-            go.AddComponent<TipUI>();
+            //go.AddComponent<TipUI>();
             go.SetActive(false);
             return go.transform;
         }

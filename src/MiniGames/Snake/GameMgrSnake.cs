@@ -153,12 +153,12 @@ namespace MiniGames.Snake
 
         private void CreateLineIfNeed()
         {
-            // Keeps one row ahead of the player; each new row adds one block width to the
+            // Keeps one row ahead of the player; each new row adds one row spacing to the
             // threshold.
             if (!IsGameOver && _player.transform.position.y + _widthBlock > _lastCreateLineY)
             {
                 CreateLine();
-                _lastCreateLineY += _widthBlock;
+                _lastCreateLineY += _widthBlock + _spanBetweenBlock * 2;
             }
         }
 

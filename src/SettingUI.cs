@@ -1,4 +1,3 @@
-using Core;
 using GameCore;
 using MiniGamesHall;
 using UnityEngine;

@@ -115,6 +115,19 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void ResMgrLoadsNoMoreAtOnceThanItsLimit()
+        {
+            BootToHall();
+            var loaded = new List<string>();
+            foreach (var name in new[] { "I2Languages", "res", "ver" })
+                ResMgr.Instance.Load(name, a => loaded.Add(a.name), typeof(TextAsset));
+            Engine.Frames(2);
+            Assert.Equal(Mathf.Min(3, Mathf.Clamp(SystemInfo.processorCount, 1, 8)), loaded.Count);
+            Engine.Frames(2);
+            Assert.Equal(3, loaded.Count);
+        }
+
+        [Fact]
         public void SavesAndPrefsAreKeptAcrossRuns()
         {
             BootToHall();

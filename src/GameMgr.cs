@@ -138,6 +138,7 @@ public class GameMgr : MonoBehaviour
             UIConfig.defaultFont = "Arial";
             IsChinese = false;
         }
+        ReliveData.lanuageValue = IsChinese ? 0 : 1;
     }
     void OnLoadScene()
     {

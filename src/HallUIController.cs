@@ -82,6 +82,12 @@ public class HallUIController : MonoBehaviour
         EventDispatcher.AddListener<EGameId>(EMessageType.UnLockedGame, UnLockedGame);
         EventDispatcher.AddListener<EGameId>(EMessageType.LockedGame, LockedGame);
     }
+    private void OnDestroy()
+    {
+        EventDispatcher.RemoveListener(EMessageType.InitCoin, InitCoin);
+        EventDispatcher.RemoveListener<EGameId>(EMessageType.UnLockedGame, UnLockedGame);
+        EventDispatcher.RemoveListener<EGameId>(EMessageType.LockedGame, LockedGame);
+    }
     private void OnEnable()
     {
         // Refreshed on every enable because the coin count can change while the hub is hidden.

@@ -228,6 +228,7 @@ public class SettingUI : MonoBehaviour
             // language value grants nothing.
             if (DateInfo.Instance.CheckLoginGameDateTime())
             {
+                DateInfo.Instance.loginGameDate = System.DateTime.Now.ToString();
                 UIHall.tipUI.gameObject.SetActive(true);
                 if (ReliveData.lanuageValue == 0)
                 {

@@ -116,6 +116,9 @@ public class TipUI : MonoBehaviour
 
     private void OnDestroy()
     {
+        EventDispatcher.RemoveListener<string, string>(GameCore.EMessageType.InitTipButtonText, InitTipButtontext);
         EventDispatcher.RemoveListener<string, string, DelPositive, DelNegative>(GameCore.EMessageType.ShowTip, ShowTip);
+        EventDispatcher.RemoveListener<string, string, DelPositive>(GameCore.EMessageType.ShowDialog, ShowDialog);
+        EventDispatcher.RemoveListener(GameCore.EMessageType.CloseTip, CloseTip);
     }
 }

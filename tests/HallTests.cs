@@ -15,7 +15,7 @@ namespace Games.Tests
         const string Tip = "Canvas/TipUI/Panel/";
         const string Sign = "Canvas/SignUI/Panel/";
         const string Shop = "Canvas/ShopUI/";
-        static readonly string Yesterday = DateTime.Now.AddDays(-1).ToString();
+        static string Yesterday => DateTime.Now.AddDays(-1).ToString();
 
         public HallTests() => FreshProcess();
 
@@ -98,7 +98,7 @@ namespace Games.Tests
         public void TooFewCoinsShowsADialogAndBuysNothing()
         {
             Restart(("Coin", 79));
-            Run("click " + Games + "ButtonSnake");
+            Run("click Canvas/MainUI/ButtonSnake");
             Assert.Equal("金币不足", TextAt(Tip + "TextContent"));
             Assert.False(Shown(Tip + "ButtonPositive"));
             Run("click " + Tip + "ButtonConfirm");

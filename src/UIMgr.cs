@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using MiniGamesStar;
 
 /// <summary>
 /// FairyGUI 界面管理：按 E_UIType 创建、显示、隐藏界面
@@ -37,6 +38,18 @@ public class UIMgr : MonoBehaviour
         {
             case E_UIType.Tip:
                 return new UITip(uiType);
+            case E_UIType.Star_Main:
+                return new UIMain(uiType);
+            case E_UIType.Star_Game:
+                return new UIGame(uiType);
+            case E_UIType.Star_Setting:
+                return new UISetting(uiType);
+            case E_UIType.Star_Reward:
+                return new UIReward(uiType);
+            case E_UIType.Star_Fail:
+                return new UIFail(uiType);
+            case E_UIType.Star_JiaYou:
+                return new UIJiaYou(uiType);
         }
         return null;
     }

@@ -1004,7 +1004,7 @@ namespace MiniGamesStar
             int leftCnt = ListStars.Count;
 
             int score = ModuleStar.Instance.BonusScoreWithRetain(0);
-            UIGame.Instance.ShowBonusTip(leftCnt, score);
+            UIGame.Instance.ShowBonusTip(leftCnt, score, false);
 
             GameObject goRoot = cacnedStarRootTrans.gameObject;
             // Blinks the board five times at 0.2-second steps: hidden, shown, hidden, shown,

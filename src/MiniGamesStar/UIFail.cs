@@ -2,7 +2,6 @@ using FairyGUI;
 using I2.Loc;
 using MiniGamesStar;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 namespace MiniGamesStar
 {
     /// <summary>

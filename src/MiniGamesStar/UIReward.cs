@@ -3,7 +3,6 @@ using FairyGUI;
 using I2.Loc;
 using SeldeNex;
 using UnityEngine.UI;
-using StarUtil;
 using U8SDK;
 
 namespace MiniGamesStar

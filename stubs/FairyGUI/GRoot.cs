@@ -9,6 +9,8 @@ namespace FairyGUI
     {
         static GRoot _inst;
         public static GRoot inst { get { return _inst ?? (_inst = new GRoot()); } }
+        // A new run of the engine starts with an empty stage.
+        static GRoot() { Engine.ResetStatics += () => _inst = null; }
         public static float contentScaleFactor = 1;
 
         public float soundVolume { get; set; } = 1;

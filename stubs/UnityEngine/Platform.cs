@@ -194,7 +194,7 @@ namespace UnityEngine
             }
             return asset;
         }
-        public static T[] LoadAll<T>(string path) where T : Object => new[] { Load<T>(path) }.Where(a => a != null).ToArray();
+        public static T[] LoadAll<T>(string path) where T : Object => LoadSheet<T>(path) ?? new[] { Load<T>(path) }.Where(a => a != null).ToArray();
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
         public static ResourceRequest LoadAsync(string path, Type type)

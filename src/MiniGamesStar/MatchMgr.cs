@@ -336,8 +336,6 @@ namespace MiniGamesStar
                 _dicStars.Clear();
             }
 
-            Friends.Clear();
-
             ClearHint();
             ClearChangeColor();
             ClearHammer();
@@ -515,7 +513,7 @@ namespace MiniGamesStar
                 {
                     // With no star given, a random star is chosen. This assumes ListStars is not
                     // empty.
-                    selectItem = ListStars[Random.Range(0, ListStars.Count - 1)];
+                    selectItem = ListStars[Random.Range(0, ListStars.Count)];
                 }
 
                 _changeColor.Show(selectItem);
@@ -596,7 +594,7 @@ namespace MiniGamesStar
 
                 if (selectItem == null)
                 {
-                    selectItem = ListStars[Random.Range(0, ListStars.Count - 1)];
+                    selectItem = ListStars[Random.Range(0, ListStars.Count)];
                 }
 
                 _hammer.Show(selectItem);

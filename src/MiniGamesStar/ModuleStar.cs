@@ -316,9 +316,7 @@ namespace MiniGamesStar
         public GameObject GetWhiteSelectedBorder()
         {
             GameObject tempGo = null;
-            // tempGo is still null here, so this branch never runs and a new border is always
-            // created.
-            if (_whiteBorderPool.Count > 0 && tempGo != null)
+            if (_whiteBorderPool.Count > 0)
             {
                 return _whiteBorderPool.Dequeue();
             }

@@ -306,6 +306,7 @@ namespace MiniGamesStar
         {
             ResetSortOrder();
             ShowBg(false);
+            isDefault = true;
         }
 
         /// <summary>

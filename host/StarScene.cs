@@ -9,7 +9,6 @@ namespace Host
 
         static void RegisterStar()
         {
-            LayerMask.DefineLayer(8, "Game");
             Resources.RegisterSheet("Star/Sprites/AtlasItem", "Blue", "Green", "Purple", "Red", "Yellow", "block_select");
             foreach (var name in StarParticles)
                 Engine.RegisterPrefab("Star/Particles/" + name, () => new GameObject("Particle" + name, typeof(ParticleSystem)));

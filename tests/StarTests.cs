@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using FairyGUI;
 using MiniGamesStar;
 using SeldeNex;
 using UnityEngine;
@@ -49,6 +48,8 @@ namespace Games.Tests
         static int Borders(bool active) => Engine.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>(true))
             .Count(t => t.name == "wBorder" && t.gameObject.activeInHierarchy == active);
 
+        static string StartPage() => UIMgr.Instance.GetUI(E_UIType.Star_Main).contentPane.GetController("c1").selectedPage;
+
         static bool Showing(E_UIType ui) => UIMgr.Instance.GetUI(ui).isShowing;
 
         [Fact]
@@ -61,7 +62,7 @@ namespace Games.Tests
             string screen = Run("wait 1\nscreen");
             Assert.Contains(Main + "LabelHighScore: 最高分:350", screen);
             Assert.Contains(Main + "ComStarNum/LabelStarNum: 7", screen);
-            Assert.Equal("NewGame", ((GComponent)UIMgr.Instance.GetUI(E_UIType.Star_Main).contentPane).GetController("c1").selectedPage);
+            Assert.Equal("NewGame", StartPage());
             screen = Run("click " + Main + "BtnStartFirst\nwait 3\nscreen");
             Assert.Contains(Game + "LabelLevel: 关卡: 1", screen);
             Assert.Contains(Game + "LabelTarget: 目标: 1000", screen);
@@ -78,7 +79,7 @@ namespace Games.Tests
             Tap(0, 0);
             Engine.Quit();
             EnterStar();
-            Assert.Equal("HasGame", ((GComponent)UIMgr.Instance.GetUI(E_UIType.Star_Main).contentPane).GetController("c1").selectedPage);
+            Assert.Equal("HasGame", StartPage());
             string screen = Run("click " + Main + "BtnContinue\nwait 1\nscreen");
             Assert.Equal("YBGBGBGB/.......B", Board());
             Assert.Contains(Game + "LabelLevel: 关卡: 3", screen);
@@ -255,12 +256,13 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void ItemCountsStopAtNinetyNine()
+        public void ItemCountsStopAtNinetyNineAndLaterTargetsGrowQuadratically()
         {
             EnterStar(new[] { "RRG" }, 39, 100000, setup: () => ObscuredPrefs.SetUInt("ItemCntShuffle", 98));
             Tap(0, 0);
             Run("wait 6\nclick GRoot/Star_JiaYou/Star_JiaYou/BtnGetItem\nwait 3");
             Assert.Equal(99u, ObscuredPrefs.GetUInt("ItemCntShuffle"));
+            Assert.Equal(97350u, (uint)ModuleStar.Instance.TargetScore);
         }
 
         [Fact]
@@ -273,7 +275,7 @@ namespace Games.Tests
             string screen = Run("click GRoot/Star_Setting/Star_Setting/BtnMainMenu\nscreen");
             Assert.False(Showing(E_UIType.Star_Game));
             Assert.Contains(Main + "LabelHighScore", screen);
-            Assert.Equal("HasGame", ((GComponent)UIMgr.Instance.GetUI(E_UIType.Star_Main).contentPane).GetController("c1").selectedPage);
+            Assert.Equal("HasGame", StartPage());
         }
 
         [Fact]

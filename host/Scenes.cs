@@ -22,6 +22,7 @@ namespace Host
             var mgr = go.AddComponent<GameMgr>();
             mgr.GoEventMgr = Engine.Prefab("GoEventMgr");
             mgr.AudioBtnClick = Resources.Load<AudioClip>("Sound/BtnClick");
+            go.AddComponent<HttpPost>().ip = "http://127.0.0.1:8080/game/";
             return go;
         }
 

@@ -19,7 +19,7 @@ public class Apple : MonoBehaviour
     {
         if (other.tag == "Knife")
         {
-            SoundManager.instance.PlaySingle(appleHitSfx, 1f);
+            SeldeNex.SoundMgr.PlaySingle(appleHitSfx, 1f);
 
             GameManager.Apple++;
 

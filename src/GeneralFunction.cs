@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SeldeNex;
 
-using SYMETRO;
-
 /// <summary>
 /// 关于游戏的一些功能
 /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 public class HttpPost : MonoBehaviour
 {
     private static HttpPost instance;
-    string ip = "http://203.0.113.10:8080/game/";
+    public string ip = "http://127.0.0.1:8080/game/";
     string gameName = "fengkuangtiaoyitiao";
     string channel = "vivo";
     string url

@@ -158,12 +158,11 @@ public class U8SDKCallback : MonoBehaviour
     public void OnLoginSuccess()
     {
 
+        // Nothing in this class clears IsLogin on logout or account switch.
+        IsLogin = true;
         if (U8SDKInterface.Instance.OnLoginSuccess != null)
         {
             U8SDKInterface.Instance.OnLoginSuccess();
-            // IsLogin becomes true only when a login handler is registered. Nothing in this class
-            // clears it on logout or account switch.
-            IsLogin = true;
         }
     }
 

@@ -21,6 +21,8 @@ namespace I2.Loc
 
         public static event OnLocalizeCallback OnLocalizeEvent;
 
+        static LocalizationManager() => Engine.ResetStatics += () => _languages = null;
+
         public static string CurrentLanguage
         {
             get { InitializeIfNeeded(); return _currentLanguage; }

@@ -1,4 +1,3 @@
-using Core;
 using GameCore;
 using MiniGamesHall;
 using UnityEngine;
@@ -229,6 +228,7 @@ public class SettingUI : MonoBehaviour
             // language value grants nothing.
             if (DateInfo.Instance.CheckLoginGameDateTime())
             {
+                DateInfo.Instance.loginGameDate = System.DateTime.Now.ToString();
                 UIHall.tipUI.gameObject.SetActive(true);
                 if (ReliveData.lanuageValue == 0)
                 {

@@ -1,4 +1,3 @@
-using System.Reflection;
 using MiniGames.Snake;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,10 +14,6 @@ namespace Host
             Engine.RegisterPrefab("Snake/Food", BuildSnakeFood);
             Engine.RegisterPrefab("Snake/Wall", BuildSnakeWall);
         }
-
-        /// Sets a serialized field (private ones too), as the inspector does.
-        static void Inspect(object target, string field, object value)
-            => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
         static GameObject SnakeSprite(string name)
         {
@@ -61,27 +56,13 @@ namespace Host
             return go;
         }
 
-        static Text SnakeText(Transform parent, string name, string text)
-        {
-            var label = Child(parent, name, typeof(RectTransform)).AddComponent<Text>();
-            label.text = text;
-            return label;
-        }
-
-        static Button SnakeButton(Transform parent, string name, string text)
-        {
-            var go = Child(parent, name, typeof(RectTransform), typeof(Image));
-            SnakeText(go.transform, "Text", text);
-            return go.AddComponent<Button>();
-        }
-
         static void BuildSnake()
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             camera.orthographicSize = 640;
             camera.transform.position = Vector3.back * 10;
             new GameObject("Body");
-            new GameObject("BlockContainer");
+            var container = new GameObject("BlockContainer").transform;
 
             var player = new GameObject("Player");
             var body = player.AddComponent<Rigidbody2D>();
@@ -92,61 +73,47 @@ namespace Host
             SnakeLabel(player.transform, "Num").transform.localPosition = new Vector3(0, 30, 0);
 
             var pool = new GameObject("PoolMgr").AddComponent<PoolMgr>();
-            Inspect(pool, "PrefabSnake", Engine.Prefab("Snake/SnakeBody"));
-            Inspect(pool, "PrefabBlock", Engine.Prefab("Snake/Block"));
-            Inspect(pool, "PrefabFood", Engine.Prefab("Snake/Food"));
-            Inspect(pool, "PrefabWall", Engine.Prefab("Snake/Wall"));
+            SetField(pool, "PrefabSnake", Engine.Prefab("Snake/SnakeBody"));
+            SetField(pool, "PrefabBlock", Engine.Prefab("Snake/Block"));
+            SetField(pool, "PrefabFood", Engine.Prefab("Snake/Food"));
+            SetField(pool, "PrefabWall", Engine.Prefab("Snake/Wall"));
 
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
-            var score = SnakeText(canvas, "TextScore", "0");
-            var tip = SnakeText(canvas, "TextTip", "点击屏幕开始");
-            var panel = Child(canvas, "UIPlayAgain", typeof(RectTransform));
+            var score = Label(canvas, "TextScore", "0");
+            var tip = Label(canvas, "TextTip", "点击屏幕开始");
+            var panel = UI(canvas, "UIPlayAgain");
             var again = panel.AddComponent<UIPlayAgain>();
-            SnakeButton(panel.transform, "ButtonHome", "首页");
-            var restart = SnakeButton(panel.transform, "ButtonRestart", "重新开始");
-            SnakeText(Child(panel.transform, "GoScoreCurrent", typeof(RectTransform)).transform, "Text", "得分");
-            SnakeText(Child(panel.transform, "GoHighScore", typeof(RectTransform)).transform, "Text", "新纪录");
-            SnakeText(panel.transform, "TextScore", "0");
-            SnakeText(panel.transform, "TextHighScore", "");
-            SnakeText(panel.transform, "TextOverHead", "");
+            Btn(panel.transform, "ButtonHome", "首页");
+            var restart = Btn(panel.transform, "ButtonRestart", "重新开始");
+            Label(UI(panel.transform, "GoScoreCurrent").transform, "Text", "得分");
+            Label(UI(panel.transform, "GoHighScore").transform, "Text", "新纪录");
+            Label(panel.transform, "TextScore", "0");
+            Label(panel.transform, "TextHighScore", "");
+            Label(panel.transform, "TextOverHead", "");
 
-            //RELIVE
-            var video = SnakeButton(panel.transform, "ButtonFreeRevive", "免费复活");
+            var relive = Btn(panel.transform, "ButtonRelive", "").gameObject.AddComponent<Snake_ButtonRelive>();
+            relive.textContent = relive.transform.Find("Text").GetComponent<Text>();
+            relive.textCoins = Label(relive.transform, "TextCoins", "");
+            relive.uiPlayAgainPanel = panel;
+            var video = Btn(panel.transform, "ButtonFreeRevive", "免费复活");
             video.image.material = new Material { name = "Video" };
             var free = video.gameObject.AddComponent<Snake_ButtonFreeRevive>();
             free.textContent = video.transform.Find("Text").GetComponent<Text>();
-            free.imageLoading = Child(video.transform, "ImageLoading", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-            free.imageLoadAd = Child(video.transform, "ImageLoadAd", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+            free.imageLoading = UI(video.transform, "ImageLoading", typeof(Image)).GetComponent<Image>();
+            free.imageLoadAd = UI(video.transform, "ImageLoadAd", typeof(Image)).GetComponent<Image>();
             free.uiPlayAgainPanel = panel;
             panel.SetActive(false);
 
-            var tipUI = BuildTipUI(canvas);
-
-            var mgr = new GameObject("GameMgrSnake").AddComponent<GameMgrSnake>();
-            Inspect(mgr, "BlockContainer", GameObject.Find("BlockContainer").transform);
-            Inspect(mgr, "_player", player.AddComponent<Player>());
-            Inspect(mgr, "_transCamera", camera.transform);
-            Inspect(mgr, "_uiPlayAgain", again);
-            Inspect(mgr, "_labelScore", score);
-            Inspect(mgr, "_goTipLabel", tip.gameObject);
-            mgr.tipUI = tipUI;
+                        var mgr = new GameObject("GameMgrSnake").AddComponent<GameMgrSnake>();
+            SetField(mgr, "BlockContainer", container);
+            SetField(mgr, "_player", player.AddComponent<Player>());
+            SetField(mgr, "_transCamera", camera.transform);
+            SetField(mgr, "_uiPlayAgain", again);
+            SetField(mgr, "_labelScore", score);
+            SetField(mgr, "_goTipLabel", tip.gameObject);
+            mgr.tipUI = BuildTipUI(canvas).transform;
             mgr.cellColors = new[] { new Color(0.4f, 0.8f, 0.4f), new Color(0.9f, 0.8f, 0.2f), new Color(0.9f, 0.4f, 0.2f), new Color(0.8f, 0.1f, 0.3f) };
             restart.onClick.AddListener(mgr.ReStartGame);
-        }
-
-        /// The shared tip dialog (TipUI), hidden until a button opens it.
-        static Transform BuildTipUI(Transform canvas)
-        {
-            var go = Child(canvas, "TipUI", typeof(RectTransform));
-            var panel = Child(go.transform, "Panel", typeof(RectTransform)).transform;
-            SnakeText(panel, "TextTitle", "提示");
-            SnakeText(panel, "TextContent", "内容");
-            SnakeButton(panel, "ButtonPositive", "确定");
-            SnakeButton(panel, "ButtonNegative", "取消");
-            SnakeButton(panel, "ButtonConfirm", "确定");
-            //go.AddComponent<TipUI>();
-            go.SetActive(false);
-            return go.transform;
         }
     }
 }

@@ -32,7 +32,7 @@ public class Snake_ButtonRelive : MonoBehaviour
                 if (CoinEntity.Instance.coin >= ReliveData.reliveCoin * ReliveData.reliveTime)
                 {
                     CoinSystem.instance.SubCoin(ReliveData.reliveCoin * ReliveData.reliveTime, null);
-                    GameMgrSnake.Instance.tipUI.gameObject.SetActive(true);
+                    GameMgrSnake.Instance.tipUI.gameObject.SetActive(false);
                     Relive();
                 }
                 else
@@ -49,7 +49,7 @@ public class Snake_ButtonRelive : MonoBehaviour
                 if (CoinEntity.Instance.coin >= ReliveData.reliveCoin * ReliveData.reliveTime)
                 {
                     CoinSystem.instance.SubCoin(ReliveData.reliveCoin * ReliveData.reliveTime, null);
-                    GameMgrSnake.Instance.tipUI.gameObject.SetActive(true);
+                    GameMgrSnake.Instance.tipUI.gameObject.SetActive(false);
                     Relive();
                 }
                 else

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using com.unity3d.player;
+using Host;
 using MiniGames.Snake;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,10 +16,30 @@ namespace Games.Tests
         static int Segments => int.Parse(GameObject.Find("Player/Num").GetComponent<TextMesh>().text);
         static int Score => int.Parse(Label("Canvas/TextScore"));
 
+        const string Panel = "Canvas/UIPlayAgain/";
+
+        public SnakeTests()
+        {
+            ReliveData.reliveTime = 1;
+            ReliveData.isRelive = ReliveData.isGameSnakeRelive = false;
+        }
+
+        /// From the hall, with the snake bought.
         void StartSnake()
         {
+            PlayerPrefs.SetInt("GameId", (int)EGameId.Snake);
             BootToHall();
-            Run("scene Snake\nwait 1");
+            Run("click Canvas/UIHall/Scroll View/Viewport/Content/ButtonSnake\nwait 2");
+            Assert.Equal("Snake", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+
+        /// Dies with 4 + food segments spent on a large block.
+        void DieWithScore(int food)
+        {
+            Run("tap 360 900");
+            if (food > 0) Place<Food>(E_GoType.Food, 40).SetNum(food);
+            PlaceBlock(150, 50);
+            FramesUntil(() => GameMgrSnake.Instance.IsGameOver);
         }
 
         /// An item from the pool, set in the snake's path dy above it as a row would hold it.
@@ -169,6 +191,114 @@ namespace Games.Tests
             Engine.Quit();
             Boot();
             Assert.Equal(30, PlayerPrefs.GetInt("SNAKE_BEST_SCORE"));
+        }
+
+        [Fact]
+        public void ReviveWithCoinsGoesOnWithTheScoreKept()
+        {
+            StartSnake();
+            DieWithScore(3);
+            Assert.Equal("花费20金币用于复活", Label(Panel + "ButtonRelive/Text"));
+            Assert.Equal("100", Label(Panel + "ButtonRelive/TextCoins"));
+            Run("click " + Panel + "ButtonRelive");
+            Assert.Equal("是否花费20(100)金币进行复活", Label("Canvas/TipUI/Panel/TextContent"));
+            Run("click Canvas/TipUI/Panel/ButtonPositive\nwait 1");
+            Assert.Null(HostApp.Find("Canvas/TipUI"));
+            Assert.Null(HostApp.Find("Canvas/UIPlayAgain"));
+            Assert.Equal(80, PlayerPrefs.GetInt("Coin"));
+            Assert.False(GameMgrSnake.Instance.IsGameOver);
+            Assert.Equal((7, 4), (Score, Segments));
+            Assert.True(Player.position.y > 40);
+            DieWithScore(0);
+            Assert.Equal("花费40金币用于复活", Label(Panel + "ButtonRelive/Text"));
+            Assert.Equal("11", Label(Panel + "TextScore"));
+        }
+
+        [Fact]
+        public void ReviveByVideoOnceGoesOnWithTheScoreKept()
+        {
+            StartSnake();
+            DieWithScore(2);
+            Run("wait 1\nclick " + Panel + "ButtonFreeRevive\nwait 1");
+            Assert.Contains(UnityPlayer.currentActivity.Received, m => m.Key == 5);
+            Assert.Null(HostApp.Find("Canvas/UIPlayAgain"));
+            Assert.False(GameMgrSnake.Instance.IsGameOver);
+            Assert.Equal(6, Score);
+            Assert.Equal(100, PlayerPrefs.GetInt("Coin"));
+            DieWithScore(0);
+            Assert.False(GameObject.Find(Panel + "ButtonFreeRevive").GetComponent<Button>().interactable);
+        }
+
+        [Fact]
+        public void CoinReviveIsOffWhenCoinsFallShort()
+        {
+            PlayerPrefs.SetInt("Coin", 19);
+            StartSnake();
+            DieWithScore(0);
+            Assert.False(GameObject.Find(Panel + "ButtonRelive").GetComponent<Button>().interactable);
+            Assert.Equal("19", Label(Panel + "ButtonRelive/TextCoins"));
+        }
+
+        [Fact]
+        public void RestartPlaysAgainAtOnceAndHomeGoesBackToTheHall()
+        {
+            StartSnake();
+            DieWithScore(2);
+            Run("click " + Panel + "ButtonRestart\nwait 1");
+            Assert.Null(HostApp.Find("Canvas/UIPlayAgain"));
+            Assert.False(GameMgrSnake.Instance.IsGameOver);
+            Assert.Equal((0, 4), (Score, Segments));
+            Assert.InRange(Player.position.y, 30, 60);
+            DieWithScore(0);
+            Run("click " + Panel + "ButtonHome\nwait 6");
+            Assert.Equal("Hall", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void TheBlockThatEndedAGameIsWornDownWhenMetAgain()
+        {
+            StartSnake();
+            Run("tap 360 900");
+            var block = PlaceBlock(150, 20);
+            FramesUntil(() => GameMgrSnake.Instance.IsGameOver);
+            GameMgrSnake.Instance.ReturnItem(block);
+            Run("click " + Panel + "ButtonRestart\nwait 0.5");
+            // The pool hands the same block out again.
+            block.gameObject.SetActive(true);
+            block.transform.position = Player.position + Vector3.up * 100;
+            Run("wait 1");
+            Assert.Equal((12, 1), (block.Num, Segments));
+        }
+
+        [Fact]
+        public void FirstRowsHoldFoodThenAFullRowOfSmallBlocksAndFoodKeepsItsWeight()
+        {
+            StartSnake();
+            Random.InitState(7);
+            var cells = new List<(int game, int row, int col, E_GoType type, int num)>();
+            for (int game = 0; game < 10; game++)
+            {
+                GameMgrSnake.Instance.ReStartGame();
+                Run("wait 0.3");
+                foreach (var item in GameObject.Find("BlockContainer").GetComponentsInChildren<Item>())
+                {
+                    var p = item.transform.localPosition;
+                    int row = Mathf.RoundToInt((p.y - 2) / 142f), col = Mathf.RoundToInt((p.x - (item is Wall ? 7 : 76)) / 142f);
+                    if (row < 10) cells.Add((game, row, col, item.GoType, (item as Block)?.Num ?? (item as Food)?.Num ?? 0));
+                }
+            }
+            Assert.All(cells.Where(c => c.row < 4), c => Assert.Equal(E_GoType.Food, c.type));
+            var full = cells.Where(c => c.row == 4).ToList();
+            Assert.Equal(50, full.Count(c => c.type == E_GoType.Block));
+            Assert.All(full, c => Assert.InRange(c.num, 1, 2));
+            Assert.All(cells.Where(c => c.type == E_GoType.Block), c => Assert.InRange(c.num, 1, 50));
+            Assert.All(cells.Where(c => c.type == E_GoType.Food), c => Assert.InRange(c.num, 1, 5));
+            Assert.All(cells.Where(c => c.type == E_GoType.Wall), c => Assert.NotEqual(0, c.col));
+            var blocks = cells.Where(c => c.type == E_GoType.Block).Select(c => (c.game, c.row, c.col)).ToHashSet();
+            Assert.DoesNotContain(blocks, b => b.row > 4 && blocks.Contains((b.game, b.row - 1, b.col)));
+            // Food wins its roll first: 20 of the 100 row weight, over 10 games x 9 rows x 5 columns.
+            Assert.InRange(cells.Count(c => c.row != 4 && c.type == E_GoType.Food), 65, 115);
         }
     }
 }

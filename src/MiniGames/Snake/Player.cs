@@ -112,6 +112,7 @@ namespace MiniGames.Snake
                
                 GameMgrSnake.Instance.GameOver();
                 _isInCollider = false;
+                _blockCollidering = null;
                 _lastInputPos = Vector3.zero;
                 _xMove = 0f;
             }

@@ -455,7 +455,7 @@ namespace MiniGames.Snake
         }
 
         /// <summary>
-        /// 复活：重新开一局，接着复活前记下的分数
+        /// Revive: a new run that carries on from the score saved before the revive.
         /// </summary>
         public void ContinueGame()
         {

@@ -188,7 +188,7 @@ public class GameMgr2048 : MonoBehaviour, IDragHandler {
         }
 
         // For example, 125.4 seconds shows as "02:05".
-        _labelTime.text = string.Format("{0:00}:{1:00}", Mathf.Floor(currentGameTime / 60), currentGameTime % 60);
+        _labelTime.text = string.Format("{0:00}:{1:00}", Mathf.Floor(currentGameTime / 60), Mathf.Floor(currentGameTime % 60));
     }
 
     #region events
@@ -340,7 +340,7 @@ public class GameMgr2048 : MonoBehaviour, IDragHandler {
         GameObject a = spawnedTiles[aid];
         GameObject b = spawnedTiles[bid];
         if (!a.GetComponent<TileBehavior>().hasMerged) {
-            a.GetComponent<TileBehavior>().hasMerged = true;
+            b.GetComponent<TileBehavior>().hasMerged = true;
             b.GetComponent<TileBehavior>().UpgradeTile();
             spawnedTiles.Remove(aid);
             Destroy(a.gameObject, 0.1f);

@@ -117,11 +117,9 @@ namespace renbeRen
 
         public void Explode()
         {
-            // This fires the BOMB transition, which only exists from PLAYING, and that transition
-            // calls ExplodeAllBombs as well.
+            // This fires the BOMB transition, which only exists from PLAYING; that transition
+            // calls ExplodeAllBombs, which explodes this cell too.
             manager.ProcessEvent("BOMB");
-
-            StartCoroutine("CreateExplossion");
         }
 
         public IEnumerator CreateExplossion()
@@ -151,6 +149,11 @@ namespace renbeRen
                     manager.currentFlags++;
                 }
             }
+        }
+
+        void OnMouseUpAsButton()
+        {
+            OnTap();
         }
 
         public void OnTap()

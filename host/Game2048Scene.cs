@@ -20,6 +20,7 @@ namespace Host
             return go;
         }
 
+        /// The board seen from above, score, best score and clock, the tutorial, and the win and game-over panels.
         static void BuildGame2048()
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -33,77 +34,66 @@ namespace Host
                 materials.materials.Add(Resources.Load<Material>("Materials/" + name));
 
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
-            var tip = Tip2048(canvas);
-            Label2048(canvas, "CurrentScoreLabel", "0");
-            Label2048(canvas, "BestScoreLabel", "0");
-            Label2048(canvas, "TimeLabel", "00:00");
-            var tutorial = Child(canvas, "Tutorial", typeof(RectTransform), typeof(UIScreenDisplay));
-            Label2048(tutorial.transform, "Text", "Swipe to slide the tiles; two equal tiles merge into one. Reach 2048!");
+            var tip = BuildTipUI(canvas).transform;
+            Label(canvas, "CurrentScoreLabel", "0");
+            Label(canvas, "BestScoreLabel", "0");
+            Label(canvas, "TimeLabel", "00:00");
+            var tutorial = UI(canvas, "Tutorial", typeof(UIScreenDisplay));
+            Label(tutorial.transform, "Text", "滑动屏幕移动方块，相同数字的方块相撞时合并，拼出2048！");
 
-            var board = Child(canvas, "Board", typeof(RectTransform), typeof(Image));
+            var board = UI(canvas, "Board", typeof(Image));
             var mgr = board.AddComponent<GameMgr2048>();
             mgr.tipUI = tip;
             mgr.tilePrefab = Engine.Prefab("Game2048/Tile");
             mgr.tileWidth = 1.2f;
             mgr.tileHeight = 1.2f;
 
-            var win = Child(canvas, "WinPanel", typeof(RectTransform), typeof(UIScreenDisplay)).transform;
-            Label2048(win, "Text", "You reached 2048!").SetActive(false);
-            LoadLevel2048(win, "ButtonReplay", "Play again", "Game2048").SetActive(false);
-            LoadLevel2048(win, "ButtonHall", "Hall", "Hall").SetActive(false);
+            var win = UI(canvas, "WinPanel", typeof(UIScreenDisplay)).transform;
+            Label(win, "Text", "恭喜你拼出了2048！");
+            LoadLevel2048(win, "ButtonReplay", "再玩一次", "Game2048");
+            LoadLevel2048(win, "ButtonHall", "返回大厅", "Hall");
 
-            var over = Child(canvas, "GameOverPanel", typeof(RectTransform), typeof(UIScreenDisplay)).transform;
+            var over = UI(canvas, "GameOverPanel", typeof(UIScreenDisplay)).transform;
             mgr.GameOverPanel = over.gameObject;
-            Label2048(over, "Text", "Game over").SetActive(false);
-            FreeRevive2048(over, board).SetActive(false);
-            LoadLevel2048(over, "ButtonReplay", "Play again", "Game2048").SetActive(false);
-            LoadLevel2048(over, "ButtonHall", "Hall", "Hall").SetActive(false);
+            Label(over, "Text", "游戏结束");
+            Relive2048(over, board);
+            FreeRevive2048(over, board);
+            LoadLevel2048(over, "ButtonReplay", "再玩一次", "Game2048");
+            LoadLevel2048(over, "ButtonHall", "返回大厅", "Hall");
+            foreach (Transform child in win) child.gameObject.SetActive(false);
+            foreach (Transform child in over) child.gameObject.SetActive(false);
 
-            var home = Child(canvas, "ButtonHome", typeof(RectTransform), typeof(Image), typeof(Button));
-            home.GetComponent<Button>().onClick.AddListener(mgr.OnBackHomeBtnClick);
-            Label2048(home.transform, "Text", "Home");
+            Btn(canvas, "ButtonHome", "Home").onClick.AddListener(mgr.OnBackHomeBtnClick);
         }
 
-        static GameObject Label2048(Transform parent, string name, string text)
+        static void LoadLevel2048(Transform parent, string name, string text, string level)
         {
-            var go = Child(parent, name, typeof(RectTransform), typeof(Text));
-            go.GetComponent<Text>().text = text;
-            return go;
-        }
-
-        static GameObject LoadLevel2048(Transform parent, string name, string text, string level)
-        {
-            var go = Child(parent, name, typeof(RectTransform), typeof(Image), typeof(Button), typeof(UILoadLevel));
-            var load = go.GetComponent<UILoadLevel>();
+            var button = Btn(parent, name, text);
+            var load = button.gameObject.AddComponent<UILoadLevel>();
             load.levelName = level;
-            go.GetComponent<Button>().onClick.AddListener(load.OnLoadLevel);
-            Label2048(go.transform, "Text", text);
-            return go;
+            button.onClick.AddListener(load.OnLoadLevel);
         }
 
-        /// The revive button that plays a rewarded video: a spinner while it asks for a video.
-        static GameObject FreeRevive2048(Transform parent, GameObject gameManager)
+        /// The revive for coins: its cost and the player's coins on it.
+        static void Relive2048(Transform parent, GameObject gameManager)
         {
-            var go = Child(parent, "ButtonFreeRevive", typeof(RectTransform), typeof(Image), typeof(Button));
-            go.GetComponent<Image>().material = Resources.Load<Material>("Materials/ButtonVideo");
-            var revive = go.AddComponent<Game2048_ButtonFreeRevive>();
+            var button = Btn(parent, "ButtonRelive");
+            var relive = button.gameObject.AddComponent<Game2048_ButtonRelive>();
+            relive.gameManager = gameManager;
+            relive.textContent = Label(button.transform, "TextContent", "");
+            relive.textCoins = Label(button.transform, "TextCoins", "");
+        }
+
+        /// The revive that plays a rewarded video: a spinner while it asks for a video.
+        static void FreeRevive2048(Transform parent, GameObject gameManager)
+        {
+            var button = Btn(parent, "ButtonFreeRevive");
+            button.image.material = Resources.Load<Material>("Materials/ButtonVideo");
+            var revive = button.gameObject.AddComponent<Game2048_ButtonFreeRevive>();
             revive.gameManager = gameManager;
-            revive.textCoin = Label2048(go.transform, "Text", "Free revive").GetComponent<Text>();
-            revive.imageLoading = Child(go.transform, "ImageLoading", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-            revive.imageLoadAd = Child(go.transform, "ImageLoadAd", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-            return go;
-        }
-
-        /// The confirm dialog (TipUI's layout), shown over the board by the coin revive.
-        static Transform Tip2048(Transform parent)
-        {
-            var tip = Child(parent, "TipUI", typeof(RectTransform));
-            var panel = Child(tip.transform, "Panel", typeof(RectTransform), typeof(Image)).transform;
-            Label2048(panel, "TextTitle", "");
-            Label2048(panel, "TextContent", "");
-            foreach (var (name, text) in new[] { ("ButtonPositive", "OK"), ("ButtonNegative", "Cancel"), ("ButtonConfirm", "OK") })
-                Label2048(Child(panel, name, typeof(RectTransform), typeof(Image), typeof(Button)).transform, "Text", text);
-            return tip.transform;
+            revive.textCoin = Label(button.transform, "Text", "免费复活");
+            revive.imageLoading = UI(button.transform, "ImageLoading", typeof(Image)).GetComponent<Image>();
+            revive.imageLoadAd = UI(button.transform, "ImageLoadAd", typeof(Image)).GetComponent<Image>();
         }
     }
 }

@@ -67,7 +67,7 @@ namespace Host
             pinch.orthoPinch = true;
             pinch.MAXSCALE = 10f;
 
-            var gm = new GameObject("GameManager").AddComponent<GameManager>();
+            var gm = new GameObject("GameManager").AddComponent<renbeRen.GameManager>();
             gm.BoardMgr = new GameObject("Board").AddComponent<BoardManager>();
             gm.BoardMgr.cellPrefab = Engine.Prefab("Mine/Cell");
 

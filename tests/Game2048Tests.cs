@@ -93,8 +93,8 @@ namespace Games.Tests
         {
             BootToHall();
             PlayerState.Instance.AddScore(0, 512);
-            SceneMgr.Instance.LoadSceneAsync(E_SceneType.Game2048);
-            Engine.Wait(1);
+            Run("click Canvas/UIHall/Scroll View/Viewport/Content/Button2048\nwait 1");
+            Assert.Equal("Game2048", SceneManager.GetActiveScene().name);
             mgr = GameMgr2048.instance;
             Assert.Equal(2, Tiles().Count);
             Assert.All(Tiles(), t => Assert.Contains(t.tileAmount, new[] { 2, 4, 8 }));
@@ -224,12 +224,67 @@ namespace Games.Tests
             Assert.Equal("48", Label("Canvas/BestScoreLabel"));
         }
 
+        void LoseWithScore48()
+        {
+            SetBoard("2 4 2 4", "4 2 4 2", "2 4 2 4", "4 2 4 2");
+            Swipe(-100, 0);
+            Assert.True(Shown("Canvas/GameOverPanel"));
+        }
+
+        [Fact]
+        public void CoinReviveAsksTakesTheDoublingCostAndKeepsTheScore()
+        {
+            Start2048();
+            LoseWithScore48();
+            Assert.Equal("花费20金币用于复活", Label("Canvas/GameOverPanel/ButtonRelive/TextContent"));
+            Assert.Equal("100", Label("Canvas/GameOverPanel/ButtonRelive/TextCoins"));
+            Run("click Canvas/GameOverPanel/ButtonRelive");
+            Assert.Equal("是否花费20(100)金币进行复活", Label("Canvas/TipUI/Panel/TextContent"));
+            Run("click Canvas/TipUI/Panel/ButtonPositive\nwait 2");
+            Assert.Equal(80, PlayerPrefs.GetInt("Coin"));
+            Assert.Equal("Game2048", SceneManager.GetActiveScene().name);
+            Assert.Equal("48", Label("Canvas/CurrentScoreLabel"));
+            Assert.Equal(2, Tiles().Count);
+
+            mgr = GameMgr2048.instance;
+            LoseWithScore48();
+            Assert.Equal("花费40金币用于复活", Label("Canvas/GameOverPanel/ButtonRelive/TextContent"));
+            Run("click Canvas/GameOverPanel/ButtonRelive\nclick Canvas/TipUI/Panel/ButtonPositive\nwait 2");
+            Assert.Equal(40, PlayerPrefs.GetInt("Coin"));
+            Assert.Equal("96", Label("Canvas/CurrentScoreLabel"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void CoinReviveWithTooFewCoinsTakesNothing()
+        {
+            Start2048();
+            LoseWithScore48();
+            Run("click Canvas/GameOverPanel/ButtonRelive\nclick Canvas/TipUI/Panel/ButtonNegative");
+            Assert.Null(Host.HostApp.Find("Canvas/TipUI"));
+            Run("click Canvas/GameOverPanel/ButtonRelive");
+            CoinSystem.instance.SubCoin(90);
+            Run("click Canvas/TipUI/Panel/ButtonPositive");
+            Assert.Equal("金币不足", Label("Canvas/TipUI/Panel/TextContent"));
+            Run("click Canvas/TipUI/Panel/ButtonConfirm\nwait 2");
+            Assert.Null(Host.HostApp.Find("Canvas/TipUI"));
+            Assert.Equal(10, PlayerPrefs.GetInt("Coin"));
+            Assert.True(Shown("Canvas/GameOverPanel"));
+
+            Run("click Canvas/GameOverPanel/ButtonReplay\nwait 2");
+            mgr = GameMgr2048.instance;
+            LoseWithScore48();
+            Assert.False(GameObject.Find("Canvas/GameOverPanel/ButtonRelive").GetComponent<Button>().interactable);
+            Run("click Canvas/GameOverPanel/ButtonRelive");
+            Assert.Null(Host.HostApp.Find("Canvas/TipUI"));
+            Assert.Equal(10, PlayerPrefs.GetInt("Coin"));
+        }
+
         [Fact]
         public void FreeReviveWatchesAVideoAndKeepsTheScore()
         {
             Start2048();
-            SetBoard("2 4 2 4", "4 2 4 2", "2 4 2 4", "4 2 4 2");
-            Swipe(-100, 0);
+            LoseWithScore48();
             var button = GameObject.Find("Canvas/GameOverPanel/ButtonFreeRevive");
             Assert.False(button.transform.Find("ImageLoading").gameObject.activeSelf);
             Assert.True(button.GetComponent<Button>().interactable);

@@ -67,7 +67,7 @@ namespace Games.Tests
             Assert.False(cells[at].covered);
             var count = Object.FindObjectsOfType<TextMesh>().Single();
             Assert.Equal(cells[at].bombsAround.ToString(), count.text);
-            Assert.Equal(1, Object.FindObjectOfType<GameManager>().uncovered);
+            Assert.Equal(1, Object.FindObjectOfType<renbeRen.GameManager>().uncovered);
         }
 
         [Fact]
@@ -84,7 +84,7 @@ namespace Games.Tests
                 if (kv.Value.bombsAround == 0) Assert.All(Around(kv.Key), n => Assert.False(n.covered));
                 if (!kv.Key.Equals(at)) Assert.Contains(Around(kv.Key), n => !n.covered && n.bombsAround == 0);
             }
-            Assert.Equal(open.Count, Object.FindObjectOfType<GameManager>().uncovered);
+            Assert.Equal(open.Count, Object.FindObjectOfType<renbeRen.GameManager>().uncovered);
             Assert.Equal(open.Count(kv => kv.Value.bombsAround > 0), Object.FindObjectsOfType<TextMesh>().Length);
         }
 
@@ -152,7 +152,7 @@ namespace Games.Tests
         {
             Play("ButtonEasy");
             Run("wait 5");
-            var time = Object.FindObjectOfType<GameManager>().playingTime;
+            var time = Object.FindObjectOfType<renbeRen.GameManager>().playingTime;
             Assert.InRange(time, 5, 6.1f);
             Assert.Equal(time.ToString("0"), Label("Canvas/HUD/Time"));
             Assert.Equal((time / 10).ToString("0.0"), Label("Canvas/HUD/TimePerBomb"));

@@ -45,15 +45,15 @@ namespace Host
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.AddComponent<Camera>();
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
-            MineLabel(canvas, "Title", "Minesweeper");
-            MineLevelButton(canvas, "ButtonEasy", "Easy 9x9, 10 bombs", 9, 9, 10);
-            MineLevelButton(canvas, "ButtonMedium", "Medium 16x16, 40 bombs", 16, 16, 40);
-            MineLevelButton(canvas, "ButtonHard", "Hard 16x30, 99 bombs", 16, 30, 99);
-            var home = Child(canvas, "ButtonHome", typeof(RectTransform), typeof(Image), typeof(Button), typeof(HomeBtn));
-            home.GetComponent<Button>().onClick.AddListener(home.GetComponent<HomeBtn>().OnBtnHomeClick);
-            MineLabel(home.transform, "Text", "Hall");
+            Label(canvas, "Title", "扫雷");
+            MineLevelButton(canvas, "ButtonEasy", "初级 9x9 10雷", 9, 9, 10);
+            MineLevelButton(canvas, "ButtonMedium", "中级 16x16 40雷", 16, 16, 40);
+            MineLevelButton(canvas, "ButtonHard", "高级 16x30 99雷", 16, 30, 99);
+            var home = Btn(canvas, "ButtonHome", "返回大厅");
+            home.onClick.AddListener(home.gameObject.AddComponent<HomeBtn>().OnBtnHomeClick);
         }
 
+        /// The board, its camera (pan and pinch), the HUD with the flag toggle and timers, and the end panels.
         static void BuildMineMap()
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -74,51 +74,42 @@ namespace Host
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
             var gui = canvas.gameObject.AddComponent<GUIManager>();
             gm.GUIMgr = gui;
-            var hud = Child(canvas, "HUD", typeof(RectTransform)).transform;
-            gui.flagsLabel = MineLabel(hud, "Flags", "0").GetComponent<Text>();
-            gui.bombsLabel = MineLabel(hud, "Bombs", "0").GetComponent<Text>();
-            MineLabel(hud, "Time", "0").AddComponent<UpdateTime>();
-            MineLabel(hud, "TimePerBomb", "0").AddComponent<UpdateTimePerBomb>();
-            var toggle = Child(hud, "FlagToggle", typeof(RectTransform), typeof(Image)).AddComponent<Toggle>();
-            toggle.graphic = Child(toggle.transform, "Checkmark", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+            var hud = UI(canvas, "HUD").transform;
+            gui.flagsLabel = Label(hud, "Flags", "0");
+            gui.bombsLabel = Label(hud, "Bombs", "0");
+            Label(hud, "Time", "0").gameObject.AddComponent<UpdateTime>();
+            Label(hud, "TimePerBomb", "0").gameObject.AddComponent<UpdateTimePerBomb>();
+            var toggle = UI(hud, "FlagToggle", typeof(Image)).AddComponent<Toggle>();
+            toggle.graphic = UI(toggle.transform, "Checkmark", typeof(Image)).GetComponent<Image>();
             toggle.graphic.gameObject.SetActive(false);
             toggle.onValueChanged.AddListener(on => gm.Mark());
-            MineLabel(toggle.transform, "Text", "Flag");
+            Label(toggle.transform, "Text", "插旗");
             gui.flagToggle = toggle;
 
-            gui.gameOverPanel = MinePanel(canvas, "GameOverPanel", "Boom! Game over");
-            gui.winPanel = MinePanel(canvas, "WinPanel", "You cleared the field!");
-        }
-
-        static GameObject MineLabel(Transform parent, string name, string text)
-        {
-            var go = Child(parent, name, typeof(RectTransform), typeof(Text));
-            go.GetComponent<Text>().text = text;
-            return go;
+            gui.gameOverPanel = MinePanel(canvas, "GameOverPanel", "踩到雷了，游戏结束");
+            gui.winPanel = MinePanel(canvas, "WinPanel", "恭喜你，扫雷成功！");
         }
 
         static void MineLevelButton(Transform parent, string name, string text, int rows, int cols, int bombs)
         {
-            var go = Child(parent, name, typeof(RectTransform), typeof(Image), typeof(Button));
-            var load = go.AddComponent<LoadGameOnClick>();
+            var button = Btn(parent, name, text);
+            var load = button.gameObject.AddComponent<LoadGameOnClick>();
             load.rows = rows;
             load.cols = cols;
             load.bombs = bombs;
             load.levelName = "MineMap";
-            go.GetComponent<Button>().onClick.AddListener(load.OnClick);
-            MineLabel(go.transform, "Text", text);
+            button.onClick.AddListener(load.OnClick);
         }
 
         /// An end panel, hidden until the game shows it, with a way back to the menu.
         static GameObject MinePanel(Transform parent, string name, string text)
         {
-            var panel = Child(parent, name, typeof(RectTransform), typeof(Image));
-            MineLabel(panel.transform, "Text", text);
-            var menu = Child(panel.transform, "ButtonMenu", typeof(RectTransform), typeof(Image), typeof(Button));
-            var load = menu.AddComponent<LoadGameOnClick>();
+            var panel = UI(parent, name, typeof(Image));
+            Label(panel.transform, "Text", text);
+            var menu = Btn(panel.transform, "ButtonMenu", "返回菜单");
+            var load = menu.gameObject.AddComponent<LoadGameOnClick>();
             load.levelName = "MineMenu";
-            menu.GetComponent<Button>().onClick.AddListener(load.OnClick);
-            MineLabel(menu.transform, "Text", "Menu");
+            menu.onClick.AddListener(load.OnClick);
             panel.SetActive(false);
             return panel;
         }

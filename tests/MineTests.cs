@@ -24,8 +24,7 @@ namespace Games.Tests
         }
 
         static string Label(string path) => GameObject.Find(path).GetComponent<Text>().text;
-        static bool Active(string path) => HostApp_Find(path) != null;
-        static GameObject HostApp_Find(string path) => Host.HostApp.Find(path);
+        static bool Active(string path) => Host.HostApp.Find(path) != null;
 
         IEnumerable<CellBehavior> Around((int x, int y) at)
         {

@@ -8,7 +8,9 @@ namespace UnityEngine
     {
         static GameObject pressed;
 
+#pragma warning disable CA2255 // the engine installs its own frame step when the stand-in loads
         [ModuleInitializer]
+#pragma warning restore CA2255
         internal static void Install() => Engine.physicsStep += Send;
 
         static void Send()

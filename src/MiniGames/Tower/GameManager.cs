@@ -127,11 +127,11 @@ namespace MiniGames.Tower
             Vector3 activeBlockScale = activeBlockProperties.getScale();
             createBrokenBlock(activeBlockScale.x);
             updateHighestPointer(true);
-            SaveData();
             Destroy(activeBlock);
             CameraManager.downSpeed = 2f;
             CameraManager.shouldResetPosition = true;
             onGameOverEvent();
+            SaveData();
             Debug.Log("游戏结束");
             SDKManager.Instance.ShowBanner("0");
             SDKManager.Instance.ShowInters();

@@ -65,7 +65,7 @@ namespace Host
             var toggle = Child(canvas, "ToggleSound", typeof(RectTransform), typeof(Image), typeof(Toggle));
             var home = Child(canvas, "ButtonHome", typeof(RectTransform), typeof(Image), typeof(Button));
             home.GetComponent<Button>().onClick.AddListener(home.AddComponent<HomeBtn>().OnBtnHomeClick);
-            TowerSet(ui, "_goUiPlayAgain", BuildTowerPlayAgain(canvas));
+            TowerSet(ui, "_goUiPlayAgain", BuildTowerPlayAgain(canvas, ui.counterText));
 
             manager.tipUI = BuildTowerTip(canvas);
             manager.blockBasePrefab = blockBase;
@@ -81,7 +81,7 @@ namespace Host
             TowerSet(manager, "SoundToggle", toggle.GetComponent<Toggle>());
         }
 
-        static GameObject BuildTowerPlayAgain(Transform canvas)
+        static GameObject BuildTowerPlayAgain(Transform canvas, Text counterText)
         {
             var panel = Child(canvas, "UIPlayAgain", typeof(RectTransform), typeof(Image));
             Child(panel.transform, "ButtonHome", typeof(RectTransform), typeof(Image), typeof(Button));
@@ -92,6 +92,15 @@ namespace Host
             TowerText(panel.transform, "TextHighScore", "");
             TowerText(panel.transform, "TextOverHead", "");
             TowerText(panel.transform, "TextTips", "");
+
+            var video = Child(panel.transform, "ButtonFreeRevive", typeof(RectTransform), typeof(Image), typeof(Button));
+            video.GetComponent<Image>().material = Resources.Load<Material>("Tower/ButtonVideo");
+            var free = video.AddComponent<Tower_ButtonFreeRevive>();
+            free.uiPlayAgainPanel = panel.transform;
+            free.counterText = counterText;
+            free.imageLoading = Child(video.transform, "ImageLoading", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+            free.imageLoadAd = Child(video.transform, "ImageLoadAd", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+            free.textContent = TowerText(video.transform, "Text", "免费复活");
             return panel;
         }
 

@@ -1,8 +1,10 @@
 using System.IO;
+using com.unity3d.player;
 using MiniGames.Tower;
 using SeldeNex;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using TowerData = MiniGames.Tower.PlayerData;
 
@@ -217,6 +219,44 @@ namespace Games.Tests
             Assert.Contains("Canvas/UIPlayAgain/TextHighScore: 历史最高得分:13", screen);
             Assert.True(GameObject.Find("Canvas/UIPlayAgain/GoHighScore").activeSelf);
             Assert.Equal(13, JsonUtility.FromJson<TowerData>(File.ReadAllText(DataFile)).highestPosition);
+        }
+
+        [Fact]
+        public void VideoReviveKeepsTheScoreOnceWithANewBlockOnTheStack()
+        {
+            ReliveData.isRelive = false;
+            EnterTower();
+            Drop(0.3f);
+            Play("PPx");
+            var placed = below;
+            var button = GameObject.Find("Canvas/UIPlayAgain/ButtonFreeRevive").GetComponent<Button>();
+            Run("frames 1");
+            Assert.True(button.interactable);
+            Assert.False(button.transform.Find("ImageLoading").gameObject.activeSelf);
+            Run("click Canvas/UIPlayAgain/ButtonFreeRevive\nframes 2");
+            Assert.Contains(UnityPlayer.currentActivity.Received, m => m.Key == 5);
+            string screen = Screen;
+            Assert.DoesNotContain("UIPlayAgain", screen);
+            Assert.Contains("Canvas/TextCounter: 3", screen);
+            Assert.Equal(Width(placed), Width(Game.activeBlock), 4);
+            Assert.Equal(placed.transform.position.y + 0.25f, Game.activeBlock.transform.position.y, 4);
+            Play("P");
+            Assert.Contains("Canvas/TextCounter: 4", Screen);
+            Play("x");
+            Assert.False(button.interactable);
+        }
+
+        [Fact]
+        public void VideoReviveGivesUpWhenNoVideoLoads()
+        {
+            ReliveData.isRelive = false;
+            EnterTower();
+            UnityPlayer.currentActivity.VideoFlag = false;
+            Play("x");
+            Run("wait 10.1");
+            string screen = Screen;
+            Assert.Contains("Canvas/UIPlayAgain/ButtonFreeRevive/Text: 无可用视频", screen);
+            Assert.False(GameObject.Find("Canvas/UIPlayAgain/ButtonFreeRevive").GetComponent<Button>().interactable);
         }
 
         [Fact]

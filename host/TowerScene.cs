@@ -1,4 +1,3 @@
-using System.Reflection;
 using MiniGames.Tower;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,7 +30,7 @@ namespace Host
             var fx = new GameObject("PerfectFx", typeof(AudioSource));
             fx.GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Tower/Perfect");
             var label = Child(fx.transform, "Label", typeof(TextMesh), typeof(MeshRenderer));
-            TowerSet(fx.AddComponent<Perfect>(), "_labelText", label.GetComponent<TextMesh>());
+            SetField(fx.AddComponent<Perfect>(), "_labelText", label.GetComponent<TextMesh>());
             return fx;
         }
 
@@ -40,7 +39,7 @@ namespace Host
         static void BuildTower()
         {
             var manager = new GameObject("GameManager").AddComponent<GameManager>();
-            var levelManager = new GameObject("LevelManager").AddComponent<LevelManager>();
+            new GameObject("LevelManager").AddComponent<LevelManager>();
             var ui = new GameObject("UIManager").AddComponent<UIManager>();
 
             var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraManager)) { tag = "MainCamera" };
@@ -57,17 +56,17 @@ namespace Host
             marker.transform.localScale = new Vector3(1f, 0.2f, 1f);
 
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
-            ui.counterText = TowerText(canvas, "TextCounter", "0");
-            ui.infoText = TowerText(canvas, "TextInfo", "点击屏幕开始");
-            ui.levelText = TowerText(canvas, "TextLevel", "");
-            ui.challengeText = TowerText(canvas, "TextChallenge", "");
-            ui.notificationText = TowerText(canvas, "TextNotification", "");
-            var toggle = Child(canvas, "ToggleSound", typeof(RectTransform), typeof(Image), typeof(Toggle));
-            var home = Child(canvas, "ButtonHome", typeof(RectTransform), typeof(Image), typeof(Button));
-            home.GetComponent<Button>().onClick.AddListener(home.AddComponent<HomeBtn>().OnBtnHomeClick);
-            TowerSet(ui, "_goUiPlayAgain", BuildTowerPlayAgain(canvas, ui.counterText));
+            ui.counterText = Label(canvas, "TextCounter", "0");
+            ui.infoText = Label(canvas, "TextInfo", "点击屏幕开始");
+            ui.levelText = Label(canvas, "TextLevel", "");
+            ui.challengeText = Label(canvas, "TextChallenge", "");
+            ui.notificationText = Label(canvas, "TextNotification", "");
+            var toggle = UI(canvas, "ToggleSound", typeof(Image), typeof(Toggle));
+            var home = Btn(canvas, "ButtonHome", "主页");
+            home.onClick.AddListener(home.gameObject.AddComponent<HomeBtn>().OnBtnHomeClick);
+            SetField(ui, "_goUiPlayAgain", BuildTowerPlayAgain(canvas, ui.counterText));
 
-            manager.tipUI = BuildTowerTip(canvas);
+            manager.tipUI = BuildTipUI(canvas).transform;
             manager.blockBasePrefab = blockBase;
             manager.blockPrefab = Engine.Prefab("Tower/Block");
             manager.perfectFxPrefab = Engine.Prefab("Tower/PerfectFx");
@@ -76,55 +75,39 @@ namespace Host
             manager.blockDropAudioClip = Resources.Load<AudioClip>("Tower/BlockDrop");
             var gameOver = Child(manager.transform, "AudioGameOver", typeof(AudioSource)).GetComponent<AudioSource>();
             gameOver.clip = Resources.Load<AudioClip>("Tower/GameOver");
-            TowerSet(manager, "_audioSourceGameOver", gameOver);
-            TowerSet(manager, "_audioSourceDrop", Child(manager.transform, "AudioDrop", typeof(AudioSource)).GetComponent<AudioSource>());
-            TowerSet(manager, "SoundToggle", toggle.GetComponent<Toggle>());
+            SetField(manager, "_audioSourceGameOver", gameOver);
+            SetField(manager, "_audioSourceDrop", Child(manager.transform, "AudioDrop", typeof(AudioSource)).GetComponent<AudioSource>());
+            SetField(manager, "SoundToggle", toggle.GetComponent<Toggle>());
         }
 
         static GameObject BuildTowerPlayAgain(Transform canvas, Text counterText)
         {
-            var panel = Child(canvas, "UIPlayAgain", typeof(RectTransform), typeof(Image));
-            Child(panel.transform, "ButtonHome", typeof(RectTransform), typeof(Image), typeof(Button));
-            Child(panel.transform, "ButtonRestart", typeof(RectTransform), typeof(Image), typeof(Button));
-            Child(panel.transform, "GoScoreCurrent", typeof(RectTransform));
-            Child(panel.transform, "GoHighScore", typeof(RectTransform));
-            TowerText(panel.transform, "TextScore", "");
-            TowerText(panel.transform, "TextHighScore", "");
-            TowerText(panel.transform, "TextOverHead", "");
-            TowerText(panel.transform, "TextTips", "");
+            var panel = UI(canvas, "UIPlayAgain", typeof(Image));
+            Btn(panel.transform, "ButtonHome", "返回大厅");
+            Btn(panel.transform, "ButtonRestart", "重新开始");
+            UI(panel.transform, "GoScoreCurrent");
+            UI(panel.transform, "GoHighScore");
+            Label(panel.transform, "TextScore", "");
+            Label(panel.transform, "TextHighScore", "");
+            Label(panel.transform, "TextOverHead", "");
+            Label(panel.transform, "TextTips", "");
 
-            var video = Child(panel.transform, "ButtonFreeRevive", typeof(RectTransform), typeof(Image), typeof(Button));
+            var coins = UI(panel.transform, "ButtonRelive", typeof(Image), typeof(Button));
+            var relive = coins.AddComponent<Tower_ButtonRelive>();
+            relive.uiPlayAgainPanel = panel.transform;
+            relive.counterText = counterText;
+            relive.textContent = Label(coins.transform, "Text", "");
+            relive.textCoins = Label(UI(coins.transform, "ImageCoin", typeof(Image)).transform, "TextCoins", "");
+
+            var video = UI(panel.transform, "ButtonFreeRevive", typeof(Image), typeof(Button));
             video.GetComponent<Image>().material = Resources.Load<Material>("Tower/ButtonVideo");
             var free = video.AddComponent<Tower_ButtonFreeRevive>();
             free.uiPlayAgainPanel = panel.transform;
             free.counterText = counterText;
-            free.imageLoading = Child(video.transform, "ImageLoading", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-            free.imageLoadAd = Child(video.transform, "ImageLoadAd", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-            free.textContent = TowerText(video.transform, "Text", "免费复活");
+            free.imageLoading = UI(video.transform, "ImageLoading", typeof(Image)).GetComponent<Image>();
+            free.imageLoadAd = UI(video.transform, "ImageLoadAd", typeof(Image)).GetComponent<Image>();
+            free.textContent = Label(video.transform, "Text", "免费复活");
             return panel;
         }
-
-        /// The shared tip overlay the revive buttons open (TipUI's children).
-        static Transform BuildTowerTip(Transform canvas)
-        {
-            var tip = Child(canvas, "TipUI", typeof(RectTransform));
-            var panel = Child(tip.transform, "Panel", typeof(RectTransform), typeof(Image)).transform;
-            TowerText(panel, "TextTitle", "提示");
-            TowerText(panel, "TextContent", "内容");
-            foreach (var name in new[] { "ButtonPositive", "ButtonNegative", "ButtonConfirm" })
-                TowerText(Child(panel, name, typeof(RectTransform), typeof(Image), typeof(Button)).transform, "Text", "");
-            return tip.transform;
-        }
-
-        static Text TowerText(Transform parent, string name, string text)
-        {
-            var label = Child(parent, name, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
-            label.text = text;
-            return label;
-        }
-
-        /// An inspector value of a [SerializeField] private field.
-        static void TowerSet(object target, string field, object value)
-            => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

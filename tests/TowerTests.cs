@@ -22,7 +22,8 @@ namespace Games.Tests
         void EnterTower()
         {
             BootToHall();
-            Run("scene Tower\nframes 2");
+            Run("click Canvas/UIHall/Scroll View/Viewport/Content/ButtonTower\nwait 2");
+            Assert.Equal("Tower", SceneManager.GetActiveScene().name);
             below = GameObject.Find("Block Base");
         }
 
@@ -46,14 +47,19 @@ namespace Games.Tests
             return dx;
         }
 
-        /// P a perfect drop, I an imperfect one (0.2 over), x a miss, r restart.
+        /// P a perfect drop, I an imperfect one (0.2 over), x a miss (0.3 past the edge), r restart.
         void Play(string moves)
         {
             foreach (char move in moves)
             {
                 if (move == 'P') Drop(0.05f);
                 if (move == 'I') Drop(0.2f);
-                if (move == 'x') Run("tap 360 640");
+                if (move == 'x')
+                {
+                    var last = below;
+                    Drop(Width(below) + 0.3f);
+                    below = last;
+                }
                 if (move == 'r')
                 {
                     Run("click Canvas/UIPlayAgain/ButtonRestart\nframes 2");
@@ -81,7 +87,7 @@ namespace Games.Tests
             var camera = Camera.main.transform;
             Engine.Frames(10);
             Assert.Equal(3f + Game.activeBlock.transform.position.y, camera.position.y, 3);
-            Run("tap 360 640");
+            Play("x");
             screen = Screen;
             Assert.Contains("Canvas/UIPlayAgain [panel]", screen);
             Assert.Contains("Canvas/UIPlayAgain/TextScore: 3", screen);
@@ -247,6 +253,33 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void CoinReviveCostsDoubleEachTimeUntilCoinsRunShort()
+        {
+            ReliveData.reliveTime = 1;
+            EnterTower();
+            Play("PPx");
+            Assert.Contains("Canvas/UIPlayAgain/ButtonRelive/Text: 花费20金币用于复活", Screen);
+            Assert.Contains("Canvas/UIPlayAgain/ButtonRelive/ImageCoin/TextCoins: 100", Screen);
+            Run("click Canvas/UIPlayAgain/ButtonRelive");
+            Assert.Contains("Canvas/TipUI/Panel/TextContent: 是否花费20(100)金币进行复活", Screen);
+            Run("click Canvas/TipUI/Panel/ButtonPositive");
+            string screen = Screen;
+            Assert.DoesNotContain("TipUI", screen);
+            Assert.DoesNotContain("UIPlayAgain", screen);
+            Assert.Contains("Canvas/TextCounter: 2", screen);
+            Assert.Equal(80, PlayerPrefs.GetInt("Coin"));
+            Play("Px");
+            Assert.Contains("Canvas/UIPlayAgain/TextScore: 3", Screen);
+            Assert.Contains("Canvas/UIPlayAgain/ButtonRelive/Text: 花费40金币用于复活", Screen);
+            Run("click Canvas/UIPlayAgain/ButtonRelive\nclick Canvas/TipUI/Panel/ButtonPositive");
+            Play("x");
+            var button = GameObject.Find("Canvas/UIPlayAgain/ButtonRelive").GetComponent<Button>();
+            Assert.Contains("Canvas/UIPlayAgain/ButtonRelive/Text: 花费80金币用于复活", Screen);
+            Assert.False(button.interactable);
+            Assert.Equal(40, PlayerPrefs.GetInt("Coin"));
+        }
+
+        [Fact]
         public void VideoReviveGivesUpWhenNoVideoLoads()
         {
             ReliveData.isRelive = false;
@@ -272,7 +305,8 @@ namespace Games.Tests
             Assert.True(SoundMgr.Sound);
             Drop(0.4f);
             Assert.Same(Game.blockDropAudioClip, drop.lastPlayed);
-            Run("tap 360 640\nclick Canvas/UIPlayAgain/ButtonHome\nwait 2");
+            Play("x");
+            Run("click Canvas/UIPlayAgain/ButtonHome\nwait 2");
             Assert.Equal("Hall", SceneManager.GetActiveScene().name);
         }
     }

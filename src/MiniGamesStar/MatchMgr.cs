@@ -336,8 +336,6 @@ namespace MiniGamesStar
                 _dicStars.Clear();
             }
 
-            Friends.Clear();
-
             ClearHint();
             ClearChangeColor();
             ClearHammer();
@@ -515,7 +513,7 @@ namespace MiniGamesStar
                 {
                     // With no star given, a random star is chosen. This assumes ListStars is not
                     // empty.
-                    selectItem = ListStars[Random.Range(0, ListStars.Count - 1)];
+                    selectItem = ListStars[Random.Range(0, ListStars.Count)];
                 }
 
                 _changeColor.Show(selectItem);
@@ -596,7 +594,7 @@ namespace MiniGamesStar
 
                 if (selectItem == null)
                 {
-                    selectItem = ListStars[Random.Range(0, ListStars.Count - 1)];
+                    selectItem = ListStars[Random.Range(0, ListStars.Count)];
                 }
 
                 _hammer.Show(selectItem);
@@ -1004,7 +1002,7 @@ namespace MiniGamesStar
             int leftCnt = ListStars.Count;
 
             int score = ModuleStar.Instance.BonusScoreWithRetain(0);
-            UIGame.Instance.ShowBonusTip(leftCnt, score);
+            UIGame.Instance.ShowBonusTip(leftCnt, score, false);
 
             GameObject goRoot = cacnedStarRootTrans.gameObject;
             // Blinks the board five times at 0.2-second steps: hidden, shown, hidden, shown,

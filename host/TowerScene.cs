@@ -1,9 +1,10 @@
-using MiniGames.Tower;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Host
 {
+    using MiniGames.Tower;
+
     public static partial class Scenes
     {
         static void RegisterTower()

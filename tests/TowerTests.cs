@@ -1,6 +1,5 @@
 using System.IO;
 using com.unity3d.player;
-using MiniGames.Tower;
 using SeldeNex;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,6 +9,8 @@ using TowerData = MiniGames.Tower.PlayerData;
 
 namespace Games.Tests
 {
+    using MiniGames.Tower;
+
     public class TowerTests : AppTest
     {
         GameObject below;

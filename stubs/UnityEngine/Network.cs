@@ -103,7 +103,10 @@ namespace UnityEngine
         }
         public static void FromJsonOverwrite(string json, object obj)
         {
-            if (JsonNode.Parse(json) is JsonObject o) Fill(o, obj);
+            JsonNode node;
+            try { node = JsonNode.Parse(json); }
+            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
+            if (node is JsonObject o) Fill(o, obj);
         }
 
         static IEnumerable<FieldInfo> Fields(Type t) => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)

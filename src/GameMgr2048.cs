@@ -506,6 +506,8 @@ public class GameMgr2048 : MonoBehaviour, IDragHandler {
 
     public void OnBackHomeBtnClick() 
     {
+        ReliveData.game2048Score = 0;
+        ReliveData.isGame2048Relive = false;
         SceneMgr.Instance.LoadSceneAsync(E_SceneType.Hall, true);
         Debug.Log("OnBackHomeBtnClick");
         SDKManager.Instance.ShowBanner("0");

@@ -315,11 +315,19 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void HomeButtonReturnsToTheHall()
+        public void HomeButtonReturnsToTheHallAndEndsARevivedGame()
         {
+            ReliveData.isGame2048Relive = true;
+            ReliveData.game2048Score = 48;
             Start2048();
+            Assert.Equal("48", Label("Canvas/CurrentScoreLabel"));
             Run("click Canvas/ButtonHome\nwait 2");
             Assert.Equal("Hall", SceneManager.GetActiveScene().name);
+            Run("click Canvas/UIHall/Scroll View/Viewport/Content/Button2048\nwait 1");
+            mgr = GameMgr2048.instance;
+            SetBoard(". . . .", ". . . .", ". . . .", "2 2 . .");
+            Swipe(-100, 0);
+            Assert.Equal("4", Label("Canvas/CurrentScoreLabel"));
         }
     }
 }

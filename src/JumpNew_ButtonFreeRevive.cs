@@ -88,7 +88,7 @@ public class JumpNew_ButtonFreeRevive : MonoBehaviour
         playerParent.localPosition = new Vector3(x, y, z);
         playerParent.GetChild(0).localEulerAngles = new Vector3(0, 0, 0);
 
-        GameMgr.Instance.ReLive();
+        MiniGamesJump.GameMgr.Instance.ReLive();
 
         uiPlayerAgainPanel.gameObject.SetActive(false);
     }

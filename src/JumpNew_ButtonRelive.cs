@@ -25,7 +25,7 @@ public class JumpNew_ButtonRelive : MonoBehaviour
     void ButtonRelive_OnClick()
     {
         // Shown before the prompt; hidden again only after a successful payment.
-        GameMgr.Instance.tipUI.gameObject.SetActive(true);
+        MiniGamesJump.GameMgr.Instance.tipUI.gameObject.SetActive(true);
         if (ReliveData.lanuageValue == 0)
         {
             EventDispatcher.TriggerEvent<string, string, DelPositive, DelNegative>(EMessageType.ShowTip, "提示",
@@ -38,7 +38,7 @@ public class JumpNew_ButtonRelive : MonoBehaviour
                         // Must run before Relive, which doubles reliveTime; swapping them would
                         // charge twice the price.
                         CoinSystem.instance.SubCoin(ReliveData.reliveCoin * ReliveData.reliveTime, null);
-                        GameMgr.Instance.tipUI.gameObject.SetActive(false);
+                        MiniGamesJump.GameMgr.Instance.tipUI.gameObject.SetActive(false);
                         Relive();
                         SDKManager.Instance.ShowBanner("0");
                     }
@@ -58,7 +58,7 @@ public class JumpNew_ButtonRelive : MonoBehaviour
                     if (CoinEntity.Instance.coin >= ReliveData.reliveCoin * ReliveData.reliveTime)
                     {
                         CoinSystem.instance.SubCoin(ReliveData.reliveCoin * ReliveData.reliveTime, null);
-                        GameMgr.Instance.tipUI.gameObject.SetActive(false);
+                        MiniGamesJump.GameMgr.Instance.tipUI.gameObject.SetActive(false);
                         Relive();
                     }
                     else
@@ -80,7 +80,7 @@ public class JumpNew_ButtonRelive : MonoBehaviour
         playerParent.localPosition = new Vector3(x, y, z);
         playerParent.GetChild(0).localEulerAngles = new Vector3(0, 0, 0);
 
-        GameMgr.Instance.ReLive();
+        MiniGamesJump.GameMgr.Instance.ReLive();
 
         uiPlayerAgainPanel.gameObject.SetActive(false);
     }

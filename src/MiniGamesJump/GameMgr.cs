@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using SeldeNex;
-using ZKWCryptoPlayerPrefs;
 namespace MiniGamesJump
 {
     public class GameMgr : MonoBehaviour

@@ -32,9 +32,9 @@ namespace MiniGamesJump
             if (!_hasPlayChangeMode)
             {
                 _hasPlayChangeMode = true;
-                // The sequence is built once with autokill off, so it can be paused on Reset and
-                // played again on later landings.
-                if (_sequenceTweeen == null)
+                // The sequence is built with autokill off, so it can be paused on Reset and played
+                // again on later landings; DOTween.Clear kills it, and then it is built anew.
+                if (_sequenceTweeen == null || !_sequenceTweeen.IsActive())
                 {
                     // The scale moves back and forth without end, Y between 1 and 1.3 and Z
                     // between 1 and 1.6, over 0.4 s each way.

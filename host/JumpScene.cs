@@ -95,39 +95,48 @@ namespace Host
             var mgr = mgrGo.AddComponent<MiniGamesJump.GameMgr>();
             mgr.TransCamera = camera.transform;
             mgr.Player = player;
-            mgr.LabelTotalScore = JumpText(canvas, "TextTotalScore");
-            mgr.LabelScore = JumpText(canvas, "TextScore");
-            mgr.LabelJumpInfo = JumpText(canvas, "TextJumpInfo");
+            mgr.LabelTotalScore = Label(canvas, "TextTotalScore", "0");
+            mgr.LabelScore = Label(canvas, "TextScore", "");
+            mgr.LabelJumpInfo = Label(canvas, "TextJumpInfo", "");
             mgr.LabelJumpInfo.gameObject.SetActive(false);
-            mgr.SoundToggle = Child(canvas, "SoundToggle", typeof(RectTransform), typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
-            mgr.ExitBtn = Child(canvas, "ExitBtn", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>();
+            mgr.SoundToggle = UI(canvas, "SoundToggle", typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
+            mgr.ExitBtn = Btn(canvas, "ExitBtn");
             mgr.SoundStart = Resources.Load<AudioClip>("Jump/Sound/start");
             mgr.SoundEnd = Resources.Load<AudioClip>("Jump/Sound/end");
             mgr.SoundDunxia = Resources.Load<AudioClip>("Jump/Sound/dunxia");
             mgr.AudioMusic = JumpAudio(mgrGo, "AudioMusic", null);
             mgr.AudioArriveCenter = JumpAudio(mgrGo, "AudioArriveCenter", "Jump/Sound/center");
             mgr.AudioStageDown = JumpAudio(mgrGo, "AudioStageDown", "Jump/Sound/stagedown");
-
-            var again = Child(canvas, "UIPlayAgain", typeof(RectTransform));
-            typeof(MiniGamesJump.GameMgr).GetField("GoUIPlayAgain", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(mgr, again);
-            Child(again.transform, "ButtonHome", typeof(RectTransform), typeof(Image), typeof(Button));
-            Child(again.transform, "ButtonRestart", typeof(RectTransform), typeof(Image), typeof(Button));
-            Child(again.transform, "GoScoreCurrent", typeof(RectTransform));
-            Child(again.transform, "GoHighScore", typeof(RectTransform));
-            foreach (var name in new[] { "TextScore", "TextHighScore", "TextOverHead", "TextTips" }) JumpText(again.transform, name);
-
-            var tip = Child(canvas, "TipUI", typeof(RectTransform));
-            var panel = Child(tip.transform, "Panel", typeof(RectTransform), typeof(Image)).transform;
-            JumpText(panel, "TextTitle");
-            JumpText(panel, "TextContent");
-            foreach (var name in new[] { "ButtonPositive", "ButtonNegative", "ButtonConfirm" })
-                JumpText(Child(panel, name, typeof(RectTransform), typeof(Image), typeof(Button)).transform, "Text");
-            mgr.tipUI = tip.transform;
+            var again = BuildJumpPlayAgain(canvas, playerParent.transform);
+            SetField(mgr, "GoUIPlayAgain", again);
+            mgr.tipUI = BuildTipUI(canvas).transform;
         }
 
-        static Text JumpText(Transform parent, string name)
+        /// The game over panel: scores, restart and home, and the two revive buttons.
+        static GameObject BuildJumpPlayAgain(Transform canvas, Transform playerParent)
         {
-            return Child(parent, name, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
+            var again = UI(canvas, "UIPlayAgain", typeof(Image));
+            Btn(again.transform, "ButtonHome", "主页");
+            Btn(again.transform, "ButtonRestart", "再玩一次");
+            Label(UI(again.transform, "GoScoreCurrent").transform, "Text", "本局得分");
+            Label(UI(again.transform, "GoHighScore").transform, "Text", "新纪录");
+            foreach (var name in new[] { "TextScore", "TextHighScore", "TextOverHead", "TextTips" }) Label(again.transform, name, "");
+
+            var relive = Btn(again.transform, "ButtonRelive").gameObject.AddComponent<JumpNew_ButtonRelive>();
+            relive.textContent = Label(relive.transform, "TextContent", "");
+            relive.textCoins = Label(relive.transform, "TextCoins", "");
+            relive.uiPlayerAgainPanel = again.transform;
+            relive.playerParent = playerParent;
+
+            var video = Btn(again.transform, "ButtonFreeRevive");
+            video.image.material = new Material { name = "VideoButton" };
+            var free = video.gameObject.AddComponent<JumpNew_ButtonFreeRevive>();
+            free.textContent = Label(video.transform, "TextContent", "免费复活");
+            free.imageLoading = UI(video.transform, "ImageLoading", typeof(Image)).GetComponent<Image>();
+            free.imageLoadAd = UI(video.transform, "ImageLoadAd", typeof(Image)).GetComponent<Image>();
+            free.uiPlayerAgainPanel = again.transform;
+            free.playerParent = playerParent;
+            return again;
         }
 
         static AudioSource JumpAudio(GameObject owner, string name, string clip)

@@ -19,8 +19,7 @@ namespace Games.Tests
         {
             BootToHall();
             Random.InitState(7);
-            SceneMgr.Instance.LoadSceneAsync(E_SceneType.JumpNew);
-            Engine.Wait(2);
+            Run("click Canvas/UIHall/Scroll View/Viewport/Content/ButtonJump\nwait 2");
             Assert.Equal("JumpNew", SceneManager.GetActiveScene().name);
         }
 
@@ -238,6 +237,53 @@ namespace Games.Tests
             Run("wait 2");
             Assert.True(GameObject.Find("Canvas/SoundToggle").GetComponent<Toggle>().isOn);
             Assert.False(SoundMgr.Sound);
+        }
+
+        void MissAfterOneLanding()
+        {
+            ReliveData.reliveTime = 1;
+            ReliveData.isRelive = false;
+            EnterJump();
+            Jump(ToNext());
+            Jump(ToNext(0.6f));
+            Run("wait 0.5");
+            Assert.NotNull(Panel());
+        }
+
+        [Fact]
+        public void ReviveWithCoinsKeepsScoreAndStagesAndDoublesThePrice()
+        {
+            MissAfterOneLanding();
+            var next = Mgr.NextStagePos;
+            Assert.Equal("花费20金币用于复活", Panel("/ButtonRelive/TextContent").GetComponent<Text>().text);
+            Run("click Canvas/UIPlayAgain/ButtonRelive");
+            Assert.Equal("是否花费20(100)金币进行复活", GameObject.Find("Canvas/TipUI/Panel/TextContent").GetComponent<Text>().text);
+            Run("click Canvas/TipUI/Panel/ButtonPositive\nwait 1.5");
+            Assert.Null(Panel());
+            Assert.Null(GameObject.Find("Canvas/TipUI"));
+            Assert.Equal(80, PlayerPrefs.GetInt("Coin"));
+            Assert.Equal(2, Score);
+            Assert.Equal(next, Mgr.NextStagePos);
+            Jump(ToNext());
+            Assert.True(Score > 2);
+            Jump(ToNext(0.6f));
+            Run("wait 0.5");
+            Assert.Equal("花费40金币用于复活", Panel("/ButtonRelive/TextContent").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void ReviveByVideoWorksOnce()
+        {
+            MissAfterOneLanding();
+            Run("click Canvas/UIPlayAgain/ButtonFreeRevive\nwait 1.5");
+            Assert.Null(Panel());
+            Assert.Equal(2, Score);
+            Assert.Equal(100, PlayerPrefs.GetInt("Coin"));
+            Jump(ToNext());
+            Assert.True(Score > 2);
+            Jump(ToNext(0.6f));
+            Run("wait 0.5");
+            Assert.False(Panel("/ButtonFreeRevive").GetComponent<Button>().interactable);
         }
     }
 }

@@ -110,6 +110,7 @@ namespace Games.Tests
             Assert.Equal(20, bonus[E_StageType.MoFang]);
             Assert.Equal(30, bonus[E_StageType.Piano]);
             Assert.Equal(10, bonus[E_StageType.Robot]);
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
@@ -183,6 +184,7 @@ namespace Games.Tests
             Assert.NotNull(Panel("/GoScoreCurrent"));
             Assert.Equal("历史最高得分:12", Panel("/TextHighScore").GetComponent<Text>().text);
             Assert.Null(Panel("/TextOverHead"));
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
@@ -269,6 +271,7 @@ namespace Games.Tests
             Jump(ToNext(0.6f));
             Run("wait 0.5");
             Assert.Equal("花费40金币用于复活", Panel("/ButtonRelive/TextContent").GetComponent<Text>().text);
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]

@@ -44,6 +44,9 @@ namespace Host
                     Input.Press(F(words[1]), F(words[2])); Engine.Frame();
                     Input.Release(F(words[1]), F(words[2])); Engine.Frame();
                     break;
+                case "pinch":
+                    Pinch(F(words[1]), F(words[2]), F(words[3]), F(words[4]));
+                    break;
                 case "click":
                     if (!Click(arg)) output.WriteLine("nothing to click at " + arg);
                     Engine.Frame();
@@ -57,6 +60,21 @@ namespace Host
                 default: output.WriteLine("unknown command: " + words[0]); break;
             }
             return !Engine.QuitRequested;
+        }
+
+        /// Two fingers on a line through (x, y), moved from one distance apart to another in five steps.
+        static void Pinch(float x, float y, float from, float to)
+        {
+            for (int i = 0; i <= 5; i++)
+            {
+                float half = Mathf.Lerp(from, to, i / 5f) / 2;
+                if (i == 0) Input.Press(x - half, y); else Input.Move(x - half, y);
+                Input.SecondTouch(new Vector2(x + half, y));
+                Engine.Frame();
+            }
+            Input.Release(x - to / 2, y);
+            Input.SecondTouch(null);
+            Engine.Frame();
         }
 
         /// An active object by hierarchy path ("Canvas/Panel/Button").

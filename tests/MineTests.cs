@@ -169,5 +169,18 @@ namespace Games.Tests
             Run("press 360 640\nmove -3000 -3000\nrelease -3000 -3000");
             Assert.Equal(new Vector3(3f, 3f, -10f), camera.position);
         }
+
+        [Fact]
+        public void PinchingZoomsTheCameraWithinItsLimits()
+        {
+            Play("ButtonEasy");
+            var camera = Camera.main;
+            float size = camera.orthographicSize;
+            Run("pinch 360 640 100 500");
+            Assert.True(camera.orthographicSize < size);
+            Run("pinch 360 640 500 100\npinch 360 640 500 100\npinch 360 640 500 100\npinch 360 640 500 100");
+            Assert.True(camera.orthographicSize > size);
+            Assert.True(camera.orthographicSize <= 10f);
+        }
     }
 }

@@ -238,14 +238,25 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static bool pointerHeld, pointerDown, pointerUp, pointerMoved;
         static Vector2 pointer, pointerDelta;
+        static Touch? second;
         public static bool multiTouchEnabled { get; set; }
 
-        internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pointerHeld = pointerDown = pointerUp = pointerMoved = false; }
+        internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pointerHeld = pointerDown = pointerUp = pointerMoved = false; second = null; }
         internal static void EndFrame()
         {
             foreach (var k in up) held.Remove(k);
             down.Clear(); up.Clear();
             pointerDown = pointerUp = pointerMoved = false; pointerDelta = Vector2.zero;
+            if (second?.phase == TouchPhase.Ended) second = null;
+            else if (second != null) second = new Touch { fingerId = 1, position = second.Value.position, phase = TouchPhase.Stationary, tapCount = 1 };
+        }
+
+        /// A second finger, for pinches: pressed, moved to a point, or lifted (null) before the next frame.
+        public static void SecondTouch(Vector2? at)
+        {
+            var phase = at == null ? TouchPhase.Ended : second == null ? TouchPhase.Began : TouchPhase.Moved;
+            var p = at ?? second.Value.position;
+            second = new Touch { fingerId = 1, position = p, deltaPosition = second == null ? Vector2.zero : p - second.Value.position, phase = phase, tapCount = 1, deltaTime = Engine.Step };
         }
 
         // Host side: what the player does before the next frame.
@@ -267,13 +278,14 @@ namespace UnityEngine
         public static Vector3 mousePosition => pointer;
         public static float GetAxis(string axis) => axis == "Mouse X" ? pointerDelta.x * 0.1f : axis == "Mouse Y" ? pointerDelta.y * 0.1f : 0f;
         public static float GetAxisRaw(string axis) => GetAxis(axis);
-        public static int touchCount => pointerHeld || pointerUp ? 1 : 0;
+        public static int touchCount => (pointerHeld || pointerUp ? 1 : 0) + (second == null ? 0 : 1);
         public static Touch GetTouch(int index)
         {
+            if (index == 1 && second != null) return second.Value;
             if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
             var phase = pointerDown ? TouchPhase.Began : pointerUp ? TouchPhase.Ended : pointerMoved ? TouchPhase.Moved : TouchPhase.Stationary;
             return new Touch { position = pointer, deltaPosition = pointerDelta, phase = phase, tapCount = 1, deltaTime = Time.deltaTime };
         }
-        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
+        public static Touch[] touches => Enumerable.Range(0, touchCount).Select(GetTouch).ToArray();
     }
 }

@@ -6,6 +6,8 @@ using UnityEngine.UI;
 
 namespace Host
 {
+    using GameManager = TalroDor.CCBAN.GameManager;
+
     /// TQWZ ball shooter: the player in the middle shoots at the pointer; bricks close in from every side.
     public static partial class Scenes
     {

@@ -11,6 +11,8 @@ using Ball = TalroDor.BallX.Ball;
 
 namespace Games.Tests
 {
+    using GameManager = TalroDor.CCBAN.GameManager;
+
     public class TqwzTests : AppTest
     {
         static GameManager Mgr => GameManager.instance;
@@ -64,14 +66,17 @@ namespace Games.Tests
             Assert.Equal(1.2f, dots[9].position.x, 3);
             Assert.Equal(1.6f, dots[9].position.y, 3);
             Assert.All(dots, d => Assert.Equal(53.13f, d.eulerAngles.z, 1));
-            var fired = new Dictionary<Ball, Vector3>();
+            var fired = new List<Vector3>();
+            var before = Balls;
             for (int i = 0; i < 50; i++)
             {
                 Engine.Frame();
-                foreach (var b in Balls.Where(b => b.transform.position == Vector3.zero)) fired[b] = b.Direction;
+                var now = Balls;
+                fired.AddRange(now.Except(before).Select(b => b.Direction));
+                before = now;
             }
             Assert.Equal(4, fired.Count);
-            Assert.All(fired.Values, d => Assert.Equal(gfx.right, d));
+            Assert.All(fired, d => Assert.Equal(gfx.right, d));
         }
 
         [Fact]
@@ -223,7 +228,9 @@ namespace Games.Tests
             Engine.Wait(20);
             Assert.InRange(Balls.Count, 1, 5);
             Assert.All(Balls, b => Assert.NotEqual("ball_101", b.name));
-            Assert.Equal(50, Balls.Count + Get<Queue<Ball>>(Player, "_queueUnusedBall").Count);
+            var queue = Get<Queue<Ball>>(Player, "_queueUnusedBall");
+            Assert.Equal(50, Balls.Count + queue.Distinct().Count());
+            Assert.Equal(queue.Count, queue.Distinct().Count());
         }
 
         [Fact]

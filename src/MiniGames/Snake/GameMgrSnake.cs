@@ -65,6 +65,7 @@ namespace MiniGames.Snake
         private Text _labelScore;
         [SerializeField]
         private GameObject _goTipLabel;
+        public Transform tipUI;
 
         public static GameMgrSnake Instance { get; private set; }
         private bool _isGameOver = true;
@@ -84,6 +85,10 @@ namespace MiniGames.Snake
                 _score = value;
                 _labelScore.text = _score.ToString();
             }
+        }
+        public int Score
+        {
+            get { return _score; }
         }
 
         public Color[] cellColors;
@@ -148,12 +153,12 @@ namespace MiniGames.Snake
 
         private void CreateLineIfNeed()
         {
-            // Keeps one row ahead of the player; each new row adds one block width to the
+            // Keeps one row ahead of the player; each new row adds one row spacing to the
             // threshold.
             if (!IsGameOver && _player.transform.position.y + _widthBlock > _lastCreateLineY)
             {
                 CreateLine();
-                _lastCreateLineY += _widthBlock;
+                _lastCreateLineY += _widthBlock + _spanBetweenBlock * 2;
             }
         }
 
@@ -447,6 +452,15 @@ namespace MiniGames.Snake
             ClearAllGo();
             _player.gameObject.SetActive(true);
             StartCoroutine(StartGame(true));
+        }
+
+        /// <summary>
+        /// Revive: a new run that carries on from the score saved before the revive.
+        /// </summary>
+        public void ContinueGame()
+        {
+            ReStartGame();
+            score = ReliveData.gameSnakeScore;
         }
     }
 }

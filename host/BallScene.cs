@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using MiniGamesBall;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,16 +20,6 @@ namespace Host
             Engine.RegisterPrefab("Ball/Square", () => BallShape<SquareShape>("Square", new GameObject().AddComponent<BoxCollider2D>(), 0.8f));
             Engine.RegisterPrefab("Ball/Triangle", () => BallShape<TriangleShape>("Triangle", new GameObject().AddComponent<PolygonCollider2D>(), 1f));
             Engine.RegisterPrefab("Ball/Ball_1", BuildBallPrefab);
-        }
-
-        /// Sets a component's inspector field, private ones too.
-        internal static void BallField(object target, string field, object value)
-        {
-            var t = target.GetType();
-            FieldInfo f = null;
-            for (; f == null && t != null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            f.SetValue(target, value);
         }
 
         static GameObject BallShape<T>(string name, Collider2D collider, float size) where T : Shape
@@ -62,20 +51,6 @@ namespace Host
             box.size = size;
             box.isTrigger = trigger;
             return go;
-        }
-
-        static Text BallText(Transform parent, string name, string text)
-        {
-            var t = Child(parent, name, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
-            t.text = text;
-            return t;
-        }
-
-        static Button BallButton(Transform parent, string name, string label)
-        {
-            var b = Child(parent, name, typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>();
-            BallText(b.transform, "Text", label);
-            return b;
         }
 
         static void BuildBallTYT()
@@ -116,7 +91,7 @@ namespace Host
             var ui = BuildBallUI(out Button buttonHome, out Transform tipUI);
 
             var mgr = new GameObject("GameMgrBall").AddComponent<GameMgrBall>();
-            BallField(mgr, "GameOverPos", gameOverPos);
+            SetField(mgr, "GameOverPos", gameOverPos);
             mgr.buttonHome = buttonHome;
             mgr.tipUI = tipUI;
             mgr.ObjectPoolManager = pool;
@@ -125,36 +100,37 @@ namespace Host
             mgr.cellColors = new Color[] { new Color32(90, 200, 250, 255), new Color32(76, 217, 100, 255), new Color32(255, 204, 0, 255), new Color32(255, 149, 0, 255), new Color32(255, 59, 48, 255) };
             var states = Child(mgr.transform, "States", typeof(InitState), typeof(GuideState), typeof(InputState),
                 typeof(BallMoveState), typeof(CreateShapeState), typeof(GameOverState));
-            BallField(states.GetComponent<InputState>(), "launch", launch);
+            SetField(states.GetComponent<InputState>(), "launch", launch);
             foreach (var s in states.GetComponents<BaseState>()) s.enabled = s is InitState;
         }
 
         static MiniGamesBall.UIManager BuildBallUI(out Button buttonHome, out Transform tipUI)
         {
-            var canvas = new GameObject("UIManager", typeof(RectTransform), typeof(Canvas));
-            var ui = canvas.AddComponent<MiniGamesBall.UIManager>();
+            var canvasGo = new GameObject("UIManager", typeof(RectTransform), typeof(Canvas));
+            var canvas = canvasGo.transform;
+            var ui = canvasGo.AddComponent<MiniGamesBall.UIManager>();
 
-            var hud = Child(canvas.transform, "HUD", typeof(RectTransform));
-            BallField(ui, "hud", hud);
-            BallField(ui, "textCurrentScore", BallText(hud.transform, "TextScore", "0"));
-            BallField(ui, "textBestScore", BallText(hud.transform, "TextBestScore", "0"));
-            buttonHome = BallButton(hud.transform, "ButtonHome", "大厅");
-            BallButton(hud.transform, "ButtonMenu", "菜单").onClick.AddListener(ui.OnMainMenuButton);
-            var speed = BallButton(hud.transform, "ButtonSpeed", "加速");
+            var hud = UI(canvas, "HUD");
+            SetField(ui, "hud", hud);
+            SetField(ui, "textCurrentScore", Label(hud.transform, "TextScore", "0"));
+            SetField(ui, "textBestScore", Label(hud.transform, "TextBestScore", "0"));
+            buttonHome = Btn(hud.transform, "ButtonHome", "大厅");
+            Btn(hud.transform, "ButtonMenu", "菜单").onClick.AddListener(ui.OnMainMenuButton);
+            var speed = Btn(hud.transform, "ButtonSpeed", "加速");
             speed.onClick.AddListener(ui.OnSpeedButton);
-            BallField(ui, "buttonSpeed", speed.gameObject);
-            BallField(ui, "textSpeeding", BallText(hud.transform, "TextSpeeding", "加速中").gameObject);
+            SetField(ui, "buttonSpeed", speed.gameObject);
+            SetField(ui, "textSpeeding", Label(hud.transform, "TextSpeeding", "加速中").gameObject);
 
-            var again = Child(canvas.transform, "UIPlayAgain", typeof(RectTransform));
-            BallButton(again.transform, "ButtonHome", "返回大厅");
-            BallButton(again.transform, "ButtonRestart", "再玩一次");
-            Child(again.transform, "GoScoreCurrent", typeof(RectTransform), typeof(Image));
-            Child(again.transform, "GoHighScore", typeof(RectTransform), typeof(Image));
-            foreach (var name in new[] { "TextScore", "TextHighScore", "TextOverHead", "TextTips" }) BallText(again.transform, name, "");
-            BallField(ui, "uiPlayAgain", again.AddComponent<UIPlayAgain>());
+            var again = UI(canvas, "UIPlayAgain");
+            Btn(again.transform, "ButtonHome", "返回大厅");
+            Btn(again.transform, "ButtonRestart", "再玩一次");
+            Label(UI(again.transform, "GoScoreCurrent", typeof(Image)).transform, "Text", "得分");
+            Label(UI(again.transform, "GoHighScore", typeof(Image)).transform, "Text", "新纪录");
+            foreach (var name in new[] { "TextScore", "TextHighScore", "TextOverHead", "TextTips" }) Label(again.transform, name, "");
+            SetField(ui, "uiPlayAgain", again.AddComponent<UIPlayAgain>());
             again.SetActive(false);
 
-            tipUI = Child(canvas.transform, "TipUI", typeof(RectTransform)).transform;
+            tipUI = BuildTipUI(canvas).transform;
             return ui;
         }
     }

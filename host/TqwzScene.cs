@@ -1,3 +1,4 @@
+using System.Reflection;
 using TalroDor;
 using TalroDor.BallX;
 using TalroDor.CCBAN;
@@ -36,10 +37,10 @@ namespace Host
             else go.AddComponent<BoxCollider2D>();
             go.transform.rotation = Quaternion.Euler(0, 0, angle);
             var cell = go.AddComponent<T>();
-            BallField(cell, "sprite", sprite);
             var text = Child(go.transform, "Text", typeof(TextMesh));
             text.transform.rotation = Quaternion.identity;
-            BallField(cell, "text", text.GetComponent<TextMesh>());
+            foreach (var (field, value) in new (string, object)[] { ("sprite", sprite), ("text", text.GetComponent<TextMesh>()) })
+                typeof(Cell).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cell, value);
             return go;
         }
 
@@ -56,9 +57,9 @@ namespace Host
             var go = new GameObject("Ball", typeof(SpriteRenderer), typeof(CircleCollider2D)) { tag = Constants.BALL_TAG, layer = BallLayer };
             go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
             var ball = go.AddComponent<TalroDor.BallX.Ball>();
-            BallField(ball, "source", go.AddComponent<AudioSource>());
-            BallField(ball, "hitBrick", Resources.Load<AudioClip>("TQWZ/HitBrick"));
-            BallField(ball, "hitPickable", Resources.Load<AudioClip>("TQWZ/HitPickable"));
+            SetField(ball, "source", go.AddComponent<AudioSource>());
+            SetField(ball, "hitBrick", Resources.Load<AudioClip>("TQWZ/HitBrick"));
+            SetField(ball, "hitPickable", Resources.Load<AudioClip>("TQWZ/HitPickable"));
             return go;
         }
 
@@ -78,10 +79,10 @@ namespace Host
             player.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
             var gfx = Child(player.transform, "Gfx", typeof(SpriteRenderer));
             var level = Child(player.transform, "Level", typeof(TextMesh));
-            BallField(player, "level", level.GetComponent<TextMesh>());
-            BallField(player, "gfx", gfx.transform);
-            BallField(player, "ballPrefab", Engine.Prefab("TQWZ/Ball").GetComponent<TalroDor.BallX.Ball>());
-            BallField(player, "dotPrefab", Engine.Prefab("TQWZ/Dot"));
+            SetField(player, "level", level.GetComponent<TextMesh>());
+            SetField(player, "gfx", gfx.transform);
+            SetField(player, "ballPrefab", Engine.Prefab("TQWZ/Ball").GetComponent<TalroDor.BallX.Ball>());
+            SetField(player, "dotPrefab", Engine.Prefab("TQWZ/Dot"));
 
             var bottom = TqwzWall("BottomWall");
             bottom.isTrigger = true;
@@ -90,45 +91,58 @@ namespace Host
             var ui = BuildTqwzUI(out Transform tipUI);
             var mgr = new GameObject("GameManager").AddComponent<GameManager>();
             mgr.tipUI = tipUI;
-            BallField(mgr, "cellColors", new Color[] { new Color32(90, 200, 250, 255), new Color32(76, 217, 100, 255), new Color32(255, 204, 0, 255), new Color32(255, 149, 0, 255), new Color32(255, 59, 48, 255) });
+            SetField(mgr, "cellColors", new Color[] { new Color32(90, 200, 250, 255), new Color32(76, 217, 100, 255), new Color32(255, 204, 0, 255), new Color32(255, 149, 0, 255), new Color32(255, 59, 48, 255) });
             var bricks = new Cell[TqwzBricks.Length];
             for (int i = 0; i < bricks.Length; i++) bricks[i] = Engine.Prefab("TQWZ/" + TqwzBricks[i]).GetComponent<Cell>();
-            BallField(mgr, "brickPrefabs", bricks);
-            BallField(mgr, "brickProbabilities", new[] { 0.6f, 0.1f, 0.1f, 0.1f, 0.1f });
-            BallField(mgr, "levelUpPrefab", Engine.Prefab("TQWZ/LevelUp").GetComponent<LevelUpCell>());
-            BallField(mgr, "addCoinPrefab", Engine.Prefab("TQWZ/Coin").GetComponent<AddCoin>());
-            BallField(mgr, "leftWall", TqwzWall("LeftWall"));
-            BallField(mgr, "rightWall", TqwzWall("RightWall"));
-            BallField(mgr, "topWall", TqwzWall("TopWall"));
-            BallField(mgr, "bottomWall", bottom);
-            BallField(mgr, "uiManager", ui);
-            BallField(mgr, "player", player);
-            BallField(mgr, "source", mgr.gameObject.AddComponent<AudioSource>());
-            BallField(mgr, "gameOver", Resources.Load<AudioClip>("TQWZ/GameOver"));
+            SetField(mgr, "brickPrefabs", bricks);
+            SetField(mgr, "brickProbabilities", new[] { 0.6f, 0.1f, 0.1f, 0.1f, 0.1f });
+            SetField(mgr, "levelUpPrefab", Engine.Prefab("TQWZ/LevelUp").GetComponent<LevelUpCell>());
+            SetField(mgr, "addCoinPrefab", Engine.Prefab("TQWZ/Coin").GetComponent<AddCoin>());
+            SetField(mgr, "leftWall", TqwzWall("LeftWall"));
+            SetField(mgr, "rightWall", TqwzWall("RightWall"));
+            SetField(mgr, "topWall", TqwzWall("TopWall"));
+            SetField(mgr, "bottomWall", bottom);
+            SetField(mgr, "uiManager", ui);
+            SetField(mgr, "player", player);
+            SetField(mgr, "source", mgr.gameObject.AddComponent<AudioSource>());
+            SetField(mgr, "gameOver", Resources.Load<AudioClip>("TQWZ/GameOver"));
         }
 
         static TalroDor.BallX.UIManager BuildTqwzUI(out Transform tipUI)
         {
-            var canvas = new GameObject("UIManager", typeof(RectTransform), typeof(Canvas));
-            var ui = canvas.AddComponent<TalroDor.BallX.UIManager>();
+            var canvasGo = new GameObject("UIManager", typeof(RectTransform), typeof(Canvas));
+            var canvas = canvasGo.transform;
+            var ui = canvasGo.AddComponent<TalroDor.BallX.UIManager>();
 
-            var hud = Child(canvas.transform, "HUD", typeof(RectTransform));
-            BallField(ui, "hud", hud);
-            BallField(ui, "hudCoins", BallText(hud.transform, "TextCoins", "0"));
-            BallField(ui, "hudBestScore", BallText(hud.transform, "TextBestScore", "0"));
-            BallField(ui, "hudCurrentScore", BallText(hud.transform, "TextScore", "0"));
+            var hud = UI(canvas, "HUD");
+            SetField(ui, "hud", hud);
+            SetField(ui, "hudCoins", Label(hud.transform, "TextCoins", "0"));
+            SetField(ui, "hudBestScore", Label(hud.transform, "TextBestScore", "0"));
+            SetField(ui, "hudCurrentScore", Label(hud.transform, "TextScore", "0"));
 
-            var over = Child(canvas.transform, "GameOverPanel", typeof(RectTransform));
-            BallField(ui, "gameOver", over);
-            BallField(ui, "gameOverBestScore", BallText(over.transform, "TextBestScore", "0"));
-            BallField(ui, "gameOverCurrentScore", BallText(over.transform, "TextScore", "0"));
-            BallButton(over.transform, "ButtonReplay", "再玩一次").onClick.AddListener(ui.OnReplayButton);
-            BallButton(over.transform, "ButtonMenu", "返回大厅").onClick.AddListener(ui.OnMainMenuButton);
+            var over = UI(canvas, "GameOverPanel");
+            SetField(ui, "gameOver", over);
+            SetField(ui, "gameOverBestScore", Label(over.transform, "TextBestScore", "0"));
+            SetField(ui, "gameOverCurrentScore", Label(over.transform, "TextScore", "0"));
+            Btn(over.transform, "ButtonReplay", "再玩一次").onClick.AddListener(ui.OnReplayButton);
+            Btn(over.transform, "ButtonMenu", "返回大厅").onClick.AddListener(ui.OnMainMenuButton);
+
+            var relive = Btn(over.transform, "ButtonRelive", "").gameObject.AddComponent<BallTQWZ_ButtonRelive>();
+            relive.textContent = relive.transform.Find("Text").GetComponent<Text>();
+            relive.textCoins = Label(relive.transform, "TextCoins", "");
+            relive.uiPlayAgainPanel = over;
+            relive.canvas = canvasGo;
+            var video = Btn(over.transform, "ButtonFreeRevive", "免费复活");
+            video.image.material = new Material { name = "Video" };
+            var free = video.gameObject.AddComponent<BallTQWZ_ButtonFreeRevive>();
+            free.textContent = video.transform.Find("Text").GetComponent<Text>();
+            free.imageLoading = UI(video.transform, "ImageLoading", typeof(Image)).GetComponent<Image>();
+            free.imageLoadAd = UI(video.transform, "ImageLoadAd", typeof(Image)).GetComponent<Image>();
+            free.uiPlayAgainPanel = over;
+            free.canvas = canvasGo;
             over.SetActive(false);
 
-            var tip = Child(canvas.transform, "TipUI", typeof(RectTransform));
-            tip.SetActive(false);
-            tipUI = tip.transform;
+            tipUI = BuildTipUI(canvas).transform;
             return ui;
         }
     }

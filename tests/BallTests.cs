@@ -18,8 +18,7 @@ namespace Games.Tests
         {
             BootToHall();
             Random.InitState(seed);
-            SceneMgr.Instance.LoadSceneAsync(E_SceneType.BallTYT);
-            Engine.Wait(2);
+            Run("click Canvas/UIHall/Scroll View/Viewport/Content/ButtonTYT\nwait 2");
             Assert.Equal("BallTYT", SceneManager.GetActiveScene().name);
         }
 

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using DG.Tweening;
+using Host;
+using com.unity3d.player;
 using TalroDor.BallX;
 using TalroDor.CCBAN;
 using UnityEngine;
@@ -24,14 +26,32 @@ namespace Games.Tests
         static T Get<T>(object o, string name) => (T)FieldOf(o, name).GetValue(o);
         static void Set(object o, string name, object value) => FieldOf(o, name).SetValue(o, value);
 
+        public TqwzTests()
+        {
+            ReliveData.reliveTime = 1;
+            ReliveData.isRelive = ReliveData.isBallTQWZRelive = false;
+        }
+
+        /// From the hall, with the game bought.
         void OpenTqwz(int seed = 1)
         {
+            PlayerPrefs.SetInt("GameId", (int)EGameId.TQWZ);
             BootToHall();
             Random.InitState(seed);
-            SceneMgr.Instance.LoadSceneAsync(E_SceneType.BallTQWZ);
-            Engine.Wait(2);
+            Run("click Canvas/UIHall/Scroll View/Viewport/Content/ButtonTQWZ\nwait 2");
             Assert.Equal("BallTQWZ", SceneManager.GetActiveScene().name);
         }
+
+        void Die()
+        {
+            var brick = Object.Instantiate(Engine.Prefab("TQWZ/Square"));
+            brick.transform.position = new Vector3(0.3f, 0, 0);
+            Engine.Frames(2);
+            Object.Destroy(brick);
+            Assert.Contains("UIManager/GameOverPanel [panel]", Run("screen"));
+        }
+
+        static string Label(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
         /// Bricks crawl (an inspector value), so the round lasts while a test plays it.
         static void SlowBricks() => Set(Mgr, "brickTravelingTime", 1000f);
@@ -242,11 +262,51 @@ namespace Games.Tests
             coin.transform.position = Vector3.zero;
             Engine.Frames(2);
             Assert.NotNull(GameObject.Find("Player"));
-            var brick = Object.Instantiate(Engine.Prefab("TQWZ/Square"));
-            brick.transform.position = new Vector3(0.3f, 0, 0);
-            Engine.Frames(2);
+            Die();
             Assert.Null(GameObject.Find("Player"));
-            Assert.Contains("UIManager/GameOverPanel [panel]", Run("screen"));
+        }
+
+        const string Panel = "UIManager/GameOverPanel/";
+
+        [Fact]
+        public void ReviveWithCoinsStartsAgainAndDoublesThePrice()
+        {
+            OpenTqwz();
+            Die();
+            Assert.Equal("花费20金币用于复活", Label(Panel + "ButtonRelive/Text"));
+            Assert.Equal("100", Label(Panel + "ButtonRelive/TextCoins"));
+            Run("click " + Panel + "ButtonRelive");
+            Assert.Equal("是否花费20(100)金币进行复活", Label("UIManager/TipUI/Panel/TextContent"));
+            Run("click UIManager/TipUI/Panel/ButtonPositive");
+            Assert.Null(HostApp.Find("UIManager/TipUI"));
+            Assert.Null(HostApp.Find("UIManager/GameOverPanel"));
+            Assert.NotNull(GameObject.Find("Player"));
+            Assert.Equal(80, PlayerPrefs.GetInt("Coin"));
+            Die();
+            Assert.Equal("花费40金币用于复活", Label(Panel + "ButtonRelive/Text"));
+        }
+
+        [Fact]
+        public void CoinReviveIsOffWhenCoinsFallShort()
+        {
+            PlayerPrefs.SetInt("Coin", 19);
+            OpenTqwz();
+            Die();
+            Assert.False(GameObject.Find(Panel + "ButtonRelive").GetComponent<UnityEngine.UI.Button>().interactable);
+        }
+
+        [Fact]
+        public void ReviveByVideoOnceStartsAgain()
+        {
+            OpenTqwz();
+            Die();
+            Run("wait 1\nclick " + Panel + "ButtonFreeRevive\nwait 1");
+            Assert.Contains(UnityPlayer.currentActivity.Received, m => m.Key == 5);
+            Assert.Null(HostApp.Find("UIManager/GameOverPanel"));
+            Assert.NotNull(GameObject.Find("Player"));
+            Assert.Equal(100, PlayerPrefs.GetInt("Coin"));
+            Die();
+            Assert.Null(HostApp.Find(Panel + "ButtonFreeRevive"));
         }
     }
 }

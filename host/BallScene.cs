@@ -75,8 +75,8 @@ namespace Host
             var gameOverPos = new GameObject("GameOverLine", typeof(SpriteRenderer)).transform;
             gameOverPos.position = new Vector3(0, -5.7f + 8.5f, 0);
 
-            // The floor is deep: balls rolling on it sink into it (contacts bounce only on entry) until a lift takes
-            // them up its lane beyond the wall, to the recycler above the screen.
+            // Balls roll on the floor, under the thick walls, to the lifts in the lanes beyond them; a lift takes a ball
+            // up to the recycler above the screen.
             BallBox("buttom", new Vector3(0, -9.5f, 0), new Vector2(9f, 8f), false);
             BallBox("WallLeft", new Vector3(-3.25f, 0.4f, 0), new Vector2(1f, 11.2f), false);
             BallBox("WallRight", new Vector3(3.25f, 0.4f, 0), new Vector2(1f, 11.2f), false);

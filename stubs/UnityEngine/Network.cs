@@ -30,8 +30,10 @@ namespace UnityEngine
         {
             if (url.StartsWith("file://") || url.StartsWith("jar://"))
             {
+                // jar:// reaches only the files packed with the app (its streaming assets).
                 string path = url.Substring(url.IndexOf("://") + 3);
-                var result = File.Exists(path) ? (File.ReadAllBytes(path), (string)null) : ((byte[])null, "Couldn't open file " + path);
+                bool packed = url.StartsWith("file://") || path.StartsWith(Application.streamingAssetsPath);
+                var result = packed && File.Exists(path) ? (File.ReadAllBytes(path), (string)null) : ((byte[])null, "Couldn't open file " + path);
                 return Task.FromResult(result);
             }
             return Task.Run(async () =>

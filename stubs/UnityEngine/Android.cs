@@ -68,9 +68,4 @@ namespace UnityEngine
         public AndroidJavaClass(string className) { type = FindClass(className); }
     }
 
-    public partial class AndroidJavaProxy
-    {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-    }
 }

@@ -88,21 +88,6 @@ namespace UnityEngine
         public Vector2 size = Vector2.one;
         public override Bounds bounds => new Bounds(transform.position, Vector3.Scale(transform.lossyScale, new Vector3(size.x, size.y, 0)));
     }
-    public partial class TrailRenderer : Renderer { public float time = 1f; public bool emitting = true; public void Clear() { } }
-    public partial class LineRenderer : Renderer
-    {
-        readonly List<Vector3> points = new List<Vector3>();
-        public int positionCount { get => points.Count; set { while (points.Count < value) points.Add(Vector3.zero); if (points.Count > value) points.RemoveRange(value, points.Count - value); } }
-        public bool useWorldSpace = true;
-        public float startWidth, endWidth;
-        public Color startColor = Color.white, endColor = Color.white;
-        public void SetVertexCount(int count) => positionCount = count;
-        public void SetPosition(int index, Vector3 p) { if (index >= points.Count) positionCount = index + 1; points[index] = p; }
-        public Vector3 GetPosition(int index) => points[index];
-        public void SetPositions(Vector3[] ps) { positionCount = ps.Length; for (int i = 0; i < ps.Length; i++) points[i] = ps[i]; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-    }
     public partial class Mesh : Object { public Bounds bounds = new Bounds(Vector3.zero, Vector3.one); public Vector3[] vertices = new Vector3[0]; }
     public partial class MeshFilter : Component { public Mesh mesh = new Mesh(); public Mesh sharedMesh; }
 
@@ -148,10 +133,8 @@ namespace UnityEngine
         }
     }
 
-    public partial class RuntimeAnimatorController : Object { }
     public partial class Animator : Behaviour
     {
-        public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public string lastState { get; private set; }
@@ -230,5 +213,4 @@ namespace UnityEngine
         }
     }
 
-    public partial class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; }
 }

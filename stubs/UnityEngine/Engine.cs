@@ -311,7 +311,6 @@ namespace UnityEngine
     public partial class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public partial class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
     public partial class WaitForEndOfFrame : YieldInstruction { }
-    public partial class WaitForFixedUpdate : YieldInstruction { }
     public partial class Coroutine : YieldInstruction { internal Engine.Routine routine; }
     public abstract partial class CustomYieldInstruction : IEnumerator
     {
@@ -319,18 +318,6 @@ namespace UnityEngine
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
-    }
-    public partial class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public partial class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
     public partial class AsyncOperation : YieldInstruction
     {

@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, WindowsPlayer = 2, OSXEditor = 0 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public static partial class Application
@@ -24,7 +23,6 @@ namespace UnityEngine
         public static string productName => "Games";
         public static int targetFrameRate { get; set; } = 60;
         public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage => SystemLanguage.Chinese;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");

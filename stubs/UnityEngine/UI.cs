@@ -185,7 +185,6 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
     }
-    public partial class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect; }
 
     public partial class Selectable : UIBehaviour
     {
@@ -250,23 +249,8 @@ namespace UnityEngine.UI
         public float horizontalNormalizedPosition, verticalNormalizedPosition = 1f;
     }
 
-    public partial class InputField : Selectable
-    {
-        public string text = "";
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        public SubmitEvent onEndEdit = new SubmitEvent();
-    }
 
     public partial class CanvasScaler : UIBehaviour { }
-    public partial class GraphicRaycaster : UIBehaviour { }
-    public partial class LayoutGroup : UIBehaviour { }
-    public partial class GridLayoutGroup : LayoutGroup { public Vector2 cellSize, spacing; }
-    public partial class HorizontalLayoutGroup : LayoutGroup { public float spacing; }
-    public partial class VerticalLayoutGroup : LayoutGroup { public float spacing; }
-    public partial class ContentSizeFitter : UIBehaviour { }
-    public partial class Outline : UIBehaviour { public Color effectColor; }
-    public partial class Shadow : UIBehaviour { public Color effectColor; }
-    public partial class Mask : UIBehaviour { }
 }
 
 namespace UnityEngine

@@ -92,12 +92,12 @@ public class BallTQWZ_ButtonFreeRevive : MonoBehaviour
     }
 
     /// <summary>
-    /// Polls only while the spinner is visible. Within loadAdLimitTime seconds, the first ready
+    /// Polls only while the spinner is visible and no free revive was used. Within loadAdLimitTime seconds, the first ready
     /// video enables the button. After that, it shows a no-video message and disables the button.
     /// </summary>
     private void Update()
     {
-        if (imageLoading.gameObject.activeInHierarchy == false)
+        if (ReliveData.isRelive || imageLoading.gameObject.activeInHierarchy == false)
         {
             return;
         }

@@ -85,8 +85,8 @@ public class Game2048_ButtonFreeRevive : MonoBehaviour
     }
     private void Update()
     {
-        // Polling runs only while the loading spinner is visible.
-        if (!imageLoading.gameObject.activeInHierarchy)
+        // Polling runs only while the loading spinner is visible and no free revive was used.
+        if (ReliveData.isRelive || !imageLoading.gameObject.activeInHierarchy)
             return;
         time += Time.deltaTime;
         // Asks the SDK each frame until loadAdLimitTime elapses, then shows the no-video text and

@@ -98,8 +98,8 @@ public class JumpNew_ButtonFreeRevive : MonoBehaviour
     }
     void Update()
     {
-        // Polls for a video only while the loading spinner is shown.
-        if (!imageLoading.gameObject.activeInHierarchy)
+        // Polls for a video only while the loading spinner is shown and no free revive was used.
+        if (ReliveData.isRelive || !imageLoading.gameObject.activeInHierarchy)
         {
             return;
         }

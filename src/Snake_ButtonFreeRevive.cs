@@ -99,7 +99,7 @@ public class Snake_ButtonFreeRevive : MonoBehaviour
     void Update()
     {
 
-        if (!imageLoading.gameObject.activeInHierarchy)
+        if (ReliveData.isRelive || !imageLoading.gameObject.activeInHierarchy)
             return;
 
         time += Time.deltaTime;

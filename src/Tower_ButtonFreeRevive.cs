@@ -112,8 +112,8 @@ public class Tower_ButtonFreeRevive : MonoBehaviour
 
     void Update()
     {
-        // Polling and the timer advance only while the spinner is visible.
-        if (!imageLoading.gameObject.activeInHierarchy) return;
+        // Polling and the timer advance only while the spinner is visible and no free revive was used.
+        if (ReliveData.isRelive || !imageLoading.gameObject.activeInHierarchy) return;
 
 
         time += Time.deltaTime;

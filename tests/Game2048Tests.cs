@@ -298,6 +298,11 @@ namespace Games.Tests
             SetBoard(". . . .", ". . . .", ". . . .", "2 2 . .");
             Swipe(-100, 0);
             Assert.Equal("52", Label("Canvas/CurrentScoreLabel"));
+            UnityPlayer.currentActivity.Received.Clear();
+            LoseWithScore48();
+            Run("click Canvas/GameOverPanel/ButtonFreeRevive\nwait 2");
+            Assert.False(GameObject.Find("Canvas/GameOverPanel/ButtonFreeRevive").GetComponent<Button>().interactable);
+            Assert.DoesNotContain(UnityPlayer.currentActivity.Received, m => m.Key == 5);
         }
 
         [Fact]

@@ -168,6 +168,9 @@ namespace Games.Tests
             Assert.Equal(new Vector3(-3f, -3f, -10f), camera.position);
             Run("press 360 640\nmove -3000 -3000\nrelease -3000 -3000");
             Assert.Equal(new Vector3(3f, 3f, -10f), camera.position);
+            Run("wait 2");
+            Assert.All(cells.Values, c => Assert.True(c.covered));
+            Assert.False(Active("Canvas/GameOverPanel"));
         }
 
         [Fact]

@@ -56,10 +56,17 @@ namespace renbeRen
                 flagMark.GetComponent<Renderer>().enabled = false;
             }
 
-            if (!canTap)
+            // A press that moves pans the board, so its release is no tap.
+            if (Input.GetMouseButton(0) && (Input.GetAxis("Mouse X") != 0 || Input.GetAxis("Mouse Y") != 0))
+            {
+                canTap = false;
+                dragTime = 0.1f;
+            }
+
+            if (!canTap && !Input.GetMouseButton(0))
             {
 
-                // Tapping is blocked until dragTime runs out, then re-enabled.
+                // Tapping is blocked while the finger stays down and until dragTime runs out, then re-enabled.
                 dragTime -= Time.deltaTime;
                 if (dragTime < 0)
                 {
@@ -153,7 +160,8 @@ namespace renbeRen
 
         void OnMouseUpAsButton()
         {
-            OnTap();
+            if (canTap)
+                OnTap();
         }
 
         public void OnTap()

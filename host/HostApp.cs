@@ -35,6 +35,7 @@ namespace Host
                 case "wait": Engine.Wait(F(words[1])); break;
                 case "frames": Engine.Frames(int.Parse(words[1])); break;
                 case "screen": output.Write(Screen()); break;
+                case "world": output.Write(World()); break;
                 case "scene": SceneManager.LoadScene(arg); Engine.Frame(); break;
                 case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1], true)); Engine.Frame(); break;
                 case "press": Input.Press(F(words[1]), F(words[2])); Engine.Frame(); break;
@@ -126,6 +127,26 @@ namespace Host
                         sb.AppendLine(PathOf(go.transform) + " [panel]");
                 }
             FairyTexts(GRoot.inst, "GRoot", sb);
+            return sb.ToString();
+        }
+
+        /// Each active object outside a Canvas that draws: its path, screen point, size in world units and text.
+        public static string World()
+        {
+            var sb = new StringBuilder();
+            var camera = Camera.main;
+            if (camera == null) return "";
+            foreach (var root in Engine.RootObjects())
+                foreach (var go in root.GetComponentsInChildren<Transform>().Select(t => t.gameObject))
+                {
+                    var r = go.GetComponent<Renderer>();
+                    var text = go.GetComponent<TextMesh>()?.text;
+                    if (r?.isVisible != true && text == null || go.GetComponentInParent<Canvas>() != null) continue;
+                    var p = camera.WorldToScreenPoint(go.transform.position);
+                    var s = r?.bounds.size ?? go.transform.lossyScale;
+                    sb.AppendLine(FormattableString.Invariant($"{PathOf(go.transform)} @{p.x:0},{p.y:0} size {s.x:0.##}x{s.y:0.##}x{s.z:0.##}")
+                        + (string.IsNullOrEmpty(text) ? "" : " \"" + text.Replace("\n", "\\n") + "\""));
+                }
             return sb.ToString();
         }
 

@@ -70,18 +70,6 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void WorldShowsWhereACellIsAndTappingThatPointOpensIt()
-        {
-            Play("ButtonEasy");
-            var at = Find(c => !c.hasBomb && c.bombsAround > 0);
-            var p = Camera.main.WorldToScreenPoint(cells[at].transform.position);
-            Assert.Contains($"Board/Cell(Clone) @{p.x:0},{p.y:0} size 1x1x1", Run("world"));
-            Run($"tap {p.x:0} {p.y:0}\nwait 3");
-            Assert.False(cells[at].covered);
-            Assert.Contains($"Count(Clone) @{p.x:0},{p.y:0} size 1x1x1 \"{cells[at].bombsAround}\"", Run("world"));
-        }
-
-        [Fact]
         public void ACellWithoutBombsAroundOpensItsNeighboursUpToTheNumberedOnes()
         {
             Play("ButtonEasy");

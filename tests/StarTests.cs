@@ -186,7 +186,7 @@ namespace Games.Tests
         [Fact]
         public void ClosingTheFailScreenRewardsCoinsDoubledByVideoThenGameOver()
         {
-            EnterStar(new[] { "RRGB" }, 2, 100, 1);
+            EnterStar(new[] { "YBBGBGBGBG", "RRGBGBGBGB" }, 2, 1000, 1);
             Tap(0, 0);
             string screen = Run("wait 8\nclick GRoot/Star_Fail/Star_Fail/BtnClose\nwait 1\nscreen");
             Assert.Contains("GRoot/Star_Reward/Star_Reward/LabelRewardStarNum: 2", screen);
@@ -197,6 +197,10 @@ namespace Games.Tests
             Assert.DoesNotContain(Game, screen);
             Assert.Equal(1u, (uint)ModuleStar.Instance.Level);
             Assert.False(ModuleStar.Instance.HasGame);
+            Engine.Quit();
+            EnterStar();
+            Assert.Equal("NewGame", StartPage());
+            Assert.Equal(0u, (uint)ModuleStar.Instance.Score);
         }
 
         [Fact]

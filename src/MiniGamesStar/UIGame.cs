@@ -395,7 +395,7 @@ namespace MiniGamesStar
             _animGameOver.Play(1, 0, () =>
             {
                 ModuleStar.Instance.HasGame = false;
-                ModuleStar.Instance.Score = 0;
+                ModuleStar.Instance.SetScore(0);
                 ModuleStar.Instance.Level = 1;
                 HideSelf(); // 关闭对局，等待gameover动画结束后才显示主页面
                 _goGameOver.visible = false;

@@ -15,7 +15,6 @@ public abstract class UIPlayAgainBase : MonoBehaviour
     protected Text _labelScoreHigh;
     protected Text _labelOverHead;
     protected Text _labelTips;
-    private int _bestScore;
     private bool _hasInit;
 
     public void Init()
@@ -44,26 +43,10 @@ public abstract class UIPlayAgainBase : MonoBehaviour
 
     private void OnBackHomeBtnClick()
     {
-        if (SceneMgr.Instance != null)
-        {
-            SceneMgr.Instance.LoadSceneAsync(E_SceneType.Hall, true);
-        }
+        SceneMgr.Instance.LoadSceneAsync(E_SceneType.Hall, true);
     }
 
-    public virtual void SetScore(int score)
-    {
-        bool isBest = score > _bestScore;
-        _bestScore = Mathf.Max(score, _bestScore);
-        _goScoreCurrent.SetActive(!isBest);
-        _goScoreHigh.SetActive(isBest);
-        _labelScoreCurrent.text = score.ToString();
-        _labelScoreHigh.text = string.Format(BestScoreStrFormat, _bestScore);
-        _labelOverHead.text = string.Format(BeatPercentPeople, GetOverHeadPercent(score));
-        _labelOverHead.gameObject.SetActive(score >= 10);
-    }
+    public abstract void SetScore(int score);
 
-    protected virtual string GetOverHeadPercent(int score)
-    {
-        return Mathf.Min(Mathf.Max(score, 0) * 0.5f, 99.9f).ToString("0.0");
-    }
+    protected abstract string GetOverHeadPercent(int score);
 }

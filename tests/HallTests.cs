@@ -70,8 +70,7 @@ namespace Games.Tests
             BootToHall();
             Run("click " + Games + "Button2048\nwait 1");
             Assert.Equal(E_SceneType.Game2048, SceneMgr.Instance.CurrentSceneType);
-            if (Engine.HasScene("Game2048"))
-                Assert.Equal("Game2048", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("Game2048", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.False(Shown("Canvas/TipUI"));
         }
 

@@ -95,8 +95,9 @@ namespace Games.Tests
             EnterJump();
             Mgr.AddScore(20);
             var bonus = new System.Collections.Generic.Dictionary<E_StageType, int>();
-            while (bonus.Count < 3)
+            for (int jumps = 0; bonus.Count < 3; jumps++)
             {
+                Assert.True(jumps < 100, "the special stages did not all come up: a landing missed");
                 Jump(ToNext());
                 var type = Mgr.CurrentStage.GetComponent<StageBase>().StageType;
                 if (type != E_StageType.MoFang && type != E_StageType.Piano && type != E_StageType.Robot) continue;

@@ -222,6 +222,7 @@ namespace Games.Tests
             EnterStar(new[] { "Y........B", "RRRBGBGBGB" });
             var before = MatchMgr.Instance.ListStars.Select(s => s.ItemType).OrderBy(t => t).ToList();
             Run("click " + Game + "BtnShuffle\nwait 1");
+            Assert.NotEqual("RRRBGBGBGB/Y........B", Board());
             Assert.Equal(before, MatchMgr.Instance.ListStars.Select(s => s.ItemType).OrderBy(t => t));
             Assert.Equal(2u, ObscuredPrefs.GetUInt("ItemCntShuffle"));
             Assert.Contains(Game + "BtnShuffle: 2", Run("screen"));

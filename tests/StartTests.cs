@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
 using com.unity3d.player;
 using SeldeNex;
 using UnityEngine;
@@ -118,11 +119,13 @@ namespace Games.Tests
         public void ResMgrLoadsNoMoreAtOnceThanItsLimit()
         {
             BootToHall();
+            // The limit comes from the machine's cores; set to 2, the three listed assets exceed it anywhere.
+            typeof(ResMgr).GetField("_validProcessorCount", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ResMgr.Instance, 2);
             var loaded = new List<string>();
             foreach (var name in new[] { "I2Languages", "res", "ver" })
                 ResMgr.Instance.Load(name, a => loaded.Add(a.name), typeof(TextAsset));
             Engine.Frames(2);
-            Assert.Equal(Mathf.Min(3, Mathf.Clamp(SystemInfo.processorCount, 1, 8)), loaded.Count);
+            Assert.Equal(2, loaded.Count);
             Engine.Frames(2);
             Assert.Equal(3, loaded.Count);
         }

@@ -28,7 +28,6 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => sceneBuilders[name] = build;
         public static void RegisterPrefab(string path, Func<GameObject> build) => prefabBuilders[path] = build;
-        public static bool HasScene(string name) => sceneBuilders.ContainsKey(name);
 
         /// The template object a prefab path stands for, built once; null when nothing builds it.
         public static GameObject Prefab(string path)

@@ -92,8 +92,9 @@ public class BallTQWZ_ButtonFreeRevive : MonoBehaviour
     }
 
     /// <summary>
-    /// Polls only while the spinner is visible and no free revive was used. Within loadAdLimitTime seconds, the first ready
-    /// video enables the button. After that, it shows a no-video message and disables the button.
+    /// Polls only while the spinner is visible and no free revive was used. Within loadAdLimitTime
+    /// seconds, the first ready video enables the button. After that, it shows a no-video message
+    /// and disables the button.
     /// </summary>
     private void Update()
     {

@@ -58,6 +58,7 @@ public class CoinEffect : MonoBehaviour {
             if (delPlayCoinEffect != null)
             {
                 delPlayCoinEffect();
+                delPlayCoinEffect = null;
             }
             
             // Update stops running until this object is shown again.
@@ -69,6 +70,7 @@ public class CoinEffect : MonoBehaviour {
             if (delPlayCoinEffect != null)
             {
                 delPlayCoinEffect();
+                delPlayCoinEffect = null;
             }
 
             gameObject.SetActive(false);
@@ -79,6 +81,7 @@ public class CoinEffect : MonoBehaviour {
             if (delPlayCoinEffect != null)
             {
                 delPlayCoinEffect();
+                delPlayCoinEffect = null;
             }
 
             gameObject.SetActive(false);

@@ -162,7 +162,8 @@ public class CoinsEffect : MonoBehaviour {
         //单个金币运动结束后设置回初始位置
         for (int i = 0; i < coins.Length; i++)
         {
-            coins[i].position = new Vector3(9999,9999,9999);
+            if (coins[i].position == _end.position)
+                coins[i].position = new Vector3(9999,9999,9999);
         }
 
         count++;

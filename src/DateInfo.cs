@@ -24,14 +24,15 @@ public class DateInfo {
         // first check returns true.
         if(dateTime == null)
         {
-            // ToString and Parse both use the current culture, so the stored string must be parsed
-            // under the culture that wrote it.
+            // ToString and TryParse both use the current culture; a string written under another
+            // culture that does not parse counts as year 1, like a missing key.
             dateTime = PlayerPrefs.HasKey("DateTime") ? PlayerPrefs.GetString("DateTime") : new System.DateTime(1, 1, 1).ToString();
             signedCount = PlayerPrefs.HasKey("SignedCount") ? PlayerPrefs.GetInt("SignedCount") : 0;
         }
 
         System.DateTime dtoday = System.DateTime.Now;
-        System.DateTime t1 = System.DateTime.Parse(dateTime);
+        System.DateTime t1;
+        System.DateTime.TryParse(dateTime, out t1);
         // Year, month and day are compared separately. The same calendar day gives false.
         if (dtoday.Year - t1.Year > 0 || dtoday.Month - t1.Month > 0 || dtoday.Day - t1.Day > 0)
         {
@@ -50,7 +51,8 @@ public class DateInfo {
         }
 
         System.DateTime dtoday = System.DateTime.Now;
-        System.DateTime t1 = System.DateTime.Parse(lookAdDate);
+        System.DateTime t1;
+        System.DateTime.TryParse(lookAdDate, out t1);
         if (dtoday.Year - t1.Year > 0 || dtoday.Month - t1.Month > 0 || dtoday.Day - t1.Day > 0)
         {
             return true;
@@ -69,7 +71,8 @@ public class DateInfo {
         }
 
         System.DateTime dtoday = System.DateTime.Now;
-        System.DateTime t1 = System.DateTime.Parse(shareGameDate);
+        System.DateTime t1;
+        System.DateTime.TryParse(shareGameDate, out t1);
         if (dtoday.Year - t1.Year > 0 || dtoday.Month - t1.Month > 0 || dtoday.Day - t1.Day > 0)
         {
             return true;
@@ -88,7 +91,8 @@ public class DateInfo {
         }
 
             System.DateTime dtoday = System.DateTime.Now;
-        System.DateTime t1 = System.DateTime.Parse(loginGameDate);
+        System.DateTime t1;
+        System.DateTime.TryParse(loginGameDate, out t1);
         if (dtoday.Year - t1.Year > 0 || dtoday.Month - t1.Month > 0 || dtoday.Day - t1.Day > 0)
         {
             return true;

@@ -151,10 +151,18 @@ public class GoogleAdsAdapater : AbsAds
 	/// </summary>
 	protected override void onDispose()
 	{
+		rewardBasedVideo.OnAdLoaded -= this.HandleRewardBasedVideoLoaded;
 		rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;
 		rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
 		rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
 		
+		if (ad != null)
+		{
+			ad.OnAdFailedToLoad -= OnAdFailedToLoad;
+			ad.OnAdClosed -= OnAdClosed;
+			ad.Destroy();
+			ad = null;
+		}
 		rewardBasedVideo = null;
 		appID = null;
 		videoID = null;

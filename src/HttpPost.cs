@@ -59,7 +59,7 @@ public class HttpPost : MonoBehaviour
     IEnumerator SendGet(string _url, System.Action<string> callback)
     {
         Debug.Log("SendGet");
-        WWW getData = new WWW(_url);
+        using WWW getData = new WWW(_url);
         yield return getData;
         if (getData.error != null)
         {

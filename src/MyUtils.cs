@@ -7,9 +7,9 @@ public class MyUtils
     public static bool IsClickOnUI()
     {
         bool isOverUI = false;
-        // Throws when the scene has no EventSystem; with no argument this checks the mouse
-        // pointer, not touches.
-        if (EventSystem.current.IsPointerOverGameObject())
+        // Throws when the scene has no EventSystem; a touch is checked by its finger id, else the
+        // mouse pointer.
+        if (EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
         {
             isOverUI = true;
         }

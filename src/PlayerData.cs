@@ -28,7 +28,9 @@ public class PlayerData
             ScoreAmount amounT = new ScoreAmount();
             amounT.index = index;
             amounT.amount = amount;
-            // Insert throws when index exceeds Count, so new indices must arrive in order from 0.
+            // Indices skipped so far get an empty score, so each score stays at its own index.
+            while (scores.Count < index)
+                scores.Add(new ScoreAmount { index = scores.Count });
             scores.Insert(index, amounT);
         }
     }

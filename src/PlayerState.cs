@@ -67,9 +67,10 @@ public class PlayerState : MonoBehaviour {
 
     void OnDestroy()
     {
-        // Any destroyed PlayerState clears instance, so the next Instance access creates and
+        // Only the stored PlayerState clears instance, so the next Instance access creates and
         // reloads a new one.
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 
 }

@@ -165,7 +165,7 @@ public class SettingUI : MonoBehaviour
         else if (ReliveData.lanuageValue == 1)
         {
             EventDispatcher.TriggerEvent<string, string, DelPositive>(EMessageType.ShowDialog,
-              "提示",
+              "Tip",
               "Get account info failed.",
               () =>
               {

@@ -129,7 +129,7 @@ public class ShopUI : MonoBehaviour
         }
         else if (ReliveData.lanuageValue == 1)
         {
-            EventDispatcher.TriggerEvent(EMessageType.ShowDialog, "提示", "Get account info failed.", new DelPositive(() =>
+            EventDispatcher.TriggerEvent(EMessageType.ShowDialog, "Tip", "Get account info failed.", new DelPositive(() =>
             {
                 MiniGamesHall.UIHall.tipUI.gameObject.SetActive(false);
             }));
@@ -246,8 +246,8 @@ public class ShopUI : MonoBehaviour
         {
             textShareCount.text = string.Format("Get {0}/10 times today", count);
         }
-        // This button switches off at 5 shares.
-        if (count >= 5)
+        // This button switches off at 10 shares.
+        if (count >= 10)
         {
             buttonShare.interactable = false;
         }
@@ -442,8 +442,14 @@ public class ShopUI : MonoBehaviour
         if (time < ReliveData.loadAdLimitTime)
         {
             Debug.Log("判断是否有广告可以播放");
-            // The video material is only put back while fewer than 5 ads have been watched today.
-            if (ReliveData.lookAdCount < 5)
+            // Until an advert is ready the spinner turns, as on the revive buttons.
+            if (!SDKManager.Instance.IsVideoFlag())
+            {
+                imageLoading.transform.Rotate(new Vector3(0, 0, -Time.deltaTime) * 180);
+                return;
+            }
+            // The video material is put back while fewer than 10 ads have been watched today.
+            if (ReliveData.lookAdCount < 10)
             {
                 buttonAddCoin.image.material = buttonVideoMaterial;
             }

@@ -328,11 +328,16 @@ public class SignUI : MonoBehaviour
             return;
 
         time += Time.deltaTime;
-        // Any time under loadAdLimitTime restores the advert material and clears the loaders on
-        // the first frame.
+        // Under loadAdLimitTime the spinner turns until an advert is ready, then the advert
+        // material is restored and the loaders cleared.
         if (time < ReliveData.loadAdLimitTime)
         {
             Debug.Log("判断是否有广告可以播放");
+            if (!SDKManager.Instance.IsVideoFlag())
+            {
+                imageLoading.transform.Rotate(new Vector3(0, 0, -Time.deltaTime) * 180);
+                return;
+            }
             buttonVideoSign.image.material = buttonVideoMaterial;
             imageLoading.transform.localEulerAngles = new Vector3(0, 0, 0);
             time = 0;

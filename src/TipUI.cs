@@ -66,6 +66,7 @@ public class TipUI : MonoBehaviour
         // stacking them.
         buttonPositive.onClick.RemoveAllListeners();
         buttonNegative.onClick.RemoveAllListeners();
+        buttonConfirm.onClick.RemoveAllListeners();
         buttonPositive.gameObject.SetActive(false);
         buttonNegative.gameObject.SetActive(false);
         buttonConfirm.gameObject.SetActive(true);

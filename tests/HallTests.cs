@@ -142,6 +142,9 @@ namespace Games.Tests
             Run("click " + Sign + "ButtonSign\nwait 5");
             Assert.Equal(170, Coins);
             Assert.Equal(new[] { true, true, false, false, false, false, false }, Days);
+            Restart(("DateTime", "31.12.2025 10:00:00"), ("SignedCount", 1));
+            Run("click Canvas/UIHall/ButtonSign\nclick " + Sign + "ButtonSign\nwait 5");
+            Assert.Equal(220, Coins);
         }
 
         [Fact]
@@ -246,6 +249,11 @@ namespace Games.Tests
             Run("click " + Tip + "ButtonConfirm");
             Assert.False(Shown("Canvas/TipUI"));
             Assert.Equal("内容", TextAt(Tip + "TextContent"));
+            MiniGamesHall.UIHall.tipUI.gameObject.SetActive(true);
+            EventDispatcher.TriggerEvent<string, string, DelPositive>(EMessageType.ShowDialog, "T", "D", () => ran += "1");
+            EventDispatcher.TriggerEvent<string, string, DelPositive>(EMessageType.ShowDialog, "T", "D", () => ran += "2");
+            Run("click " + Tip + "ButtonConfirm");
+            Assert.Equal("+-2", ran);
         }
 
         [Fact]

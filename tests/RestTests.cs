@@ -86,21 +86,20 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void I2LocalizeCallbackFiresOnALanguageChangeOnceEnabled()
+        public void I2LocalizeCallbackFiresOnALanguageChangeWhileEnabled()
         {
             BootToHall();
             var callback = new GameObject("Localized").AddComponent<CustomLocalizeCallback>();
             int fired = 0;
             callback._OnLocalize.AddListener(() => fired++);
             GameMgr.Instance.ChangeLanguage("English");
-            Assert.Equal(0, fired);
-            callback.Enable();
-            callback.Enable();
-            GameMgr.Instance.ChangeLanguage("Chinese");
             Assert.Equal(1, fired);
             callback.gameObject.SetActive(false);
-            GameMgr.Instance.ChangeLanguage("English");
+            GameMgr.Instance.ChangeLanguage("Chinese");
             Assert.Equal(1, fired);
+            callback.gameObject.SetActive(true);
+            GameMgr.Instance.ChangeLanguage("English");
+            Assert.Equal(2, fired);
         }
 
         [Fact]

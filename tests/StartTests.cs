@@ -135,11 +135,25 @@ namespace Games.Tests
         {
             BootToHall();
             PlayerState.Instance.AddScore(0, 128);
+            PlayerState.Instance.AddScore(2, 64);
             SoundMgr.Sound = false;
             Engine.Quit();
             BootToHall();
             Assert.False(SoundMgr.Sound);
-            Assert.NotNull(ValriTec.GameSerializer.Instance.GetElement<PlayerData>("playerData2048"));
+            var scores = ValriTec.GameSerializer.Instance.GetElement<PlayerData>("playerData2048").scores;
+            Assert.Equal(new[] { 128f, 0f, 64f }, scores.ConvertAll(s => s.amount));
+        }
+
+        [Fact]
+        public void SingletonOutlivesADestroyedDuplicate()
+        {
+            BootToHall();
+            Run("click Canvas/UIHall/Scroll View/Viewport/Content/ButtonStar\nwait 3");
+            var first = MiniGamesStar.MatchMgr.Instance;
+            Assert.NotNull(first);
+            Object.Destroy(new GameObject("Duplicate").AddComponent<MiniGamesStar.MatchMgr>());
+            Engine.Frames(2);
+            Assert.Same(first, MiniGamesStar.MatchMgr.Instance);
         }
     }
 }

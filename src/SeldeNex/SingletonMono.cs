@@ -64,9 +64,9 @@ namespace SeldeNex
         private void OnDestroy()
         {
             OnClear();
-            // Any instance being destroyed clears the static field, even a duplicate that was
-            // never stored.
-            _instance = null;
+            // Only the stored instance clears the static field; a destroyed duplicate leaves it.
+            if (_instance == this)
+                _instance = null;
         }
 
         // 一个c#方法：OnClear，用于清理资源

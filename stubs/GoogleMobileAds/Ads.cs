@@ -107,5 +107,7 @@ namespace GoogleMobileAds.Api
         protected override float Length => 5f;
 
         public void LoadAd(AdRequest request) => Load(request, adUnitId);
+        /// Releases the native ad; the stand-in holds none.
+        public void Destroy() { }
     }
 }

@@ -60,10 +60,9 @@ namespace I2.Loc
         public UnityEvent _OnLocalize = new UnityEvent();
 
         /// <summary>
-        /// Remove then add, so repeated calls never subscribe twice. Unity does not call this
-        /// method itself; it must be invoked explicitly.
+        /// Remove then add, so repeated calls never subscribe twice.
         /// </summary>
-        public void Enable()
+        public void OnEnable()
         {
             LocalizationManager.OnLocalizeEvent -= OnLocalize;
             LocalizationManager.OnLocalizeEvent += OnLocalize;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using com.unity3d.player;
 using Host;
 using MiniGames.Snake;
@@ -269,6 +270,20 @@ namespace Games.Tests
             block.transform.position = Player.position + Vector3.up * 100;
             Run("wait 1");
             Assert.Equal((12, 1), (block.Num, Segments));
+        }
+
+        [Fact]
+        public void SixColumnsSetInTheInspectorGiveFullRowsOfSix()
+        {
+            var build = typeof(Scenes).GetMethod("BuildSnake", BindingFlags.Static | BindingFlags.NonPublic);
+            var columns = typeof(GameMgrSnake).GetField("_numberOfColumn", BindingFlags.Instance | BindingFlags.NonPublic);
+            PlayerPrefs.SetInt("GameId", (int)EGameId.Snake);
+            BootToHall();
+            Engine.RegisterScene("Snake", () => { build.Invoke(null, null); columns.SetValue(GameObject.Find("GameMgrSnake").GetComponent<GameMgrSnake>(), 6); });
+            Run("click Canvas/UIHall/Scroll View/Viewport/Content/ButtonSnake\nwait 2");
+            var blocks = GameObject.Find("BlockContainer").GetComponentsInChildren<Block>();
+            Assert.Empty(Engine.Errors);
+            Assert.Equal(6, blocks.Count(b => b.transform.position.y == blocks.Min(m => m.transform.position.y)));
         }
 
         [Fact]

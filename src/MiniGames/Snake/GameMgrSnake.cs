@@ -105,10 +105,8 @@ namespace MiniGames.Snake
             _gaiLvFoodMax = _gaiLvFood1 + _gaiLvFood2 + _gaiLvFood3 + _gaiLvFood4 + _gaiLvFood5;
             _gaiLvScoreMax = _gaiLvScore10 + _gaiLvScore20 + _gaiLvScore30 + _gaiLvScore40 + _gaiLvScore50;
 
-            // Both arrays are sized 5 while the loops run to _numberOfColumn, so the column count
-            // can't go past 5.
-            _lastRow = new E_GoType[5];
-            _currentRow = new E_GoType[5];
+            _lastRow = new E_GoType[_numberOfColumn];
+            _currentRow = new E_GoType[_numberOfColumn];
 
             _listGoUseing = new List<Item>(300); 
         }

@@ -144,7 +144,7 @@ namespace MiniGames.Snake
                     // which filters out small jitter.
                     if (_xMove > _canMoveDistance || _xMove < -_canMoveDistance)
                     {
-                        _rb.velocity += Vector2.right*_xMove*MoveXSpeed;
+                        transform.Translate(Vector3.right*_xMove*MoveXSpeed*Time.fixedDeltaTime);
                         _xMove = 0f;
                     }
                 }

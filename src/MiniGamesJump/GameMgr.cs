@@ -170,6 +170,7 @@ namespace MiniGamesJump
             // The toggle is on when sound is off, so the listener inverts the value before storing
             // it.
             SoundToggle.isOn = !SoundMgr.Sound;
+            SoundToggle.onValueChanged.RemoveAllListeners();
             SoundToggle.onValueChanged.AddListener(
                 (bool sound) => {
                     sound = !sound;
@@ -768,7 +769,8 @@ namespace MiniGamesJump
             // tweens from the failed jump do not keep running into the revived run.
             DOTween.Clear(false);
             SoundToggle.isOn = !SoundMgr.Sound;
-            // Each revive adds another listener to the toggle; all of them set the same value.
+            // The listener added by Start is replaced, so revives do not pile them up.
+            SoundToggle.onValueChanged.RemoveAllListeners();
             SoundToggle.onValueChanged.AddListener(
                 (bool sound) =>
                 {
@@ -898,7 +900,7 @@ namespace MiniGamesJump
             // Clears the pool before calling Start so stages from the finished run are not reused.
             _poolStage.ClearData();
             DG.Tweening.DOTween.Clear();
-            // Start is called directly to reset the scene state; it adds another sound toggle
+            // Start is called directly to reset the scene state; it replaces the sound toggle
             // listener and starts the 0.2 s drop-in again.
             Start();
             Debug.Log("重新开始游戏");

@@ -82,11 +82,11 @@ namespace MiniGamesJump
                 Color ringColor = Color.white;
                 _propertyBlockArriverCenter.SetColor(Shader.PropertyToID("_Color"), ringColor);
 
-                // A ring animation still running from the previous landing is paused before a new
+                // A ring animation still running from the previous landing is killed before a new
                 // one is built, so two sequences never drive the same ring.
                 if (_sequenceArriveCenter != null)
                 {
-                    _sequenceArriveCenter.Pause();
+                    _sequenceArriveCenter.Kill();
                 }
 
                 // The ring grows from 0.2 to 1.4 over 0.5 s while its alpha fades from 1 to 0.2,

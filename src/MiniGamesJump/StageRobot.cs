@@ -40,9 +40,9 @@ namespace MiniGamesJump
                     // between 1 and 1.6, over 0.4 s each way.
                     _sequenceTweeen = DOTween.Sequence().Append(_transMiddle.DOScaleY(1.3f, 0.4f).SetEase(Ease.Linear)).Insert(0, _transMiddle.DOScaleZ(1.6f, 0.4f).SetEase(Ease.Linear)).SetAutoKill(false).SetLoops(-1, LoopType.Yoyo);
                 }
-                // The scale is reset first, since a paused loop may have stopped part-way.
+                // The loop restarts from its start, since a paused loop may have stopped part-way.
                 _transMiddle.localScale = Vector3.one;
-                _sequenceTweeen.Play();
+                _sequenceTweeen.Restart();
                 GameMgr.Instance.AddScore(10);
             }
         }

@@ -434,7 +434,7 @@ namespace MiniGamesStar
                 int point = item.Point;
                 Vector3 pos = item.transform.localPosition;
 
-                int randomIndex = Random.Range(1, i - 1);
+                int randomIndex = Random.Range(1, i);
                 StarItem swapStar = ListStars[randomIndex];
                 int swapStarPoint = swapStar.Point;
                 Vector3 posSwap = swapStar.transform.localPosition;

@@ -446,9 +446,8 @@ namespace MiniGamesStar
         public static ObscuredUInt RecoveryNeedCoin(ObscuredUInt level) //当前level能复活所需的金币
         {
             uint tLevel = (uint) level;
-            // Mathf.Min with 0 and a non-negative quotient is always 0, so the result is 6 at
-            // every level.
-            var val = 6 + 2 * Mathf.Min(0, Mathf.FloorToInt(tLevel / 5));
+            // 6 coins, plus 2 for every 5 levels: level 5 costs 8, level 10 costs 10.
+            var val = 6 + 2 * Mathf.Max(0, Mathf.FloorToInt(tLevel / 5));
             return (ObscuredUInt) (uint) val;
         }
 

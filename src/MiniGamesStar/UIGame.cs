@@ -258,14 +258,14 @@ namespace MiniGamesStar
         /// <param name="animTime">动画时长</param>
         public void AddScore(float animTime)
         {
-            // A running score tween is paused, not killed, so the new tween starts from whatever
-            // value the label last showed rather than jumping.
+            // A running score tween is killed, so the new tween starts from whatever value the
+            // label last showed rather than jumping.
             if (null != _tweenScore && _tweenScore.IsPlaying())
             {
-                _tweenScore.Pause();
+                _tweenScore.Kill();
             }
             // Parsing the label as uint means the label must hold a non-negative integer;
-            // MoveBonusTip also writes this label, so a paused tween leaves its last value here as
+            // MoveBonusTip also writes this label, so a killed tween leaves its last value here as
             // the start point.
             uint fromVal = uint.Parse(_labelScore.text);
             // The target is read from ModuleStar, so the caller must add the new points before

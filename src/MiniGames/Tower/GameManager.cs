@@ -74,8 +74,8 @@ namespace MiniGames.Tower
         // Events
         private void onHomeAction()
         {
-            // Static events are invoked without a null check, so at least one listener must be
-            // subscribed before any action fires or this throws.
+            // Static events other than onBestScoreEvent are invoked without a null check, so at
+            // least one listener must be subscribed before any action fires or this throws.
             onHomeEvent();
         }
         private void onGameReadyAction()
@@ -161,6 +161,7 @@ namespace MiniGames.Tower
         private void onBestScoreAction()
         {
             bestScore = totalScore;
+            onBestScoreEvent?.Invoke();
         }
 
         public void onClickHomeButton()

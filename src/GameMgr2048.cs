@@ -254,8 +254,8 @@ public class GameMgr2048 : MonoBehaviour, IDragHandler {
     void OnSpawning() {
         timer -= Time.deltaTime;
         if (timer < 0) {
-            // If nothing moved, no tile spawns. CHECKING routes here only when the board has a
-            // free cell, so CreateNewTile should not return null here.
+            // If nothing moved, no tile spawns. CHECKING routes a full board here only after a move
+            // that moved nothing, so CreateNewTile should not return null here.
             if (totalMoved > 0) {
                 if (CreateNewTile() != null) {
                     timer = 0.15f;
@@ -297,8 +297,8 @@ public class GameMgr2048 : MonoBehaviour, IDragHandler {
                     return;
                 }
             }
-            // LOSE is decided from the tile count alone; a full board ends the game.
-            if (spawnedTiles.Count < totalCells) {
+            // A full board ends the game only when no two neighbouring tiles can merge.
+            if (spawnedTiles.Count < totalCells || CanMerge()) {
                 this.stateMachine.ProcessTriggerEvent(GameManagerStateTran.SPAWN);
             }
             else {
@@ -308,6 +308,19 @@ public class GameMgr2048 : MonoBehaviour, IDragHandler {
 		
         // This runs every frame in CHECKING, so a stale direction cannot replay.
         currentDir = MoveDir.NONE;
+    }
+    bool CanMerge() {
+        for (int i = 0; i < tilePositions.GetLength(0); i++) {
+            for (int j = 0; j < tilePositions.GetLength(1); j++) {
+                if (i + 1 < tilePositions.GetLength(0) && GetTile(i, j).tileAmount == GetTile(i + 1, j).tileAmount) {
+                    return true;
+                }
+                if (j + 1 < tilePositions.GetLength(1) && GetTile(i, j).tileAmount == GetTile(i, j + 1).tileAmount) {
+                    return true;
+                }
+            }
+        }
+        return false;
     }
     void OnWinIn()
     {

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using MiniGamesBall;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -182,6 +183,51 @@ namespace Games.Tests
             WaitForTurn();
             Assert.Equal(1f, Time.timeScale);
             Assert.DoesNotContain("TextSpeeding", Run("screen"));
+        }
+
+        [Fact]
+        public void TheLastBallBackAsTheSpeedUpComesLeavesNormalSpeed()
+        {
+            OpenBall();
+            Shoot(new Vector3(-2.5f, 4, 0));
+            var ball = Object.FindObjectsOfType<Ball>().Single(b => b.gameObject.activeInHierarchy);
+            ball.GetComponent<Rigidbody2D>().simulated = false;
+            var move = State<BallMoveState>();
+            var elapsed = typeof(BallMoveState).GetField("TimerElapse", BindingFlags.Instance | BindingFlags.NonPublic);
+            while (!move.enabled || (float)elapsed.GetValue(move) + Engine.Step * Time.timeScale <= 5) Engine.Frame();
+            ball.transform.position = GameObject.Find("Recycle").transform.position;
+            ball.GetComponent<Rigidbody2D>().simulated = true;
+            Engine.Frame();
+            Assert.False(move.enabled);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.DoesNotContain("TextSpeeding", Run("screen"));
+        }
+
+        [Fact]
+        public void ABallStuckWithoutScoringIsRecycledWhenItsTurnEnds()
+        {
+            OpenBall();
+            Mgr.Balls = 2;
+            Shoot(new Vector3(-2.5f, 4, 0));
+            var stuck = Object.FindObjectsOfType<Ball>().Single(b => b.gameObject.activeInHierarchy);
+            stuck.GetComponent<Rigidbody2D>().simulated = false;
+            WaitForTurn();
+            Assert.True(State<InputState>().enabled);
+            Assert.False(stuck.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ReplayingTwiceHandsEachPooledBallOutOnce()
+        {
+            OpenBall();
+            DropBall(new Vector3(0, 0, 0));
+            for (int i = 0; i < 2; i++)
+            {
+                State<GameOverState>().enabled = true;
+                Run("click UIManager/UIPlayAgain/ButtonRestart");
+            }
+            var handed = Enumerable.Range(0, 40).Select(_ => Mgr.ObjectPoolManager.Get("Ball")).ToList();
+            Assert.Equal(40, handed.Distinct().Count());
         }
 
         [Fact]

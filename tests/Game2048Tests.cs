@@ -224,6 +224,17 @@ namespace Games.Tests
             Assert.Equal("48", Label("Canvas/BestScoreLabel"));
         }
 
+        [Fact]
+        public void AFullBoardWithNeighboursThatCanMergePlaysOn()
+        {
+            Start2048();
+            SetBoard("2 4 2 4", "4 2 4 2", "2 4 2 4", "8 8 4 2");
+            Swipe(0, 100);
+            Assert.False(Shown("Canvas/GameOverPanel"));
+            Swipe(-100, 0);
+            AssertBoard(1, "2 4 2 4", "4 2 4 2", "2 4 2 4", "16 4 2 .");
+        }
+
         void LoseWithScore48()
         {
             SetBoard("2 4 2 4", "4 2 4 2", "2 4 2 4", "4 2 4 2");

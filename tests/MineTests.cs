@@ -174,6 +174,17 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void AfterAPinchTheFingerLeftDownPansByItsOwnMove()
+        {
+            Play("ButtonMedium");
+            Input.Press(360, 640); Input.SecondTouch(new Vector2(460, 640)); Engine.Frame();
+            Input.Move(260, 640); Input.SecondTouch(new Vector2(560, 640)); Engine.Frame();
+            Input.SecondTouch(null); Engine.Frame();
+            Run("move 250 640\nrelease 250 640");
+            Assert.Equal(0.1f, Camera.main.transform.position.x, 3);
+        }
+
+        [Fact]
         public void PinchingZoomsTheCameraWithinItsLimits()
         {
             Play("ButtonEasy");

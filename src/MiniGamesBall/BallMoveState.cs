@@ -31,9 +31,10 @@ namespace MiniGamesBall
             if (GameMgrBall.Instance.IsReleaseAllBall)
             {
                 // Both flags are set in one frame. Disabling this triggers Exit, which puts
-                // timeScale back to 1.
+                // timeScale back to 1, so the speed-up below must not run after it.
                 createShapeState.enabled = true;
                 this.enabled             = false;
+                return;
             }
 
             if(!HasShowSpeedBtn)

@@ -186,7 +186,11 @@ namespace MiniGamesBall
                 if (tempScore == Sources)
                 {
                     needReleaseBalls     = 0;
-                    // The stuck ball stays active in the scene; only the bookkeeping is cleared.
+                    // The stuck balls go back to the pool, so none lands later in another turn.
+                    for (int i = 0; i < _listBallUsing.Count; i++)
+                    {
+                        ObjectPoolManager.ReturnItem("Ball", _listBallUsing[i]);
+                    }
                     _listBallUsing.Clear();
 
                     IsCheck     = false;
@@ -321,7 +325,7 @@ namespace MiniGamesBall
         }
 
         /// <summary>
-        /// Return every in-use ball to the pool. _listBallUsing itself is not cleared here.
+        /// Return every in-use ball to the pool and empty _listBallUsing.
         /// </summary>
         private void ClearData()
         {
@@ -332,6 +336,7 @@ namespace MiniGamesBall
             {
                 ObjectPoolManager.ReturnItem("Ball", _listBallUsing[i]);
             }
+            _listBallUsing.Clear();
         }
 
         public void  AddUsingBall(GameObject go)

@@ -68,6 +68,8 @@ namespace renbeRen
 
                 if (Input.touchCount == 2)
                 {
+                    // The finger that stays down anchors the pan once the other one lifts.
+                    startDrag = Input.GetTouch(Input.GetTouch((0)).phase == TouchPhase.Ended ? 1 : 0).position;
                     if (Input.GetTouch((0)).phase == TouchPhase.Moved && Input.GetTouch((1)).phase == TouchPhase.Moved)
                     {
                         curDist = Input.GetTouch((0)).position - Input.GetTouch((1)).position; //current distance between finger touches

@@ -191,6 +191,7 @@ namespace TalroDor.CCBAN
             // frame of the round.
             bricksTimer = currentTimeToSpawnBricks;
             levelUpTimer = 0f;
+            addCoinTimer = 0f;
 
             currentMinCellCount = startMinCellCount;
             // Both bounds start at the same value, so the first bricks all carry

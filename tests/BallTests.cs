@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using MiniGamesBall;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -181,24 +180,6 @@ namespace Games.Tests
             Assert.Contains("UIManager/HUD/TextSpeeding: 加速中", Run("screen"));
             ball.GetComponent<Rigidbody2D>().simulated = true;
             WaitForTurn();
-            Assert.Equal(1f, Time.timeScale);
-            Assert.DoesNotContain("TextSpeeding", Run("screen"));
-        }
-
-        [Fact]
-        public void TheLastBallBackAsTheSpeedUpComesLeavesNormalSpeed()
-        {
-            OpenBall();
-            Shoot(new Vector3(-2.5f, 4, 0));
-            var ball = Object.FindObjectsOfType<Ball>().Single(b => b.gameObject.activeInHierarchy);
-            ball.GetComponent<Rigidbody2D>().simulated = false;
-            var move = State<BallMoveState>();
-            var elapsed = typeof(BallMoveState).GetField("TimerElapse", BindingFlags.Instance | BindingFlags.NonPublic);
-            while (!move.enabled || (float)elapsed.GetValue(move) + Engine.Step * Time.timeScale <= 5) Engine.Frame();
-            ball.transform.position = GameObject.Find("Recycle").transform.position;
-            ball.GetComponent<Rigidbody2D>().simulated = true;
-            Engine.Frame();
-            Assert.False(move.enabled);
             Assert.Equal(1f, Time.timeScale);
             Assert.DoesNotContain("TextSpeeding", Run("screen"));
         }

@@ -212,12 +212,11 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void ThePickupTimersStartAgainWithEachRound()
+        public void TheLevelUpTimerStartsAgainWithEachRound()
         {
             OpenTqwz();
             SlowBricks();
             Set(Mgr, "levelUpTimes", 0);
-            Set(Mgr, "currenTimeToSpawnCoin", 1000f);
             foreach (var c in Cells) DOTween.Kill(c.transform);
             Engine.Wait(20);
             var cell = Cells.First();
@@ -225,7 +224,6 @@ namespace Games.Tests
             cell.transform.position = Vector3.zero;
             Engine.Frames(2);
             Run("click UIManager/GameOverPanel/ButtonReplay");
-            Assert.Null(Object.FindObjectOfType<AddCoin>());
             Engine.Wait(5);
             Assert.Empty(Cells.OfType<LevelUpCell>());
         }

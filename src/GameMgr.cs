@@ -49,8 +49,7 @@ public class GameMgr : MonoBehaviour
         DOTween.SetTweensCapacity(1000, 300);
         UnityEngine.Random.InitState((int)System.DateTime.Now.Ticks);
         InitAds();
-        GameObject login = GameObject.Find("Login");
-        login.AddComponent<Login>();
+        GameObject.Find("Login").AddComponent<Login>();
         HallShowPopUpTimer = Time.time + 100;
     }
     private void InitAds() 
@@ -101,8 +100,7 @@ public class GameMgr : MonoBehaviour
 
     public void ChangeLanguage(string languageName)
     {
-        bool isHasLanguage = I2.Loc.LocalizationManager.HasLanguage(languageName,true,true,true);
-        if (!isHasLanguage)return;
+        if (!I2.Loc.LocalizationManager.HasLanguage(languageName,true,true,true))return;
 
         XML l_dataXML = null;
 

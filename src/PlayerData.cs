@@ -25,13 +25,13 @@ public class PlayerData
         }
         else
         {
-            ScoreAmount amounT = new ScoreAmount();
-            amounT.index = index;
-            amounT.amount = amount;
+            ScoreAmount scoreAmount = new ScoreAmount();
+            scoreAmount.index = index;
+            scoreAmount.amount = amount;
             // Indices skipped so far get an empty score, so each score stays at its own index.
             while (scores.Count < index)
                 scores.Add(new ScoreAmount { index = scores.Count });
-            scores.Insert(index, amounT);
+            scores.Insert(index, scoreAmount);
         }
     }
 }

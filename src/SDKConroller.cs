@@ -54,7 +54,7 @@ public class SdkBase
         
     }
 
-    public virtual void InitWifiAdParam(string appId, string secretId, string channelId, string bannerId,string interstotalId)
+    public virtual void InitWifiAdParam(string appId, string secretId, string channelId, string bannerId,string interstitialId)
     {
         
     }
@@ -160,9 +160,9 @@ public class SDKConroller : MonoBehaviour
             _mapData = new AndroidJavaObject("java.util.HashMap");
         }
         _mapData.Call("clear");
-        foreach (KeyValuePair<string, string> key in dictionary)
+        foreach (KeyValuePair<string, string> pair in dictionary)
         {
-            _mapData.Call<string>("put", new object[] { key.Key, key.Value });
+            _mapData.Call<string>("put", new object[] { pair.Key, pair.Value });
         }
         return _mapData;
     }

@@ -29,9 +29,9 @@ public class SDKInterfaceAndroid : U8SDKInterface
 		{
 			return jo.Call<T>(method, param);
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			Debug.LogError(message);
+			Debug.LogError(e);
 		}
 		return default(T);
 	}
@@ -42,9 +42,9 @@ public class SDKInterfaceAndroid : U8SDKInterface
 		{
 			jo.Call(method, param);
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			Debug.LogError(message);
+			Debug.LogError(e);
 		}
 	}
 

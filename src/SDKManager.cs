@@ -18,13 +18,13 @@ public class SDKManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                var obj = new GameObject("SDKManager");
-                obj.AddComponent(typeof(SDKManager));
-                _instance = obj.GetComponent<SDKManager>();
+                var go = new GameObject("SDKManager");
+                go.AddComponent(typeof(SDKManager));
+                _instance = go.GetComponent<SDKManager>();
                 // The callback receiver is created here, so replies from Android have a target
                 // before the first SDK request.
                 U8SDKCallback.InitCallback();
-                DontDestroyOnLoad(obj);
+                DontDestroyOnLoad(go);
             }
             return _instance;
         }

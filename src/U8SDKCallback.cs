@@ -42,9 +42,9 @@ public class U8SDKCallback : MonoBehaviour
     {
         // Expected form: {"type":5,"msg":"..."}. type is read through ToString, so a number or a
         // numeric string both parse. A missing key or a non-numeric type throws.
-        JsonData s = JsonMapper.ToObject(new JsonReader(data));
-        int type = int.Parse(s["type"].ToString());
-        string msg = s["msg"].ToString();
+        JsonData json = JsonMapper.ToObject(new JsonReader(data));
+        int type = int.Parse(json["type"].ToString());
+        string msg = json["msg"].ToString();
         Dowork(type, msg);
     }
 
@@ -95,12 +95,12 @@ public class U8SDKCallback : MonoBehaviour
                 break;
             case 6:
                 //游戏数据兑换道具
-                JsonData json1 = JsonMapper.ToObject(new JsonReader(msg));
+                JsonData redeemJson = JsonMapper.ToObject(new JsonReader(msg));
                 // propNumber is cast directly, so it must be a JSON integer, unlike payResult,
                 // which is parsed from its text.
-                propNumber = (int)json1["propNumber"];
-                propType = json1["propType"].ToString();
-                string desMsg = json1["msg"].ToString();
+                propNumber = (int)redeemJson["propNumber"];
+                propType = redeemJson["propType"].ToString();
+                string desMsg = redeemJson["msg"].ToString();
                 OnRedeemResult(propNumber, propType, desMsg);
                 break;
             case 8:

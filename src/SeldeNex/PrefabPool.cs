@@ -98,10 +98,10 @@ namespace SeldeNex
 
             // The clone is inactive and parented under the pool root before OnCreate, so it never
             // shows up in the scene before it is used.
-            Component obj = GameObject.Instantiate(_prefab as Component);
-            obj.gameObject.SetActive(false);
-            obj.transform.SetParent(_transParent);
-            IPool pre = obj as IPool;
+            Component clone = GameObject.Instantiate(_prefab as Component);
+            clone.gameObject.SetActive(false);
+            clone.transform.SetParent(_transParent);
+            IPool pre = clone as IPool;
             pre.OnCreate(_poolMgr, this);
             // A newly created object goes straight into the free list, which is why Get reads it
             // back from the list.
@@ -130,28 +130,28 @@ namespace SeldeNex
         /// </summary>
         public IPool Get()
         {
-            IPool obj = null;
+            IPool item = null;
             // Strictly greater than, so at least _minCount objects always stay pooled. With
             // minCount 1 and one free object, a new one is created.
             if (_stackPrefabPools.Count > _minCount)
             {
-                obj = _stackPrefabPools[0];
+                item = _stackPrefabPools[0];
                 _stackPrefabPools.RemoveAt(0);
             }
-            if (obj == null)
+            if (item == null)
             {
                 // The new object is appended at the end but index 0 is taken, so an older free
                 // object is handed out when one exists. If CreateGo fails and the list is empty,
                 // this indexing throws.
                 CreateGo();
-                obj = _stackPrefabPools[0];
+                item = _stackPrefabPools[0];
                 _stackPrefabPools.RemoveAt(0);
             }
-            if (obj != null)//使用这个对象了
+            if (item != null)//使用这个对象了
             {
-                obj.OnUse();
+                item.OnUse();
             }
-            return obj;
+            return item;
         }
 
         public void Delete(IPool pre)

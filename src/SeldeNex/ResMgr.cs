@@ -45,8 +45,8 @@ namespace SeldeNex
         {
             Instance = this;
             // The concurrent load limit is the processor count clamped to between 1 and 8.
-            var num = Mathf.Max(1, SystemInfo.processorCount);
-            _validProcessorCount = num > 8 ? 8 : num;
+            var processorCount = Mathf.Max(1, SystemInfo.processorCount);
+            _validProcessorCount = processorCount > 8 ? 8 : processorCount;
             LoadResIni();
             LoadAbVer();
         }
@@ -193,8 +193,7 @@ namespace SeldeNex
             }
             ///2.将该资源加入等待队列
             string assetFullName = _dicResInfoIni[assetName];
-            ResRequestInfo req2 = new ResRequestInfo(assetName, assetFullName, loadListener, assetType, isKeepInMemory, isAsync);
-            _listWaiting.Add(req2);
+            _listWaiting.Add(new ResRequestInfo(assetName, assetFullName, loadListener, assetType, isKeepInMemory, isAsync));
         }
 
         private void LoadResFinish(ResRequestInfo req)
@@ -246,9 +245,9 @@ namespace SeldeNex
                 }
             }
             ///2.将该资源加入等待队列
-            WWWRequestInfo req2 = new WWWRequestInfo(GetAbInfo(assetName).AbName, isKeepInMemory, isAsync);
-            req2.AddLoadListener(loadListener, assetName);
-            _listWaiting.Add(req2);
+            WWWRequestInfo request = new WWWRequestInfo(GetAbInfo(assetName).AbName, isKeepInMemory, isAsync);
+            request.AddLoadListener(loadListener, assetName);
+            _listWaiting.Add(request);
         }
 
         private void LoadAbFinish(WWWRequestInfo req)

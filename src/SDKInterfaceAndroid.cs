@@ -1,6 +1,7 @@
 using LitJson;
 using System;
 using UnityEngine;
+using U8SDK;
 /// <summary>
 /// Android bridge. Requests go one way to the activity's ReciveMessageFromUnity with a numeric code
 /// from SendAndroid, while flags are read by calling named Java methods.
@@ -55,12 +56,12 @@ public class SDKInterfaceAndroid : U8SDKInterface
 
 	public override void checkBigNative()
 	{
-		SendMessageToAndroid(17, "");
+		SendMessageToAndroid(SendAndroid.checkBigNative, "");
 	}
 
 	public override void Exit()
 	{
-		SendMessageToAndroid(8, "");
+		SendMessageToAndroid(SendAndroid.Exit, "");
 	}
 
 	/// <summary>
@@ -83,17 +84,17 @@ public class SDKInterfaceAndroid : U8SDKInterface
 
 	public override void Gift(string msg)
 	{
-		SendMessageToAndroid(6, msg);
+		SendMessageToAndroid(SendAndroid.Gift, msg);
 	}
 
 	public override void HideBanner()
 	{
-		SendMessageToAndroid(14, "");
+		SendMessageToAndroid(SendAndroid.HideBanner, "");
 	}
 
 	public override void hideBigNative()
 	{
-		SendMessageToAndroid(16, "");
+		SendMessageToAndroid(SendAndroid.hideBigNative, "");
 	}
 
 	public override bool isSupportExit()
@@ -103,17 +104,17 @@ public class SDKInterfaceAndroid : U8SDKInterface
 
 	public override void Login()
 	{
-		SendMessageToAndroid(1, "");
+		SendMessageToAndroid(SendAndroid.Login, "");
 	}
 
 	public override void Openforum()
 	{
-		SendMessageToAndroid(13, "");
+		SendMessageToAndroid(SendAndroid.OpenMoment, "");
 	}
 
 	public override void OpenMoreGame()
 	{
-		SendMessageToAndroid(18, "");
+		SendMessageToAndroid(SendAndroid.OpenMoreGame, "");
 	}
 
 	/// <summary>
@@ -133,7 +134,7 @@ public class SDKInterfaceAndroid : U8SDKInterface
 
 	public override void queryGameData(string Url)
 	{
-		SendMessageToAndroid(12, Url);
+		SendMessageToAndroid(SendAndroid.queryGameData, Url);
 	}
 
 	public override void SetPropDeliveredComplete(string orderId)
@@ -143,26 +144,26 @@ public class SDKInterfaceAndroid : U8SDKInterface
 
 	public override void ShowBanner(string msg)
 	{
-		SendMessageToAndroid(4, msg);
+		SendMessageToAndroid(SendAndroid.BannerAD, msg);
 	}
 
 	public override void showBigNative()
 	{
-		SendMessageToAndroid(19, "");
+		SendMessageToAndroid(SendAndroid.showBigNative, "");
 	}
 
 	public override void ShowInters()
 	{
-		SendMessageToAndroid(3, "");
+		SendMessageToAndroid(SendAndroid.ShowInterVideo, "");
 	}
 
 	public override void ShowReward()
 	{
-		SendMessageToAndroid(5, "");
+		SendMessageToAndroid(SendAndroid.ShowRewardedVideo, "");
 	}
 
 	public override void ShowSplash()
 	{
-		SendMessageToAndroid(11, "");
+		SendMessageToAndroid(SendAndroid.ShowSplash, "");
 	}
 }

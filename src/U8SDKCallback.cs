@@ -1,5 +1,6 @@
 using LitJson;
 using UnityEngine;
+using U8SDK;
 
 /// <summary>
 /// Receiver for messages from Android. It parses each one and forwards it to the matching delegate
@@ -59,29 +60,29 @@ public class U8SDKCallback : MonoBehaviour
         // Codes match U8SDK.FromAndroid, and codes not listed here are ignored.
         switch (Type)
         {
-            case 0:
+            case FromAndroid.InitSDKSuccessful:
                 Debug.Log("Unity InitSDKSuccessful ================================= MSRSDK =============================== 调用成功");
                 OnInitSDKSuccessful();
                 break;
-            case 1:
+            case FromAndroid.InitSDKFail:
                 //初始化SDK
                 Debug.Log("Unity InitSDKFail ================================= MSRSDK =============================== 调用失败");
                 OnInitSDKFail();
                 break;
-            case 2:
+            case FromAndroid.LoginSuccess:
                 //登录成功
                 Debug.Log("Unity LoginSuccess=================================MSRSDK===============================调用成功");
                 OnLoginSuccess();
                 break;
-            case 3:
+            case FromAndroid.LoginFail:
                 Debug.Log("Unity LoginFail====================================MSRSDK===============================调用失败");
                 OnLoginFail();
                 break;
-            case 9:
+            case FromAndroid.LogOut:
                 //登出游戏成功同时返回一个登录成功的回调
                 OnLoginOut();
                 break;
-            case 10:
+            case FromAndroid.onSwitchAccount:
                 OnSwitchAccount();
                 break;
             case 5:
@@ -93,7 +94,7 @@ public class U8SDKCallback : MonoBehaviour
                 orderId = json["orderId"].ToString();
                 OnPayResult(payResult,productId,orderId);
                 break;
-            case 6:
+            case FromAndroid.onRedeemResult:
                 //游戏数据兑换道具
                 JsonData redeemJson = JsonMapper.ToObject(new JsonReader(msg));
                 // propNumber is cast directly, so it must be a JSON integer, unlike payResult,
@@ -103,16 +104,16 @@ public class U8SDKCallback : MonoBehaviour
                 string desMsg = redeemJson["msg"].ToString();
                 OnRedeemResult(propNumber, propType, desMsg);
                 break;
-            case 8:
+            case FromAndroid.onResourceResult:
                 //查询游戏服数据
                 OnResourceResult(msg);
                 break;
-            case 7:
+            case FromAndroid.onResult:
                 //视频观看完成
                 OnRewardVideo(msg);
                 break;
             // Code 4 (FromAndroid.Exit) is accepted but does nothing.
-            case 4:
+            case FromAndroid.Exit:
                 break;
         }
     }

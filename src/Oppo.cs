@@ -68,12 +68,12 @@ public class Oppo
 
     }
 
-    public void InitSplagh()
+    public void InitSplash()
     {
 
     }
 
-    public void showSplagh()
+    public void showSplash()
     {
 
     }

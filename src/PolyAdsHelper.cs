@@ -8,7 +8,7 @@ public class PolyAdsHelper : MonoBehaviour
 {
     private static bool inited = false;
     private const string BannerId = "banner_1";
-    private const string IntersitialId = "Intersitial_1";
+    private const string InterstitialId = "Intersitial_1";
     private const string RewardId = "RewardVideo_1";
     public static void Init()
     {
@@ -147,7 +147,7 @@ public class PolyAdsHelper : MonoBehaviour
     /// <summary>
     /// Always returns false, so callers need a path for when no interstitial is shown.
     /// </summary>
-    public static bool IsImterstitialReady()
+    public static bool IsInterstitialReady()
     {
         return false;
     }
@@ -167,7 +167,7 @@ public class PolyAdsHelper : MonoBehaviour
 
     static Action _handleFinished;
     static Action _handleNotFinishClosed;
-    static bool _hasFinsh;
+    static bool _hasFinish;
     public static void ShowReward(Action handleFinish, Action handleNotFinish)
     {
       

@@ -137,7 +137,7 @@ public class SDKManager : MonoBehaviour
     }
 
     //请求游戏数据
-    public void QueryGameDate(string url)
+    public void QueryGameData(string url)
     {
         U8SDKInterface.Instance.queryGameData(url);
     }

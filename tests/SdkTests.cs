@@ -171,13 +171,13 @@ namespace Games.Tests
             using var server = new LoopbackServer { Reply = "{\"level\":3}" };
             string data = null;
             U8SDKInterface.Instance.OnResourceResult = msg => data = msg;
-            SDKManager.Instance.QueryGameDate(server.Url + "data");
+            SDKManager.Instance.QueryGameData(server.Url + "data");
             FramesUntil(() => data != null);
             Assert.Equal("{\"level\":3}", data);
 
             data = null;
             server.Reply = null;
-            SDKManager.Instance.QueryGameDate(server.Url + "data");
+            SDKManager.Instance.QueryGameData(server.Url + "data");
             FramesUntil(() => data != null);
             Assert.Equal("", data);
         }

@@ -35,7 +35,7 @@ namespace SeldeNex
         public ResRequestInfo(string assetName, string assetFullName, Action<Object> loadListener, Type assetType, bool isKeepInMemory, bool isAsync)
         {
             this.AssetName = assetName;
-            _assetFulName = assetFullName;
+            _assetFullName = assetFullName;
 
             // Duplicate listeners are ignored, so the same callback is never called twice for one
             // load.
@@ -50,12 +50,12 @@ namespace SeldeNex
 
             if (_isAsync)
             {
-                _request = Resources.LoadAsync(_assetFulName, AssetType);
+                _request = Resources.LoadAsync(_assetFullName, AssetType);
             }
             else
             {
                 _isDone = true;
-                _assetLoaded = Resources.Load(_assetFulName, AssetType);
+                _assetLoaded = Resources.Load(_assetFullName, AssetType);
             }
         }
 

@@ -12,7 +12,7 @@ namespace SeldeNex
         public Type AssetType { get; protected set; }
         public bool IsKeepInMemory { get; protected set; }
 
-        protected string _assetFulName;
+        protected string _assetFullName;
         protected bool _isAsync;
         protected bool _isDone;
         protected Object _assetLoaded;

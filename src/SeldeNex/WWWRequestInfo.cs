@@ -18,7 +18,7 @@ namespace SeldeNex
         public WWWRequestInfo(string abName, bool isKeepInMemory, bool isAsync)
         {
             AssetName = abName;
-            _assetFulName = abName;
+            _assetFullName = abName;
             AssetType = typeof(AssetBundle);
             IsKeepInMemory = isKeepInMemory;
             _isAsync = isAsync;
@@ -36,9 +36,9 @@ namespace SeldeNex
 
         public override void DoLoad()
         {
-            string externalPath = Application.persistentDataPath + "/" + _assetFulName;
+            string externalPath = Application.persistentDataPath + "/" + _assetFullName;
             string url = File.Exists(externalPath) ? AppMgr.Instance.ExternalResPathUrl : AppMgr.Instance.InnerResPathUrl;
-            _www = new WWW(url + "/" + _assetFulName);
+            _www = new WWW(url + "/" + _assetFullName);
         }
 
         public override void AddLoadListener(Action<Object> listener, string assetName = null)
@@ -51,7 +51,7 @@ namespace SeldeNex
             _assetBundle = string.IsNullOrEmpty(_www.error) ? _www.assetBundle : null;
             if (_assetBundle == null)
             {
-                DebugUtil.Error("AssetBundle 加载失败：" + _assetFulName + " " + _www.error);
+                DebugUtil.Error("AssetBundle 加载失败：" + _assetFullName + " " + _www.error);
             }
             for (int i = 0; i < _listLoadListener.Count; i++)
             {

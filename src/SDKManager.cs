@@ -18,13 +18,13 @@ public class SDKManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                var obj = new GameObject("SDKManager");
-                obj.AddComponent(typeof(SDKManager));
-                _instance = obj.GetComponent<SDKManager>();
+                var go = new GameObject("SDKManager");
+                go.AddComponent(typeof(SDKManager));
+                _instance = go.GetComponent<SDKManager>();
                 // The callback receiver is created here, so replies from Android have a target
                 // before the first SDK request.
                 U8SDKCallback.InitCallback();
-                DontDestroyOnLoad(obj);
+                DontDestroyOnLoad(go);
             }
             return _instance;
         }
@@ -137,7 +137,7 @@ public class SDKManager : MonoBehaviour
     }
 
     //请求游戏数据
-    public void QueryGameDate(string url)
+    public void QueryGameData(string url)
     {
         U8SDKInterface.Instance.queryGameData(url);
     }

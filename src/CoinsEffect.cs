@@ -28,10 +28,10 @@ public class CoinsEffect : MonoBehaviour {
             coins[i] = transform.GetChild(i);
         }
 
-        Vector2 rect = canvas.transform.GetComponent<CanvasScaler>().referenceResolution;
+        Vector2 resolution = canvas.transform.GetComponent<CanvasScaler>().referenceResolution;
         // Replaces the default of 300. For example, a reference width of 720 gives a scatter
         // radius of 7.2.
-        offsetFactor = rect.x / 100f;
+        offsetFactor = resolution.x / 100f;
     }
 
     // Use this for initialization
@@ -45,7 +45,7 @@ public class CoinsEffect : MonoBehaviour {
 
         if (isPlay)
         {
-            // The pulse started in Setp4 has run. Scale is restored here in case it was
+            // The pulse started in Step4 has run. Scale is restored here in case it was
             // interrupted.
             if(count >= coins.Length)
             {
@@ -75,7 +75,7 @@ public class CoinsEffect : MonoBehaviour {
         transform.localPosition = new Vector3(0, 0, 0);
         for (int i = 0; i < coins.Length; i++)
         {
-            // Parks the coins far off screen until Setp1 places each one.
+            // Parks the coins far off screen until Step1 places each one.
             coins[i].position = new Vector3(9999,9999,9999);
         }
         // Draws the coins above the other UI siblings.
@@ -85,7 +85,7 @@ public class CoinsEffect : MonoBehaviour {
         this._end = end;
         this._callBack = callBack;
 
-        StartCoroutine(Setp1());
+        StartCoroutine(Step1());
         
     }
 
@@ -102,7 +102,7 @@ public class CoinsEffect : MonoBehaviour {
     /// <summary>
     /// 第1步，初始化金币所在位置
     /// </summary>
-    IEnumerator Setp1()
+    IEnumerator Step1()
     {
         // count is reused as the completion counter for both the burst phase and the fly phase.
         count = 0;
@@ -114,15 +114,15 @@ public class CoinsEffect : MonoBehaviour {
             // 先设置金币位置到开始位置
             coins[i].position = _start.position;
             Vector2 offset = Random.insideUnitCircle * offsetFactor;
-            Vector3 normal = _start.position + new Vector3(offset.x, offset.y, 0);
-            coins[i].DOMove(normal,1).OnComplete(Setp2);
+            Vector3 scatterPosition = _start.position + new Vector3(offset.x, offset.y, 0);
+            coins[i].DOMove(scatterPosition,1).OnComplete(Step2);
         }
     }
 
     /// <summary>
     /// 第2步，金币从起点扩散后暂停
     /// </summary>
-    void Setp2()
+    void Step2()
     {
         count++;
         // Only the last coin to finish its burst starts the pause.
@@ -137,19 +137,19 @@ public class CoinsEffect : MonoBehaviour {
     IEnumerator wait()
     {
         yield return new WaitForSeconds(1);
-        Setp3();
+        Step3();
     }
     /// <summary>
     /// 第3步，金币全部扩散后一个一个飞到目标位置
     /// </summary>
-    void Setp3()
+    void Step3()
     {
-        // Reset so that Setp4 can count the arrivals.
+        // Reset so that Step4 can count the arrivals.
         count = 0;
         for (int i = 0; i < coins.Length; i++)
         {
             float time = computingTime(coins[i].position, _end.position, moveSpeed);
-            coins[i].DOMove(_end.position, time).OnComplete(Setp4);
+            coins[i].DOMove(_end.position, time).OnComplete(Step4);
         }
     }
 
@@ -157,7 +157,7 @@ public class CoinsEffect : MonoBehaviour {
     /// 第4步，所有金币抵达后做收回动画效果
     /// 此时目标状态收缩后回到
     /// </summary>
-    void Setp4()
+    void Step4()
     {
         //单个金币运动结束后设置回初始位置
         for (int i = 0; i < coins.Length; i++)

@@ -34,7 +34,7 @@ public class CoinSystem : MonoBehaviour{
         {
             dicUnLockedGameCfg = new Dictionary<string, Dictionary<string, string>>();
             // This replaces the dictionary allocated on the line above.
-            dicUnLockedGameCfg = CfgReader.LoadCfgDataFormCSV("UnLockedGameCfg");
+            dicUnLockedGameCfg = CfgReader.LoadCfgDataFromCSV("UnLockedGameCfg");
         }
 
         if(dicUnLockedGame == null)
@@ -114,9 +114,9 @@ public class CoinSystem : MonoBehaviour{
                 });
             }
             // The counter refreshes even when nothing was bought.
-            if(HallUIController.Intance != null)
+            if(HallUIController.Instance != null)
             {
-                HallUIController.Intance.textCoin.text = string.Empty + CoinEntity.Instance.coin;
+                HallUIController.Instance.textCoin.text = string.Empty + CoinEntity.Instance.coin;
             }
         }
         else

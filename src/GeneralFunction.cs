@@ -8,7 +8,7 @@ using SeldeNex;
 /// </summary>
 public class GeneralFunction : MonoBehaviour,IEventListener
 {
-    public static GeneralFunction intance;
+    public static GeneralFunction instance;
 
     /// <summary>
     /// 标识
@@ -25,7 +25,7 @@ public class GeneralFunction : MonoBehaviour,IEventListener
     #region 生命周期方法
     private void Awake()
     {
-        intance = this;
+        instance = this;
         appleLbl = transform.Find("TopRightCorner/Text").GetComponent<Text>();
         // Shows the current total at once, before any change event arrives.
         appleLbl.text = GameManager.Apple.ToString();

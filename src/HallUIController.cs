@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class HallUIController : MonoBehaviour
 {
-    public static HallUIController Intance;
+    public static HallUIController Instance;
 
     public Text textCoin;
 
@@ -19,7 +19,7 @@ public class HallUIController : MonoBehaviour
     private void Awake()
     {
         // Static reference to the most recently awoken hub; a second instance overwrites it.
-        Intance = this;
+        Instance = this;
         InitUIOnAwake();
         InitDataOnAwake();
         InitListenerOnAwake();

@@ -8,7 +8,7 @@ namespace CfgData
     /// </summary>
     public static class CfgReader
     {
-        public static Dictionary<string, Dictionary<string, string>> LoadCfgDataFormCSV(string name)
+        public static Dictionary<string, Dictionary<string, string>> LoadCfgDataFromCSV(string name)
         {
             var table = new Dictionary<string, Dictionary<string, string>>();
             TextAsset textAsset = Resources.Load<TextAsset>(name);

@@ -74,15 +74,15 @@ public class CoinSystem : MonoBehaviour{
         }
 
         //游戏状态初始化
-        int gameiId = PlayerPrefs.HasKey("GameId") ? PlayerPrefs.GetInt("GameId") : 5;
-        PlayerPrefs.SetInt("GameId", gameiId);
+        int gameId = PlayerPrefs.HasKey("GameId") ? PlayerPrefs.GetInt("GameId") : (int)EGameId.Star;
+        PlayerPrefs.SetInt("GameId", gameId);
         Debug.Log("初始化游戏解锁情况");
         // Casts each index to EGameId, so the dictionary keys must be enum values 0 to Count-1.
         // Every index up to the stored one counts as unlocked, and each index raises a lock or
         // unlock event.
         for (int i = 0; i < dicUnLockedGame.Count;i++)
         {
-            if(i <= gameiId)
+            if(i <= gameId)
             {
                 EventDispatcher.TriggerEvent<EGameId>(GameCore.EMessageType.UnLockedGame, (EGameId)i);
                 dicUnLockedGame[(EGameId)i] = true;

@@ -31,7 +31,7 @@ public class ShopUI : MonoBehaviour
     void Awake()
     {
         InitUIOnAwake();
-        InitDataOnWake();       //在这里第一次看广告计数和分享计数
+        InitDataOnAwake();       //在这里第一次看广告计数和分享计数
         InitListenerOnAwake();
     }
 
@@ -54,7 +54,7 @@ public class ShopUI : MonoBehaviour
     /// <summary>
     /// Awake中的数据初始化
     /// </summary>
-    void InitDataOnWake()
+    void InitDataOnAwake()
     {
 
         // Runs only when no date is held in DateInfo. If CheckLookAdDateTime reports true, the

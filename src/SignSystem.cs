@@ -22,7 +22,7 @@ public class SignSystem : MonoBehaviour
         }
     }
     //普通签到
-    public void Signed(Transform orginTrans, Transform targetTrans)
+    public void Signed(Transform originTrans, Transform targetTrans)
     {
         // CheckDateTime gates the whole claim, so a second call on the same day changes nothing;
         // both buttons rely on this for the once-per-day rule.
@@ -38,14 +38,14 @@ public class SignSystem : MonoBehaviour
             // DateTime.Now is read twice, here and above, so the stored string and the in-memory
             // one can differ by a tick.
             PlayerPrefs.SetString("DateTime", DateTime.Now.ToString());
-            SignUnLockedGame(orginTrans, targetTrans);
+            SignUnLockedGame(originTrans, targetTrans);
             // Fired after the reward so the panel redraws its toggles with the count that was just
             // saved.
             EventDispatcher.TriggerEvent(EMessageType.InitSignUI, DateInfo.Instance.signedCount);
         }
     }
     //视频签到
-    public void VideoSigned(Transform orginTrans, Transform targetTrans)
+    public void VideoSigned(Transform originTrans, Transform targetTrans)
     {
         // Same flow as Signed but pays through VideoSignUnLockedGame; the two methods must stay in
         // step or the daily rule splits by button.
@@ -55,7 +55,7 @@ public class SignSystem : MonoBehaviour
             DateInfo.Instance.dateTime = DateTime.Now.ToString();
             PlayerPrefs.SetInt("SignedCount", DateInfo.Instance.signedCount);
             PlayerPrefs.SetString("DateTime", DateTime.Now.ToString());
-            VideoSignUnLockedGame(orginTrans, targetTrans);
+            VideoSignUnLockedGame(originTrans, targetTrans);
             EventDispatcher.TriggerEvent(EMessageType.InitSignUI, DateInfo.Instance.signedCount);
         }
     }
@@ -65,7 +65,7 @@ public class SignSystem : MonoBehaviour
     /// with 0 meaning day 7). The first cycle unlocks games on days 3, 5 and 7; from the second
     /// cycle on those days pay coins instead.
     /// </summary>
-    public void SignUnLockedGame(Transform orginTrans, Transform targetTrans)//普通签到
+    public void SignUnLockedGame(Transform originTrans, Transform targetTrans)//普通签到
     {
         // signedCount is at least 1 here, so remainder 0 only arises on days 7, 14, 21 and so on.
         switch (DateInfo.Instance.signedCount % 7)
@@ -76,7 +76,7 @@ public class SignSystem : MonoBehaviour
                 if (DateInfo.Instance.signedCount > 7)
                 {
                     CoinSystem.instance.AddCoin(300);
-                    CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                    CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                    {
                        EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                    });
@@ -110,14 +110,14 @@ public class SignSystem : MonoBehaviour
                 break;
             case 1:
                 CoinSystem.instance.AddCoin(20);
-                CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                 {
                     EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                 });
                 break;
             case 2:
                 CoinSystem.instance.AddCoin(50);
-                CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                 {
                     EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                 });
@@ -148,7 +148,7 @@ public class SignSystem : MonoBehaviour
                 else
                 {
                     CoinSystem.instance.AddCoin(100);
-                    CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                    CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                     {
                         EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                     });
@@ -156,7 +156,7 @@ public class SignSystem : MonoBehaviour
                 break;
             case 4:
                 CoinSystem.instance.AddCoin(120);
-                CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                 {
                     EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                 });
@@ -187,7 +187,7 @@ public class SignSystem : MonoBehaviour
                 else
                 {
                     CoinSystem.instance.AddCoin(160);
-                    CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                    CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                     {
                         EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                     });
@@ -195,7 +195,7 @@ public class SignSystem : MonoBehaviour
                 break;
             case 6:
                 CoinSystem.instance.AddCoin(200);
-                CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                 {
                     EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                 });
@@ -212,7 +212,7 @@ public class SignSystem : MonoBehaviour
     /// Doubled table for an advert claim: every coin amount is twice the normal one (20→40 …
     /// 300→600), while unlock days stay the same and pay no extra.
     /// </summary>
-    public void VideoSignUnLockedGame(Transform orginTrans, Transform targetTrans)//视频签到
+    public void VideoSignUnLockedGame(Transform originTrans, Transform targetTrans)//视频签到
     {
         switch (DateInfo.Instance.signedCount % 7)
         {
@@ -220,7 +220,7 @@ public class SignSystem : MonoBehaviour
                 if (DateInfo.Instance.signedCount > 7)
                 {
                     CoinSystem.instance.AddCoin(600);
-                    CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                    CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                     {
                         EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                     });
@@ -249,14 +249,14 @@ public class SignSystem : MonoBehaviour
                 break;
             case 1:
                 CoinSystem.instance.AddCoin(40);
-                CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                 {
                     EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                 });
                 break;
             case 2:
                 CoinSystem.instance.AddCoin(100);
-                CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                 {
                     EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                 });
@@ -286,7 +286,7 @@ public class SignSystem : MonoBehaviour
                 else
                 {
                     CoinSystem.instance.AddCoin(200);
-                    CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                    CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                     {
                         EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                     });
@@ -294,7 +294,7 @@ public class SignSystem : MonoBehaviour
                 break;
             case 4:
                 CoinSystem.instance.AddCoin(240);
-                CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                 {
                     EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                 });
@@ -324,7 +324,7 @@ public class SignSystem : MonoBehaviour
                 else
                 {
                     CoinSystem.instance.AddCoin(320);
-                    CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                    CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                     {
                         EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                     });
@@ -332,7 +332,7 @@ public class SignSystem : MonoBehaviour
                 break;
             case 6:
                 CoinSystem.instance.AddCoin(400);
-                CoinsEffect.instance.Play(orginTrans, targetTrans, () =>
+                CoinsEffect.instance.Play(originTrans, targetTrans, () =>
                 {
                     EventDispatcher.TriggerEvent(EMessageType.InitCoin);
                 });

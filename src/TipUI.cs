@@ -51,13 +51,13 @@ public class TipUI : MonoBehaviour
         buttonConfirm.onClick.RemoveAllListeners();
     }
 
-    private void InitTipButtontext(String posBtnText, String navBtnText)
+    private void InitTipButtontext(String posBtnText, String negBtnText)
     {
         // The positive label is shared by the two-button positive button and the single confirm
         // button.
         buttonPositive.GetComponentInChildren<Text>().text = posBtnText;
         buttonConfirm.GetComponentInChildren<Text>().text = posBtnText;
-        buttonNegative.GetComponentInChildren<Text>().text = navBtnText;
+        buttonNegative.GetComponentInChildren<Text>().text = negBtnText;
     }
 
     private void ShowDialog(String title, String content, DelPositive positive = null)

@@ -34,7 +34,7 @@ public class CoinSystem : MonoBehaviour{
         {
             dicUnLockedGameCfg = new Dictionary<string, Dictionary<string, string>>();
             // This replaces the dictionary allocated on the line above.
-            dicUnLockedGameCfg = CfgReader.LoadCfgDataFormCSV("UnLockedGameCfg");
+            dicUnLockedGameCfg = CfgReader.LoadCfgDataFromCSV("UnLockedGameCfg");
         }
 
         if(dicUnLockedGame == null)
@@ -74,15 +74,15 @@ public class CoinSystem : MonoBehaviour{
         }
 
         //游戏状态初始化
-        int gameiId = PlayerPrefs.HasKey("GameId") ? PlayerPrefs.GetInt("GameId") : 5;
-        PlayerPrefs.SetInt("GameId", gameiId);
+        int gameId = PlayerPrefs.HasKey("GameId") ? PlayerPrefs.GetInt("GameId") : (int)EGameId.Star;
+        PlayerPrefs.SetInt("GameId", gameId);
         Debug.Log("初始化游戏解锁情况");
         // Casts each index to EGameId, so the dictionary keys must be enum values 0 to Count-1.
         // Every index up to the stored one counts as unlocked, and each index raises a lock or
         // unlock event.
         for (int i = 0; i < dicUnLockedGame.Count;i++)
         {
-            if(i <= gameiId)
+            if(i <= gameId)
             {
                 EventDispatcher.TriggerEvent<EGameId>(GameCore.EMessageType.UnLockedGame, (EGameId)i);
                 dicUnLockedGame[(EGameId)i] = true;
@@ -114,9 +114,9 @@ public class CoinSystem : MonoBehaviour{
                 });
             }
             // The counter refreshes even when nothing was bought.
-            if(HallUIController.Intance != null)
+            if(HallUIController.Instance != null)
             {
-                HallUIController.Intance.textCoin.text = string.Empty + CoinEntity.Instance.coin;
+                HallUIController.Instance.textCoin.text = string.Empty + CoinEntity.Instance.coin;
             }
         }
         else

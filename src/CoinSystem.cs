@@ -74,7 +74,7 @@ public class CoinSystem : MonoBehaviour{
         }
 
         //游戏状态初始化
-        int gameId = PlayerPrefs.HasKey("GameId") ? PlayerPrefs.GetInt("GameId") : (int)EGameId.Star;
+        int gameId = PlayerPrefs.HasKey("GameId") ? PlayerPrefs.GetInt("GameId") : 5;
         PlayerPrefs.SetInt("GameId", gameId);
         Debug.Log("初始化游戏解锁情况");
         // Casts each index to EGameId, so the dictionary keys must be enum values 0 to Count-1.

@@ -103,7 +103,7 @@ namespace Games.Tests
             DropBall(shape.transform.position + new Vector3(0, 1.5f, 0));
             Engine.Wait(0.6f);
             Assert.Equal("1", shape.Text.text);
-            Assert.Equal(1, Mgr.Sources);
+            Assert.Equal(1, Mgr.Score);
             Assert.Equal("1", GameObject.Find("UIManager/HUD/TextScore").GetComponent<Text>().text);
             Engine.Wait(2);
             Assert.False(shape.gameObject.activeSelf);
@@ -154,12 +154,12 @@ namespace Games.Tests
             Assert.True(State<GameOverState>().enabled);
             string screen = Run("screen");
             Assert.Contains("UIManager/UIPlayAgain [panel]", screen);
-            Assert.Contains("UIManager/UIPlayAgain/TextHighScore: 历史最高得分:" + Mgr.Sources, screen);
+            Assert.Contains("UIManager/UIPlayAgain/TextHighScore: 历史最高得分:" + Mgr.Score, screen);
             Assert.DoesNotContain("UIManager/HUD/TextScore", screen);
 
             Run("click UIManager/UIPlayAgain/ButtonRestart");
             Assert.False(GameObject.Find("UIManager").transform.Find("UIPlayAgain").gameObject.activeSelf);
-            Assert.Equal(0, Mgr.Sources);
+            Assert.Equal(0, Mgr.Score);
             Assert.Equal(1, Mgr.Balls);
             Assert.True(State<InputState>().enabled);
             Assert.Equal(new[] { 1, 2, 3 }, ActiveRows.Where(r => r.Shapes.Count > 0).Select(r => r.Index).OrderBy(i => i));
@@ -271,7 +271,7 @@ namespace Games.Tests
         {
             OpenBall();
             PlayerPrefs.SetInt("TYT_BEST_SCORE", 50);
-            Mgr.Sources = 40;
+            Mgr.Score = 40;
             State<GameOverState>().enabled = true;
             Assert.Equal(50, PlayerPrefs.GetInt("TYT_BEST_SCORE"));
             string screen = Run("screen");
@@ -280,7 +280,7 @@ namespace Games.Tests
             Assert.True(GameObject.Find("UIManager/UIPlayAgain/GoScoreCurrent").activeSelf);
 
             Run("click UIManager/UIPlayAgain/ButtonRestart");
-            Mgr.Sources = 60;
+            Mgr.Score = 60;
             State<GameOverState>().enabled = true;
             Assert.Equal(60, PlayerPrefs.GetInt("TYT_BEST_SCORE"));
             Assert.True(GameObject.Find("UIManager/UIPlayAgain/GoHighScore").activeSelf);

@@ -16,7 +16,7 @@ namespace MiniGamesBall
         /// </summary>
         protected virtual void OnCollisionEnter2D(Collision2D collision)
         {
-            GameMgrBall.Instance.AddSources();
+            GameMgrBall.Instance.AddScore();
         }
     }
 }

@@ -63,18 +63,18 @@ namespace MiniGamesBall
             }
         }
 
-        private int _sources;
+        private int _score;
         //getter  / setter
-        public int Sources
+        public int Score
         {
             get
             {
-                return _sources;
+                return _score;
             }
             set
             {
-                _sources = value;
-                UIBallMgr.SetHUDCurrentScore(_sources);
+                _score = value;
+                UIBallMgr.SetHUDCurrentScore(_score);
             }
         }
 
@@ -155,7 +155,7 @@ namespace MiniGamesBall
             if (needReleaseBalls == 1)
             {
                 timer       = 2;
-                tempScore   = Sources;
+                tempScore   = Score;
                 IsCheck     = true;
             }
             if(needReleaseBalls == 0)
@@ -183,7 +183,7 @@ namespace MiniGamesBall
             if (timer <= 0)
             {
                 Debug.Log("================开始检测==============");
-                if (tempScore == Sources)
+                if (tempScore == Score)
                 {
                     needReleaseBalls     = 0;
                     // The stuck balls go back to the pool, so none lands later in another turn.
@@ -199,7 +199,7 @@ namespace MiniGamesBall
                 }
                 else
                 {
-                    tempScore   = Sources;
+                    tempScore   = Score;
                     timer       = 2;
                     // The recursive call only updates state, because timer was just reset to 2 and
                     // cannot reach zero on this pass.
@@ -212,9 +212,9 @@ namespace MiniGamesBall
         {
             CheckGameStop();
         }
-        public void AddSources()
+        public void AddScore()
         {
-            Sources++;
+            Score++;
         }
 
         public void AddBall()
@@ -226,7 +226,7 @@ namespace MiniGamesBall
         //游戏开始
         private void StartGame()
         {
-            this.Sources = 0;
+            this.Score = 0;
             this.Balls   = 1;
 
             this.UIBallMgr.ShowSpeedBtn(false);

@@ -23,12 +23,12 @@ namespace MiniGamesBall
             int bestScore       = Utils.GetBestScore();
             // The best score is stored only when beaten, then re-read so the display matches the
             // stored value.
-            if (bestScore < GameMgrBall.Instance.Sources)
+            if (bestScore < GameMgrBall.Instance.Score)
             {
-                Utils.SetBestScore(GameMgrBall.Instance.Sources);
+                Utils.SetBestScore(GameMgrBall.Instance.Score);
                 bestScore       = Utils.GetBestScore();
             }
-            GameMgrBall.Instance.UIBallMgr.SetGameOverScore(GameMgrBall.Instance.Sources, bestScore);
+            GameMgrBall.Instance.UIBallMgr.SetGameOverScore(GameMgrBall.Instance.Score, bestScore);
         }
 
         //退出游戏结束状态

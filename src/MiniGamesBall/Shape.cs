@@ -83,14 +83,14 @@ namespace MiniGamesBall
             _sp                     = sp;
         }
 
-        public virtual  void SetScores(int source)
+        public virtual  void SetScores(int scores)
         {
             //十字架     不显示 
             if(Type == ShapeType.Cross)
             {
                 return;
             }
-            Scores          = source;
+            Scores          = scores;
             if (Text != null)
             {
                 Text.text   = Scores.ToString();
@@ -122,7 +122,7 @@ namespace MiniGamesBall
                 _sp                 = null;
             }
             // The point is added even on the final hit that removes the brick.
-            GameMgrBall.Instance.AddSources();
+            GameMgrBall.Instance.AddScore();
         }
 
         //设置方块的颜色

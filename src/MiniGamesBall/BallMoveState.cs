@@ -16,14 +16,14 @@ namespace MiniGamesBall
         }
 
         private float TimerElapse;
-        private bool HasShowSpeedBtn;
+        private bool HasSpedUp;
 
         public override void Enter()
         {
             base.Enter();
             Time.timeScale    = 1.3f;
             TimerElapse       = 0;
-            HasShowSpeedBtn   = false;
+            HasSpedUp         = false;
         }
 
         protected override void Update()
@@ -37,7 +37,7 @@ namespace MiniGamesBall
                 return;
             }
 
-            if(!HasShowSpeedBtn)
+            if(!HasSpedUp)
             {
                 TimerElapse += Time.deltaTime;
                 // After 5 seconds of scaled time it calls the speed-up handler directly, raising
@@ -45,7 +45,7 @@ namespace MiniGamesBall
                 if(TimerElapse > 5)
                 {
                     GameMgrBall.Instance.OnBtnSpeedUpClick();
-                    HasShowSpeedBtn = true;
+                    HasSpedUp = true;
                 }
             }
         }

@@ -93,9 +93,9 @@ namespace MiniGamesBall
             float posX              = startX;
             for (int i = 0; i < shapeTypes.Length;i++)
             {
-                GameObject shapObject       = GameMgrBall.Instance.ObjectPoolManager.Get(shapeTypes[i].ToString());
-                shapObject.transform.SetParent(transform);
-                Shape shape                 = shapObject.GetComponent<Shape>();
+                GameObject shapeObject      = GameMgrBall.Instance.ObjectPoolManager.Get(shapeTypes[i].ToString());
+                shapeObject.transform.SetParent(transform);
+                Shape shape                 = shapeObject.GetComponent<Shape>();
                 Shapes.Add(shape);
                 shape.SetColors(GameMgrBall.Instance.cellColors, GameMgrBall.Instance.colorStep);
                 shape.SetSpawnPoint(this);
@@ -108,8 +108,8 @@ namespace MiniGamesBall
                 // narrower than the radii, the range inverts.
                 float posx                  = UnityEngine.Random.Range(posX + shapeRCircular, (i + 1) * areaWidth - shapeRCircular);
                 posX                        = posx + shapeRCircular;
-                shapObject.transform.localPosition  = new Vector3(posx, 0, 0);
-                shape.SetPositon(shapObject.transform.position);
+                shapeObject.transform.localPosition  = new Vector3(posx, 0, 0);
+                shape.SetPositon(shapeObject.transform.position);
             }
         }
 

@@ -91,8 +91,7 @@ namespace MiniGamesBall
             // inspector is kept in its own order.
             if (Spwans.Count <= 0)
             {
-                SpawnPoint[] spws = GetComponentsInChildren<SpawnPoint>();
-                Spwans.AddRange(spws);
+                Spwans.AddRange(GetComponentsInChildren<SpawnPoint>());
             }
 
             for (int i = 0; i < Spwans.Count; i++)

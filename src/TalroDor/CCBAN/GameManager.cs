@@ -296,7 +296,7 @@ namespace TalroDor.CCBAN
 
             currenTimeToSpawnCoin = UnityEngine.Random.Range(minTimeToSpawnCoin, maxTimeToSpawnCoin);
 
-            CreateAdCoin();
+            CreateAddCoin();
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace TalroDor.CCBAN
             cells.Add(cellToMove);
         }
 
-        private void CreateAdCoin()
+        private void CreateAddCoin()
         {
             AddCoin obj = Instantiate(addCoinPrefab);
             obj.OnCollision += AddCoin_OnCollision;

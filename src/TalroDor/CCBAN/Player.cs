@@ -96,12 +96,12 @@ namespace TalroDor.CCBAN
             obj.Direction = gfx.right;
             obj.Speed = Speed;
             obj.gameObject.name = string.Format("ball_{0}", index);
-            obj.OnFinishedUse = OnBallFinised;
+            obj.OnFinishedUse = OnBallFinished;
 
             return obj;
         }
 
-        private void OnBallFinised(Ball ball)
+        private void OnBallFinished(Ball ball)
         {
             ball.gameObject.SetActive(false);
             _queueUnusedBall.Enqueue(ball);

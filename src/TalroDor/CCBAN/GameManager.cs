@@ -338,18 +338,18 @@ namespace TalroDor.CCBAN
 
         private void CreateLevelUp()
         {
-            LevelUpCell obj = Instantiate(levelUpPrefab);
-            obj.LevelUp += OnLevelUp;
+            LevelUpCell levelUp = Instantiate(levelUpPrefab);
+            levelUp.LevelUp += OnLevelUp;
 
-            Transform cellToMove = obj.transform;
+            Transform cellToMove = levelUp.transform;
 
-            obj.OnDestroyedByBall += Cell_OnDestroyedByBall;
+            levelUp.OnDestroyedByBall += Cell_OnDestroyedByBall;
 
             // Random.Range with ints excludes the upper bound, hence the +1 so currentMaxCellCount
             // itself can be drawn.
-            obj._count = UnityEngine.Random.Range(currentMinCellCount, currentMaxCellCount + 1);
-            obj.SetCount(obj._count);
-            obj.SetColors(cellColors, colorStep);
+            levelUp._count = UnityEngine.Random.Range(currentMinCellCount, currentMaxCellCount + 1);
+            levelUp.SetCount(levelUp._count);
+            levelUp.SetColors(cellColors, colorStep);
 
             float angle = UnityEngine.Random.Range(0, 2 * Mathf.PI);
 
@@ -367,10 +367,10 @@ namespace TalroDor.CCBAN
 
         private void CreateAddCoin()
         {
-            AddCoin obj = Instantiate(addCoinPrefab);
-            obj.OnCollision += AddCoin_OnCollision;
+            AddCoin addCoin = Instantiate(addCoinPrefab);
+            addCoin.OnCollision += AddCoin_OnCollision;
 
-            Transform cellToMove = obj.transform;
+            Transform cellToMove = addCoin.transform;
 
             float angle = UnityEngine.Random.Range(0, 2 * Mathf.PI);
 

@@ -75,9 +75,9 @@ namespace TalroDor.CCBAN
             _queueUnusedBall = new Queue<Ball>(50);
             for (int i = 0; i < 50; i++)
             {
-                Ball obj = InstantBall(i);
-                obj.gameObject.SetActive(false);
-                _queueUnusedBall.Enqueue(obj);
+                Ball ball = InstantBall(i);
+                ball.gameObject.SetActive(false);
+                _queueUnusedBall.Enqueue(ball);
             }
         }
 
@@ -88,17 +88,17 @@ namespace TalroDor.CCBAN
 
         private Ball InstantBall(int index)
         {
-            Ball obj = Instantiate(ballPrefab);
-            obj.transform.position = Vector3.zero;
-            obj.gameObject.SetActive(true);
+            Ball ball = Instantiate(ballPrefab);
+            ball.transform.position = Vector3.zero;
+            ball.gameObject.SetActive(true);
             // Awake runs before GameManager sets Speed, so pooled balls get zero here. GetOneBall
             // sets Speed and Direction again before use.
-            obj.Direction = gfx.right;
-            obj.Speed = Speed;
-            obj.gameObject.name = string.Format("ball_{0}", index);
-            obj.OnFinishedUse = OnBallFinished;
+            ball.Direction = gfx.right;
+            ball.Speed = Speed;
+            ball.gameObject.name = string.Format("ball_{0}", index);
+            ball.OnFinishedUse = OnBallFinished;
 
-            return obj;
+            return ball;
         }
 
         private void OnBallFinished(Ball ball)
@@ -139,23 +139,23 @@ namespace TalroDor.CCBAN
 
         void GetOneBall()
         {
-            Ball obj = null;
+            Ball ball = null;
             if (_queueUnusedBall.Count > 0)
             {
-                obj = _queueUnusedBall.Dequeue();
+                ball = _queueUnusedBall.Dequeue();
             }
             else
             {
-                obj = InstantBall(101); // index outside the pooled range
+                ball = InstantBall(101); // index outside the pooled range
             }
 
-            obj.transform.position = Vector3.zero;
+            ball.transform.position = Vector3.zero;
             // the scale radio in Ball is based on its bricks' scale
-            obj.transform.localScale = BallScale * .25f * Vector3.one;
-            obj.Direction = gfx.right;
-            obj.Speed = Speed;
-            obj.Reset();
-            obj.gameObject.SetActive(true);
+            ball.transform.localScale = BallScale * .25f * Vector3.one;
+            ball.Direction = gfx.right;
+            ball.Speed = Speed;
+            ball.Reset();
+            ball.gameObject.SetActive(true);
         }
 
         public void StartTurn()

@@ -16,7 +16,7 @@ namespace MiniGamesJump
         public float MaxDistance = 2f;
 
         public Transform tipUI;
-        float _vedeoShowTimeStamp;
+        float _videoShowTimeStamp;
         public JumpPlayer Player;
         public UnityEngine.UI.Button ExitBtn;
 
@@ -48,7 +48,7 @@ namespace MiniGamesJump
         Transform _transPlane;
         Material _matPlane;
         Color[] _envColor;
-        int _currentEveColor;
+        int _currentEnvColor;
         Transform _transTrailRoot;
         Transform _transTrail;
 
@@ -67,7 +67,7 @@ namespace MiniGamesJump
         public bool IsGameOver;
         bool _enableInput;
         float _startTime;
-        Vector3 _camerPosOri;
+        Vector3 _cameraPosOri;
 
         float _scoreAnimStartTime;
 
@@ -78,7 +78,7 @@ namespace MiniGamesJump
 
         public UnityEngine.UI.Text LabelScore;
 
-        Coroutine _corutineChangeEnvColor;
+        Coroutine _coroutineChangeEnvColor;
 
         GameObject _goArriveCenterTip;
 
@@ -119,10 +119,10 @@ namespace MiniGamesJump
             var val = ReliveData.reliveTime;
 
             tipUI.gameObject.SetActive(false);
-            _vedeoShowTimeStamp = Time.time;
+            _videoShowTimeStamp = Time.time;
             _poolStage = new JumpPoolStage();
             _camera = TransCamera.GetComponent<Camera>();
-            _camerPosOri = _camera.transform.position;
+            _cameraPosOri = _camera.transform.position;
             _transPlane = GameObject.Find("Env").transform;
             _matPlane = _transPlane.Find("Plane").GetComponent<Renderer>().sharedMaterial;
             _envColor = new Color[4];
@@ -141,11 +141,11 @@ namespace MiniGamesJump
 
             ExitBtn.onClick.AddListener(OnBtnBackHomeClick);
 
-            if (_corutineChangeEnvColor != null)
+            if (_coroutineChangeEnvColor != null)
             {
-                StopCoroutine(_corutineChangeEnvColor);
+                StopCoroutine(_coroutineChangeEnvColor);
             }
-            _corutineChangeEnvColor = StartCoroutine(ChangeEnvColor());
+            _coroutineChangeEnvColor = StartCoroutine(ChangeEnvColor());
 
             _uiPlayAgainUI = GoUIPlayAgain.GetOrAddComponent<UIPlayAgain>();
         }
@@ -189,7 +189,7 @@ namespace MiniGamesJump
             // smaller bounces; input opens only when that finishes.
             playerTrans.localPosition = Vector3.up * 5f;
             Player.Init();
-            _camera.transform.position = _camerPosOri;
+            _camera.transform.position = _cameraPosOri;
             _direction = Vector3.right;
             _transPlane.position = Vector3.zero;
             ShowCenterPoint(false);
@@ -242,10 +242,10 @@ namespace MiniGamesJump
                 {
                     colorIdx = Random.Range(0, _envColor.Length);
 
-                } while (colorIdx == _currentEveColor); // 保证不与上次颜色相同。
+                } while (colorIdx == _currentEnvColor); // 保证不与上次颜色相同。
 
-                _currentEveColor = colorIdx;
-                _matPlane.DOColor(_envColor[_currentEveColor], 2f);
+                _currentEnvColor = colorIdx;
+                _matPlane.DOColor(_envColor[_currentEnvColor], 2f);
             }
         }
 
@@ -322,7 +322,7 @@ namespace MiniGamesJump
         #region 点击输入
         private void Update()
         {
-            PlayerOnWindownOrAndroid();//按下和松开
+            PlayerOnWindowsOrAndroid();//按下和松开
             #region 轨迹
             if (_isUpdateScoreAnim)
             {
@@ -348,7 +348,7 @@ namespace MiniGamesJump
             }
             #endregion
         }
-        void PlayerOnWindownOrAndroid()
+        void PlayerOnWindowsOrAndroid()
         {
             if (UnityEngine.Application.platform == RuntimePlatform.Android ||
                 UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer)
@@ -541,9 +541,9 @@ namespace MiniGamesJump
                 // = 2.15 maximum.
                 float preHalfSize = _currentStage.transform.localScale.x * 1f * 0.75f * 0.5f;
                 var size = NextStage.transform.localScale;
-                float currenHalfSize = size.x * 1f * 0.75f * 0.5f;
+                float nextHalfSize = size.x * 1f * 0.75f * 0.5f;
                 float distMinGap = 0.2f;
-                float minDistance = preHalfSize + currenHalfSize + distMinGap;
+                float minDistance = preHalfSize + nextHalfSize + distMinGap;
 
                 // Smaller stages raise the maximum distance, so a shrunken target can still land
                 // at the far end of the range.

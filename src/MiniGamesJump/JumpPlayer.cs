@@ -22,7 +22,7 @@ namespace MiniGamesJump
 
         //进入中心特效
         private Transform _transArriveCenter;
-        private MaterialPropertyBlock _propertyBlockArriverCenter;
+        private MaterialPropertyBlock _propertyBlockArriveCenter;
         private int _colorID;
         private Renderer _renderArriveCenterTip;
 
@@ -40,13 +40,13 @@ namespace MiniGamesJump
             _layerMask = LayerMask.GetMask("Default");
             // Inverting the mask makes the landing raycast hit every layer except Default.
             _layerMask = ~_layerMask;
-            _propertyBlockArriverCenter = new MaterialPropertyBlock();
+            _propertyBlockArriveCenter = new MaterialPropertyBlock();
             _colorID = Shader.PropertyToID("_Color");
             _transArriveCenter = transform.Find("AnimArriveCenter");
             _renderArriveCenterTip =  _transArriveCenter.GetComponent<Renderer>();
             // The block is read from the renderer before any tween writes it, so the other
             // properties already on the renderer are kept when SetPropertyBlock is called.
-            _renderArriveCenterTip.GetPropertyBlock(_propertyBlockArriverCenter);
+            _renderArriveCenterTip.GetPropertyBlock(_propertyBlockArriveCenter);
             TrailTarget = transform.Find("TrailTarget");
             _rigidBody = GetComponent<Rigidbody>();
             _rigidBody.centerOfMass = Vector3.zero;
@@ -80,7 +80,7 @@ namespace MiniGamesJump
                 _transArriveCenter.gameObject.SetActive(true);
             
                 Color ringColor = Color.white;
-                _propertyBlockArriverCenter.SetColor(Shader.PropertyToID("_Color"), ringColor);
+                _propertyBlockArriveCenter.SetColor(Shader.PropertyToID("_Color"), ringColor);
 
                 // A ring animation still running from the previous landing is killed before a new
                 // one is built, so two sequences never drive the same ring.
@@ -94,8 +94,8 @@ namespace MiniGamesJump
                 _sequenceArriveCenter = DOTween.Sequence().Append(_transArriveCenter.DOScale(1.4f, 0.5f).SetEase(Ease.Linear))
                                     .Insert(0, DOTween.ToAlpha(() => ringColor, newcolor =>
                                                     {
-                                                        _propertyBlockArriverCenter.SetColor(_colorID, newcolor);
-                                                        _renderArriveCenterTip.SetPropertyBlock(_propertyBlockArriverCenter);
+                                                        _propertyBlockArriveCenter.SetColor(_colorID, newcolor);
+                                                        _renderArriveCenterTip.SetPropertyBlock(_propertyBlockArriveCenter);
                                                     }, 0.2f, 0.5f).SetEase(Ease.InQuad))
                                     .OnComplete(() =>
                                                         {
@@ -288,11 +288,11 @@ namespace MiniGamesJump
             }
         }
 
-        void OnCollisionEnter(Collision obj)
+        void OnCollisionEnter(Collision collision)
         {
             // The IsGameOver check stops a raycast miss followed by a ground collision from ending
             // the game twice.
-            if (!GameMgr.Instance.IsGameOver && obj.gameObject.CompareTag("Jump_Ground"))
+            if (!GameMgr.Instance.IsGameOver && collision.gameObject.CompareTag("Jump_Ground"))
             {
                 GameMgr.Instance.OnGameOver(0.3f);
             }

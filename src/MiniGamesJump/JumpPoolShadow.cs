@@ -16,7 +16,7 @@ namespace MiniGamesJump
         Transform _resShadowChair;
         Transform _resShadowCup;
 
-        private const int numreCreateShadow = 10;
+        private const int numPreCreateShadow = 10;
         private  Dictionary<E_StageType, Queue<Transform>> _dicShadowPool;
         private bool _hasInit;
 
@@ -52,10 +52,10 @@ namespace MiniGamesJump
             Queue<Transform> queueShadowUnUsed = null;
             if (!_dicShadowPool.TryGetValue(stageType, out queueShadowUnUsed))
             {
-                queueShadowUnUsed = new Queue<Transform>(numreCreateShadow);
+                queueShadowUnUsed = new Queue<Transform>(numPreCreateShadow);
                 _dicShadowPool.Add(stageType, queueShadowUnUsed);
             }
-            for (int i = 0; i < numreCreateShadow; i++)
+            for (int i = 0; i < numPreCreateShadow; i++)
             {
                 GameObject g = GameObject.Instantiate(goPrefab);
                 g.transform.SetParent(transform,false);
@@ -64,12 +64,12 @@ namespace MiniGamesJump
             }
         }
 
-        public Transform GetShadow(E_StageType stageType1)
+        public Transform GetShadow(E_StageType stageType)
         {
-            E_StageType stageType = ChangeType(stageType1);
+            E_StageType shadowType = ChangeType(stageType);
             Transform transShadow = null;
             Queue<Transform> queueUnUsed = null;
-            _dicShadowPool.TryGetValue(stageType, out queueUnUsed);
+            _dicShadowPool.TryGetValue(shadowType, out queueUnUsed);
             // An empty or missing pool is never topped up here: the error is logged and null is
             // returned, which callers must handle.
             if (queueUnUsed != null && queueUnUsed.Count > 0)
@@ -79,7 +79,7 @@ namespace MiniGamesJump
             }
             else
             {
-                DebugUtil.Error("no shadow items,stageType = "+ stageType.ToString());
+                DebugUtil.Error("no shadow items,stageType = "+ shadowType.ToString());
             }
             return transShadow;
         }
@@ -87,11 +87,11 @@ namespace MiniGamesJump
         /// <summary>
         /// 类型转换
         /// </summary>
-        private E_StageType ChangeType(E_StageType stageType1)
+        private E_StageType ChangeType(E_StageType stageType)
         {
             // Several stage types share one shadow shape; a change here must match the keys filled
             // in Init, or GetShadow will find no pool.
-            switch (stageType1)
+            switch (stageType)
             {
                 case E_StageType.CubeNormal:
                 case E_StageType.CubeSpecial:
@@ -109,22 +109,22 @@ namespace MiniGamesJump
                 case E_StageType.Cup:
                     return E_StageType.Cup;
                 default:
-                    return stageType1;
+                    return stageType;
             }
         }
 
         /// <summary>
         /// 归还或创建
         /// </summary>
-        public void ReturnShadow(E_StageType stageType1, Transform transShadow)
+        public void ReturnShadow(E_StageType stageType, Transform transShadow)
         {
-            E_StageType stageType = ChangeType(stageType1);
+            E_StageType shadowType = ChangeType(stageType);
             Queue<Transform> queueShadowUnUsed = null;
             // A type with no pool gets one created here, so returning a shadow always succeeds.
-            if (!_dicShadowPool.TryGetValue(stageType, out queueShadowUnUsed))
+            if (!_dicShadowPool.TryGetValue(shadowType, out queueShadowUnUsed))
             {
-                queueShadowUnUsed = new Queue<Transform>(numreCreateShadow);
-                _dicShadowPool.Add(stageType, queueShadowUnUsed);
+                queueShadowUnUsed = new Queue<Transform>(numPreCreateShadow);
+                _dicShadowPool.Add(shadowType, queueShadowUnUsed);
             }
             // The scale is reset because callers may have resized the shadow for their stage.
             transShadow.localScale = Vector3.one;

@@ -94,13 +94,13 @@ namespace MiniGamesJump
             StageBase stageBase=null;
             fromIndex = Mathf.Max(0, fromIndex);
             endIndex = Mathf.Min(endIndex, STAGE_CNT);
-            int randonIndex =0;
+            int randomIndex =0;
             // The pick is redrawn until it differs from the last stage, so the same prefab never
             // spawns twice in a row. The range must hold at least two indices, or this loop never
             // ends.
-            while ((randonIndex = UnityEngine.Random.Range(fromIndex,endIndex)) == _currentStageIndex) { }
-            _currentStageIndex = randonIndex;
-            Queue<StageBase> queueUnUsed = _dicStageUnUsed[randonIndex];
+            while ((randomIndex = UnityEngine.Random.Range(fromIndex,endIndex)) == _currentStageIndex) { }
+            _currentStageIndex = randomIndex;
+            Queue<StageBase> queueUnUsed = _dicStageUnUsed[randomIndex];
             if (queueUnUsed.Count > 0)
             {
                 stageBase = queueUnUsed.Dequeue();
@@ -109,7 +109,7 @@ namespace MiniGamesJump
             else
             {
                 // An empty queue makes a new instance, so the stage pool grows without limit.
-                stageBase = InstOneStage(randonIndex);
+                stageBase = InstOneStage(randomIndex);
             }
 
             _queueStageInScene.Enqueue(stageBase);

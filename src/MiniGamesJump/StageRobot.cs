@@ -6,7 +6,7 @@ namespace MiniGamesJump
     public class StageRobot:StageBase
     {
         private Transform _transMiddle;
-        private Sequence _sequenceTweeen;
+        private Sequence _sequenceTween;
         public StageRobot()
         {
             StageType = E_StageType.Robot;
@@ -20,9 +20,9 @@ namespace MiniGamesJump
         public override void Reset()
         {
             _hasPlayChangeMode = false;
-            if (_sequenceTweeen != null)
+            if (_sequenceTween != null)
             {
-                _sequenceTweeen.Pause();
+                _sequenceTween.Pause();
             }
             _transMiddle.localScale = Vector3.one;
         }
@@ -34,15 +34,15 @@ namespace MiniGamesJump
                 _hasPlayChangeMode = true;
                 // The sequence is built with autokill off, so it can be paused on Reset and played
                 // again on later landings; DOTween.Clear kills it, and then it is built anew.
-                if (_sequenceTweeen == null || !_sequenceTweeen.IsActive())
+                if (_sequenceTween == null || !_sequenceTween.IsActive())
                 {
                     // The scale moves back and forth without end, Y between 1 and 1.3 and Z
                     // between 1 and 1.6, over 0.4 s each way.
-                    _sequenceTweeen = DOTween.Sequence().Append(_transMiddle.DOScaleY(1.3f, 0.4f).SetEase(Ease.Linear)).Insert(0, _transMiddle.DOScaleZ(1.6f, 0.4f).SetEase(Ease.Linear)).SetAutoKill(false).SetLoops(-1, LoopType.Yoyo);
+                    _sequenceTween = DOTween.Sequence().Append(_transMiddle.DOScaleY(1.3f, 0.4f).SetEase(Ease.Linear)).Insert(0, _transMiddle.DOScaleZ(1.6f, 0.4f).SetEase(Ease.Linear)).SetAutoKill(false).SetLoops(-1, LoopType.Yoyo);
                 }
                 // The loop restarts from its start, since a paused loop may have stopped part-way.
                 _transMiddle.localScale = Vector3.one;
-                _sequenceTweeen.Restart();
+                _sequenceTween.Restart();
                 GameMgr.Instance.AddScore(10);
             }
         }

@@ -53,7 +53,7 @@ public class JumpNew_ButtonRelive : MonoBehaviour
         {
             EventDispatcher.TriggerEvent<string, string, DelPositive, DelNegative>(EMessageType.ShowTip, "Tip",
                 "Are you willing to spend " + ReliveData.reliveCoin * ReliveData.reliveTime + "("
-                + CoinEntity.Instance.coin + ")" + " gold coins to revive?", (DelPositive)(() =>
+                + CoinEntity.Instance.coin + ")" + " gold coins to revive?", () =>
                 {
                     if (CoinEntity.Instance.coin >= ReliveData.reliveCoin * ReliveData.reliveTime)
                     {
@@ -65,7 +65,7 @@ public class JumpNew_ButtonRelive : MonoBehaviour
                     {
                         EventDispatcher.TriggerEvent<string, string, DelPositive>(EMessageType.ShowDialog, "Tip", "Coins not enough.", null);
                     }
-                }),null);
+                },null);
         }
     }
 

@@ -488,10 +488,10 @@ namespace MiniGamesJump
         public void SpawnNextStage()
         {
             int from = 0;
-            int to = 33;
+            int to = JumpPoolStage.STAGE_CNT;
             // Indices 27 and up are only drawn once the score is at least 20; the upper bound is
             // passed straight to the pool.
-            to = _scoreTotal >= 20 ? 33 : 27;
+            to = _scoreTotal >= 20 ? JumpPoolStage.STAGE_CNT : 27;
 
             // Random.Range(0, 100) is exclusive at the top, so only 98 and 99 pass: a 2% chance of
             // drawing from indices 28 to 30 once the score reaches 20.
@@ -540,8 +540,7 @@ namespace MiniGamesJump
                 // a 1.0 current and a 0.6 next give 0.375 + 0.225 + 0.2 = 0.8 minimum and 2 + 0.15
                 // = 2.15 maximum.
                 float preHalfSize = _currentStage.transform.localScale.x * 1f * 0.75f * 0.5f;
-                var size = NextStage.transform.localScale;
-                float nextHalfSize = size.x * 1f * 0.75f * 0.5f;
+                float nextHalfSize = NextStage.transform.localScale.x * 1f * 0.75f * 0.5f;
                 float distMinGap = 0.2f;
                 float minDistance = preHalfSize + nextHalfSize + distMinGap;
 

@@ -116,8 +116,6 @@ namespace MiniGamesJump
         {
             Instance = this;
 
-            var val = ReliveData.reliveTime;
-
             tipUI.gameObject.SetActive(false);
             _videoShowTimeStamp = Time.time;
             _poolStage = new JumpPoolStage();

@@ -16,7 +16,7 @@ namespace MiniGamesJump
         public float MaxDistance = 2f;
 
         public Transform tipUI;
-        float _vedeoShowTimeStamp;
+        float _videoShowTimeStamp;
         public JumpPlayer Player;
         public UnityEngine.UI.Button ExitBtn;
 
@@ -48,7 +48,7 @@ namespace MiniGamesJump
         Transform _transPlane;
         Material _matPlane;
         Color[] _envColor;
-        int _currentEveColor;
+        int _currentEnvColor;
         Transform _transTrailRoot;
         Transform _transTrail;
 
@@ -67,7 +67,7 @@ namespace MiniGamesJump
         public bool IsGameOver;
         bool _enableInput;
         float _startTime;
-        Vector3 _camerPosOri;
+        Vector3 _cameraPosOri;
 
         float _scoreAnimStartTime;
 
@@ -78,7 +78,7 @@ namespace MiniGamesJump
 
         public UnityEngine.UI.Text LabelScore;
 
-        Coroutine _corutineChangeEnvColor;
+        Coroutine _coroutineChangeEnvColor;
 
         GameObject _goArriveCenterTip;
 
@@ -116,13 +116,11 @@ namespace MiniGamesJump
         {
             Instance = this;
 
-            var val = ReliveData.reliveTime;
-
             tipUI.gameObject.SetActive(false);
-            _vedeoShowTimeStamp = Time.time;
+            _videoShowTimeStamp = Time.time;
             _poolStage = new JumpPoolStage();
             _camera = TransCamera.GetComponent<Camera>();
-            _camerPosOri = _camera.transform.position;
+            _cameraPosOri = _camera.transform.position;
             _transPlane = GameObject.Find("Env").transform;
             _matPlane = _transPlane.Find("Plane").GetComponent<Renderer>().sharedMaterial;
             _envColor = new Color[4];
@@ -141,11 +139,11 @@ namespace MiniGamesJump
 
             ExitBtn.onClick.AddListener(OnBtnBackHomeClick);
 
-            if (_corutineChangeEnvColor != null)
+            if (_coroutineChangeEnvColor != null)
             {
-                StopCoroutine(_corutineChangeEnvColor);
+                StopCoroutine(_coroutineChangeEnvColor);
             }
-            _corutineChangeEnvColor = StartCoroutine(ChangeEnvColor());
+            _coroutineChangeEnvColor = StartCoroutine(ChangeEnvColor());
 
             _uiPlayAgainUI = GoUIPlayAgain.GetOrAddComponent<UIPlayAgain>();
         }
@@ -189,7 +187,7 @@ namespace MiniGamesJump
             // smaller bounces; input opens only when that finishes.
             playerTrans.localPosition = Vector3.up * 5f;
             Player.Init();
-            _camera.transform.position = _camerPosOri;
+            _camera.transform.position = _cameraPosOri;
             _direction = Vector3.right;
             _transPlane.position = Vector3.zero;
             ShowCenterPoint(false);
@@ -242,10 +240,10 @@ namespace MiniGamesJump
                 {
                     colorIdx = Random.Range(0, _envColor.Length);
 
-                } while (colorIdx == _currentEveColor); // 保证不与上次颜色相同。
+                } while (colorIdx == _currentEnvColor); // 保证不与上次颜色相同。
 
-                _currentEveColor = colorIdx;
-                _matPlane.DOColor(_envColor[_currentEveColor], 2f);
+                _currentEnvColor = colorIdx;
+                _matPlane.DOColor(_envColor[_currentEnvColor], 2f);
             }
         }
 
@@ -322,7 +320,7 @@ namespace MiniGamesJump
         #region 点击输入
         private void Update()
         {
-            PlayerOnWindownOrAndroid();//按下和松开
+            PlayerOnWindowsOrAndroid();//按下和松开
             #region 轨迹
             if (_isUpdateScoreAnim)
             {
@@ -348,7 +346,7 @@ namespace MiniGamesJump
             }
             #endregion
         }
-        void PlayerOnWindownOrAndroid()
+        void PlayerOnWindowsOrAndroid()
         {
             if (UnityEngine.Application.platform == RuntimePlatform.Android ||
                 UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer)
@@ -488,10 +486,10 @@ namespace MiniGamesJump
         public void SpawnNextStage()
         {
             int from = 0;
-            int to = 33;
+            int to = JumpPoolStage.STAGE_CNT;
             // Indices 27 and up are only drawn once the score is at least 20; the upper bound is
             // passed straight to the pool.
-            to = _scoreTotal >= 20 ? 33 : 27;
+            to = _scoreTotal >= 20 ? JumpPoolStage.STAGE_CNT : 27;
 
             // Random.Range(0, 100) is exclusive at the top, so only 98 and 99 pass: a 2% chance of
             // drawing from indices 28 to 30 once the score reaches 20.
@@ -540,10 +538,9 @@ namespace MiniGamesJump
                 // a 1.0 current and a 0.6 next give 0.375 + 0.225 + 0.2 = 0.8 minimum and 2 + 0.15
                 // = 2.15 maximum.
                 float preHalfSize = _currentStage.transform.localScale.x * 1f * 0.75f * 0.5f;
-                var size = NextStage.transform.localScale;
-                float currenHalfSize = size.x * 1f * 0.75f * 0.5f;
+                float nextHalfSize = NextStage.transform.localScale.x * 1f * 0.75f * 0.5f;
                 float distMinGap = 0.2f;
-                float minDistance = preHalfSize + currenHalfSize + distMinGap;
+                float minDistance = preHalfSize + nextHalfSize + distMinGap;
 
                 // Smaller stages raise the maximum distance, so a shrunken target can still land
                 // at the far end of the range.

@@ -11,7 +11,7 @@ public class Spring : MonoBehaviour
     [SerializeField]
     public float force = 0.12f; // how much force
 
-    Vector3 mVelocity;  // velocity
+    Vector3 mNextPosition;
 
     public Vector3 mOriginPosition; // 战场中存储 origin position 
 
@@ -38,13 +38,13 @@ public class Spring : MonoBehaviour
         {
             // Mirrors the offset k times across the origin. With k 1.2, an offset of +1 becomes
             // -1.2.
-            mVelocity = (mOriginPosition - transform.position) * k + mOriginPosition;
+            mNextPosition = (mOriginPosition - transform.position) * k + mOriginPosition;
 
             // The lerp shrinks that by fric: -1.2 × 0.74 = -0.888. Each frame scales the offset by
             // -k(1-fric), so motion settles only while that stays below 1 in size.
-            mVelocity = Vector3.Lerp(mVelocity, mOriginPosition, fric);
+            mNextPosition = Vector3.Lerp(mNextPosition, mOriginPosition, fric);
 
-            transform.position = mVelocity;
+            transform.position = mNextPosition;
 
             // Snaps home and stops once within about 0.045 units (√0.002).
             if ((mOriginPosition - transform.position).sqrMagnitude <= 0.002f)

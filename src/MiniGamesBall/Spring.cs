@@ -9,7 +9,7 @@ namespace MiniGamesBall
 
         public float force = 0.08f;
 
-        Vector3 mVelocity;
+        Vector3 mNextPosition;
 
         public Vector3 mOriginPosition;
 
@@ -33,10 +33,10 @@ namespace MiniGamesBall
                 // Each frame the offset from the origin becomes -k*(1-fric) times itself:
                 // -1.2*0.74 = -0.888, so the shape flips sides and shrinks. k*(1-fric) must stay
                 // below 1 or it never settles.
-                mVelocity = (mOriginPosition - transform.position) * k + mOriginPosition;
-                mVelocity = Vector3.Lerp(mVelocity, mOriginPosition, fric);
+                mNextPosition = (mOriginPosition - transform.position) * k + mOriginPosition;
+                mNextPosition = Vector3.Lerp(mNextPosition, mOriginPosition, fric);
 
-                transform.position = mVelocity;
+                transform.position = mNextPosition;
 
                 // Snaps home within about 0.045 units (0.002 squared) and stops updating.
                 if ((mOriginPosition - transform.position).sqrMagnitude <= 0.002f)

@@ -146,7 +146,7 @@ public class GameMgr2048 : MonoBehaviour, IDragHandler {
 
         // we have a new position
         //克隆一个新点
-        GameObject tileInstance = (GameObject)Instantiate(tilePrefab, new Vector3(tilePosY * tileWidth, 0, tilePosX * tileWidth), Quaternion.identity);
+        GameObject tileInstance = Instantiate(tilePrefab, new Vector3(tilePosY * tileWidth, 0, tilePosX * tileWidth), Quaternion.identity);
         int newID = GetNewID();
         tilePositions[tilePosY, tilePosX] = newID; // it's finally here!
         spawnedTiles.Add(newID, tileInstance);

@@ -12,14 +12,14 @@ public class Game2048_ButtonRelive : MonoBehaviour
     {
         mgr2048 = gameManager.GetComponent<GameMgr2048>();
         buttonRelive = GetComponent<Button>();
-        buttonRelive.onClick.AddListener(OnLoadLevel);
+        buttonRelive.onClick.AddListener(ButtonRelive_OnClick);
     }
 
     /// <summary>
     /// Cost is reliveCoin * reliveTime. With reliveCoin 100 and reliveTime 1, the first revive
     /// costs 100, the next 200, then 400.
     /// </summary>
-    public void OnLoadLevel()
+    public void ButtonRelive_OnClick()
     {
         GameMgr2048.instance.tipUI.gameObject.SetActive(true);
         // lanuageValue 0 shows Chinese text and 1 shows English. Other values open tipUI with no

@@ -114,10 +114,10 @@ public class GameMgr2048 : MonoBehaviour, IDragHandler {
         // Random.value lies in [0, 1): below 0.01 gives 8 (1%), below 0.15 gives 4 (14%), and
         // anything else gives 2 (85%).
         int newAmount = 2;
-        float tmp = UnityEngine.Random.value;
-        if (tmp < 0.01f) {
+        float roll = UnityEngine.Random.value;
+        if (roll < 0.01f) {
             newAmount = 8;
-        } else if (tmp < 0.15f) {
+        } else if (roll < 0.15f) {
             newAmount = 4;
         }
 

@@ -10,15 +10,15 @@ namespace ValriTec
             base.gameObject.GetComponent<TextMesh>().text = string.Empty + this.points;
             // Integer division happens before the cast, floored at 2: 250 points gives 3, and
             // anything under 240 gives 2.
-            float num = Mathf.Max(2f, (float)(this.points / 80));
+            float punch = Mathf.Max(2f, (float)(this.points / 80));
             iTween.PunchScale(base.gameObject, iTween.Hash(new object[]
             {
                 "x",
-                num,
+                punch,
                 "y",
-                num,
+                punch,
                 "z",
-                num,
+                punch,
                 "time",
                 2
             }));

@@ -28,7 +28,7 @@ namespace renbeRen
             {
                 for (int x = 0; x < cols; x++)
                 {
-                    cells[y, x] = (GameObject)Instantiate(cellPrefab,
+                    cells[y, x] = Instantiate(cellPrefab,
                                                            offset + transform.position +
                                                            Vector3.right * x +
                                                            Vector3.up * y,
@@ -77,7 +77,7 @@ namespace renbeRen
             // Keeps the camera 5 units inside each side; e.g. cols 20 gives minLimit.x -5 and
             // maxLimit.x 5. maxLimit mirrors minLimit, so z becomes +100.
             rbPinch.minLimit = new Vector3(-cols / 2f + 5, -rows / 2 + 5, -100f);
-            rbPinch.maxLimit = -((RBCameraPinchZoom)Camera.main.GetComponent<RBCameraPinchZoom>()).minLimit;
+            rbPinch.maxLimit = -Camera.main.GetComponent<RBCameraPinchZoom>().minLimit;
             rbPinch.Refresh();
         }
 

@@ -134,10 +134,10 @@ namespace renbeRen
             // A random delay of up to 1.5 s staggers the explosions across the board.
             yield return new WaitForSeconds(1.5f * Random.value);
 
-            GameObject go = (GameObject)Instantiate(bomb, transform.position + Vector3.back * 2, transform.rotation);
+            GameObject go = Instantiate(bomb, transform.position + Vector3.back * 2, transform.rotation);
             go.transform.parent = transform;
 
-            GameObject go2 = (GameObject)Instantiate(bombExplossion, transform.position + Vector3.back * 2, transform.rotation);
+            GameObject go2 = Instantiate(bombExplossion, transform.position + Vector3.back * 2, transform.rotation);
             Destroy(go2, 0.5f);
         }
 
@@ -222,7 +222,7 @@ namespace renbeRen
                 }
                 else
                 {
-                    GameObject go = (GameObject)Instantiate(textObject, transform.position, transform.rotation);
+                    GameObject go = Instantiate(textObject, transform.position, transform.rotation);
 
                     go.GetComponent<TextBehavior>().points = bombsAround;
                     // Counts of 8 have no case here and keep the prefab's colour.

@@ -137,8 +137,7 @@ namespace renbeRen
             GameObject go = Instantiate(bomb, transform.position + Vector3.back * 2, transform.rotation);
             go.transform.parent = transform;
 
-            GameObject go2 = Instantiate(bombExplossion, transform.position + Vector3.back * 2, transform.rotation);
-            Destroy(go2, 0.5f);
+            Destroy(Instantiate(bombExplossion, transform.position + Vector3.back * 2, transform.rotation), 0.5f);
         }
 
         void PutFlag()

@@ -53,7 +53,7 @@ namespace MiniGamesStar
 
         private Transform _cachedStarRootTrans;
 
-        private Transform cacnedStarRootTrans
+        private Transform cachedStarRootTrans
         {
             get
             {
@@ -269,7 +269,7 @@ namespace MiniGamesStar
                             if (ArrStarsType[id] != -1)
                             {
                                 item = ModuleStar.Instance.GetStarItem((E_StarType) ArrStarsType[id]);
-                                item.transform.SetParent(cacnedStarRootTrans);
+                                item.transform.SetParent(cachedStarRootTrans);
                                 item.Point = point;
                                 ListStars.Add(item);
                                 _dicStars.Add(item.Point, item);
@@ -291,7 +291,7 @@ namespace MiniGamesStar
 
             // An empty saved board with the target already reached means the level was cleared
             // before the save. Advance the level here and mark that a fresh board must be dealt on
-            // the next CreateStarts.
+            // the next CreateStars.
             if (!hasGame && ModuleStar.Instance.TargetScore <= ModuleStar.Instance.Score)
             {
                 hasGame = true;
@@ -310,7 +310,7 @@ namespace MiniGamesStar
         /// <param name="show"></param>
         public void ShowOrHideStar(bool show)
         {
-            cacnedStarRootTrans.gameObject.SetActive(show);
+            cachedStarRootTrans.gameObject.SetActive(show);
         }
 
         #endregion
@@ -627,7 +627,7 @@ namespace MiniGamesStar
         /// <summary>
         /// 创建星星
         /// </summary>
-        public void CreateStarts()
+        public void CreateStars()
         {
             IsPauseMatch = true;
             ShowOrHideStar(true);
@@ -667,7 +667,7 @@ namespace MiniGamesStar
                     // Types 0 to 4 are dealt; Random.Range with ints excludes the upper bound.
                     randomType = Random.Range(0, 5);
                     item = ModuleStar.Instance.GetStarItem((E_StarType) randomType);
-                    item.transform.SetParent(cacnedStarRootTrans);
+                    item.transform.SetParent(cachedStarRootTrans);
                     item.Point = i * 10000 + j;
                     ListStars.Add(item);
                     _dicStars.Add(item.Point, item);
@@ -1004,7 +1004,7 @@ namespace MiniGamesStar
             int score = ModuleStar.Instance.BonusScoreWithRetain(0);
             UIGame.Instance.ShowBonusTip(leftCnt, score, false);
 
-            GameObject goRoot = cacnedStarRootTrans.gameObject;
+            GameObject goRoot = cachedStarRootTrans.gameObject;
             // Blinks the board five times at 0.2-second steps: hidden, shown, hidden, shown,
             // hidden. It is then forced visible below, and the blink time counts against the
             // pending wait.
@@ -1045,7 +1045,7 @@ namespace MiniGamesStar
             }
 
             // Clearing the lookup here leaves no keys at all, so the next board must be dealt
-            // through CreateStarts and CreateNewStar rather than reused.
+            // through CreateStars and CreateNewStar rather than reused.
             ListStars.Clear();
             _dicStars.Clear();
 
@@ -1078,7 +1078,7 @@ namespace MiniGamesStar
                 }
                 else
                 {
-                    NextLeveL();
+                    NextLevel();
                 }
             }
             else
@@ -1091,13 +1091,13 @@ namespace MiniGamesStar
             Debug.Log("BonusScore");
         }
 
-        public void NextLeveL()
+        public void NextLevel()
         {
             // The level start score is recorded before the level number goes up, matching the
             // order used when a cleared save is loaded.
             ModuleStar.Instance.LevelBeginScore = ModuleStar.Instance.Score;
             ModuleStar.Instance.Level++;
-            CreateStarts();
+            CreateStars();
         }
 
         /// <summary>

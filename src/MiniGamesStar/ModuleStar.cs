@@ -228,7 +228,7 @@ namespace MiniGamesStar
             _level = level;
             ObscuredPrefs.SetUInt("Level", level);
         }
-        public void SetHighSocre(ObscuredUInt highScore)
+        public void SetHighScore(ObscuredUInt highScore)
         {
             HighScore = highScore;
             ObscuredPrefs.SetUInt("HighScore", highScore);
@@ -242,7 +242,7 @@ namespace MiniGamesStar
             Score = score;
             ObscuredPrefs.SetUInt("Score", score);
             if (score > HighScore)
-                SetHighSocre(score);
+                SetHighScore(score);
             // These conditions repeat the guard in ShowPassLevel, so the panel only opens when a
             // UIGame exists.
             if (ShowLevelPass && Score >= TargetScore && !HasShowPassLevel && UIGame.Instance != null)

@@ -35,7 +35,7 @@ namespace MiniGamesStar
 			obj.GetComponent<ParticleSystem>().Play();
 			// Every particle goes back to its pool after a fixed 1 second, whether or not the
 			// effect has finished; longer effects would be cut off.
-			DOTween.Sequence().AppendInterval(1f).AppendCallback(()=>ReturenObj(obj, type));
+			DOTween.Sequence().AppendInterval(1f).AppendCallback(()=>ReturnObj(obj, type));
 		}
 
 		GameObject GetObjByType(E_StarType type)
@@ -54,7 +54,7 @@ namespace MiniGamesStar
 			return temp;
 		}
 
-		void ReturenObj(GameObject obj, E_StarType type)
+		void ReturnObj(GameObject obj, E_StarType type)
 		{
 			Queue<GameObject> queue = null;
 			// Creates the pool here too, so returning an object always succeeds even if the get

@@ -181,10 +181,10 @@ namespace MiniGamesStar
             // First a short hop up one cell before falling, so the star visibly lifts before it
             // drops.
             float y = (_pointY + 1) * _width;
-            Sequence seneque = DOTween.Sequence();
-            seneque.Append(this.transform.DOLocalMoveY(y, 0.1f));
-            seneque.Append(this.transform.DOLocalMove(pos, time));
-            seneque.AppendCallback(() =>
+            Sequence sequence = DOTween.Sequence();
+            sequence.Append(this.transform.DOLocalMoveY(y, 0.1f));
+            sequence.Append(this.transform.DOLocalMove(pos, time));
+            sequence.AppendCallback(() =>
             {
                 // Point and the match grid are updated only when the tween ends, so during the
                 // move the star still reports its old cell.
@@ -216,9 +216,9 @@ namespace MiniGamesStar
             // Horizontal slide with no hop; duration is the columns crossed times t.
             float time = Mathf.Abs(pointX - _pointX) * t;
             var pos = GetPosition(pointX, pointY);
-            Sequence seneque = DOTween.Sequence();
-            seneque.Append(this.transform.DOLocalMove(pos, time));
-            seneque.AppendCallback(() =>
+            Sequence sequence = DOTween.Sequence();
+            sequence.Append(this.transform.DOLocalMove(pos, time));
+            sequence.AppendCallback(() =>
             {
                 Point = p;
 
@@ -242,13 +242,13 @@ namespace MiniGamesStar
 
             float time = UnityEngine.Random.Range(0, 0.2f);
 
-            Sequence seneque = DOTween.Sequence();
+            Sequence sequence = DOTween.Sequence();
             // A random stagger of up to 0.2 s on top of the caller's delay makes the stars land at
             // different moments.
-            seneque.AppendInterval(time + delay).Append(transform.DOLocalMove(pos, 0.3f).SetEase(Ease.Linear));
+            sequence.AppendInterval(time + delay).Append(transform.DOLocalMove(pos, 0.3f).SetEase(Ease.Linear));
             // Resets to the exact cell position afterwards, so the hit rect matches the landed
             // star.
-            seneque.AppendCallback(SetPosition);
+            sequence.AppendCallback(SetPosition);
             // Only the random stagger is returned; the caller's delay and the 0.3 s fall are not
             // included.
             return time;
@@ -286,8 +286,8 @@ namespace MiniGamesStar
                 // Bob up 22 units and back, drawn above its neighbours while it moves.
                 var pos = transform.localPosition + Vector3.up * 22;
                 SetSortOrderOver();
-                Sequence seneque = DOTween.Sequence();
-                seneque.Append(transform.DOLocalMove(pos, 0.12f)).Append(
+                Sequence sequence = DOTween.Sequence();
+                sequence.Append(transform.DOLocalMove(pos, 0.12f)).Append(
                         transform.DOLocalMove(transform.localPosition, 0.18f))
                     .AppendCallback(ResetSortOrder);
             }

@@ -51,8 +51,8 @@ namespace MiniGamesStar
             var btnRecoverStars = contentPane.GetChild("BtnStarRecovery").asButton;
             _labelCostCoin = btnRecoverStars.GetChild("LabelNeedStar").asTextField;
 
-            var lableContinue = contentPane.GetChild("LabelContinue").asTextField;
-            lableContinue.text = LocalizationManager.GetTranslation("消灭星星/继续通关");
+            var labelContinue = contentPane.GetChild("LabelContinue").asTextField;
+            labelContinue.text = LocalizationManager.GetTranslation("消灭星星/继续通关");
 
             var tips = contentPane.GetChild("LabelTip").asTextField;
             tips.text = LocalizationManager.GetTranslation("消灭星星/复活tips");
@@ -105,7 +105,7 @@ namespace MiniGamesStar
             // A restart returns the score to its value at the start of the level, so points from
             // the failed attempt are lost.
             ModuleStar.Instance.Score = ModuleStar.Instance.LevelBeginScore;
-            MatchMgr.Instance.CreateStarts();
+            MatchMgr.Instance.CreateStars();
             UIGame.Instance.ResetScore();
         }
 
@@ -123,7 +123,7 @@ namespace MiniGamesStar
                     UIGame.Instance.ShowCoin();
                     UIGame.Instance.ShowBgMask(false);
                     ModuleStar.Instance.Score = ModuleStar.Instance.LevelBeginScore;
-                    MatchMgr.Instance.CreateStarts();
+                    MatchMgr.Instance.CreateStars();
                     UIGame.Instance.ResetScore();
                 }
             };
@@ -139,7 +139,7 @@ namespace MiniGamesStar
                 UIGame.Instance.ShowCoin();
                 UIGame.Instance.ShowBgMask(false);
                 ModuleStar.Instance.Score = ModuleStar.Instance.LevelBeginScore;
-                MatchMgr.Instance.CreateStarts();
+                MatchMgr.Instance.CreateStars();
                 UIGame.Instance.ResetScore();
             });
         }

@@ -42,7 +42,7 @@ namespace MiniGamesStar
         private Transition _animMoveBonus;   // 移动奖励提示
         private Transition _animJumpBonus;   // 跳动奖励提示
         private GTextField _labelLevelShow;  // 过关显示关卡
-        private GTextField _labelTargerSocreShow;// 过关显示目标分数
+        private GTextField _labelTargetScoreShow;// 过关显示目标分数
         private Transition _animLevelShow;   // 过关显示关卡动画
         private Transition _animTargetScoreShine;// 闪烁目标分数动画
         private Tweener _tweenScore;         // 实时分数动画
@@ -101,8 +101,8 @@ namespace MiniGamesStar
             _oriBonusTip1Pos = _labelBonusTip1.position;
             _labelLevelShow = this.contentPane.GetChild("LabeLevelShow").asTextField;
             _labelLevelShow.visible = false;
-            _labelTargerSocreShow = this.contentPane.GetChild("LabeTargerScoreShow").asTextField;
-            _labelTargerSocreShow.visible = false;
+            _labelTargetScoreShow = this.contentPane.GetChild("LabeTargerScoreShow").asTextField;
+            _labelTargetScoreShow.visible = false;
             _animLevelShow = this.contentPane.GetTransition("Anim_LevelShow");
             _goGameOver = this.contentPane.GetChild("LabeGameOver");
             _goGameOver.visible = false;
@@ -371,9 +371,9 @@ namespace MiniGamesStar
         {
             _passLevelTip.visible = false;
             _labelLevelShow.visible = true;
-            _labelTargerSocreShow.visible = true;
+            _labelTargetScoreShow.visible = true;
             _labelLevelShow.text = string.Format(LocalizationManager.GetTranslation("消灭星星/关卡: {0}"), ModuleStar.Instance.Level);
-            _labelTargerSocreShow.text = string.Format(LocalizationManager.GetTranslation("消灭星星/目标分数 {0}"), ModuleStar.Instance.TargetScore);
+            _labelTargetScoreShow.text = string.Format(LocalizationManager.GetTranslation("消灭星星/目标分数 {0}"), ModuleStar.Instance.TargetScore);
             _labelLevel.text = string.Format(LocalizationManager.GetTranslation("消灭星星/关卡: {0}"), ModuleStar.Instance.Level);
             _labelTargetScore.text = string.Format(LocalizationManager.GetTranslation("消灭星星/目标: {0}"), ModuleStar.Instance.TargetScore);
             _animTargetScoreShine.Play();
@@ -382,7 +382,7 @@ namespace MiniGamesStar
             _animLevelShow.Play(() =>
             {
                 _labelLevelShow.visible = false;
-                _labelTargerSocreShow.visible = false;
+                _labelTargetScoreShow.visible = false;
                 SeldeNex.SingletonMono<MatchMgr>.Instance.CreateNewStar();
             });
         }

@@ -99,7 +99,7 @@ namespace MiniGamesStar
             // hide animation.
             this.HideAnim(() =>
             {
-                SeldeNex.SingletonMono<MatchMgr>.Instance.NextLeveL();
+                SeldeNex.SingletonMono<MatchMgr>.Instance.NextLevel();
             });
         }
     }

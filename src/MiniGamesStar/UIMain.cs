@@ -116,7 +116,7 @@ namespace MiniGamesStar
             _animNewGameBtn.Stop(true, false);
             HideSelf(); // 关闭开始页面
             UIMgr.Instance.ShowUI(E_UIType.Star_Game); // 显示对局界面
-            SeldeNex.SingletonMono<MatchMgr>.Instance.CreateStarts();
+            SeldeNex.SingletonMono<MatchMgr>.Instance.CreateStars();
         }
         /// <summary>
         /// 返回主页

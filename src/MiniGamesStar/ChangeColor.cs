@@ -32,38 +32,37 @@ namespace MiniGamesStar
             {
                 // Fills four slots with every type except the item's own, skipping it: type 2
                 // gives 0,1,3,4. ListSpriteDefault needs at least five entries.
-                int num = (int)showStarItem.ItemType;
-                int num2 = 0;
+                int ownType = (int)showStarItem.ItemType;
+                int slotType = 0;
                 for (int i = 0; i < 4; i++)
                 {
-                    if (i == num)
+                    if (i == ownType)
                     {
-                        num2 = i + 1;
+                        slotType = i + 1;
                     }
-                    this._item[i].SetSprite(ModuleStar.Instance.ListSpriteDefault[num2], (E_StarType)num2);
-                    num2++;
+                    this._item[i].SetSprite(ModuleStar.Instance.ListSpriteDefault[slotType], (E_StarType)slotType);
+                    slotType++;
                 }
                 // Panel sits 36 above the item with x clamped to 215..505. The arrow takes the
                 // clamped-off distance so it still points at the item: item x 150 gives arrow -65.
-                Vector3 vector = showStarItem.transform.localPosition + Vector3.up * 36f;
-                Vector3 localPosition = this._transArrow.localPosition;
-                if (vector.x < 215f)
+                Vector3 panelPos = showStarItem.transform.localPosition + Vector3.up * 36f;
+                Vector3 arrowPos = this._transArrow.localPosition;
+                if (panelPos.x < 215f)
                 {
-                    vector.x = 215f;
-                    Vector3 localPosition2 = showStarItem.transform.localPosition;
-                    localPosition.x = localPosition2.x - vector.x;
+                    panelPos.x = 215f;
+                    arrowPos.x = showStarItem.transform.localPosition.x - panelPos.x;
                 }
-                else if (vector.x > 505f)
+                else if (panelPos.x > 505f)
                 {
-                    vector.x = 505f;
-                    localPosition.x = showStarItem.transform.localPosition.x - vector.x;
+                    panelPos.x = 505f;
+                    arrowPos.x = showStarItem.transform.localPosition.x - panelPos.x;
                 }
                 else
                 {
-                    localPosition.x = 0f;
+                    arrowPos.x = 0f;
                 }
-                this.gameObject.transform.localPosition = vector;
-                this._transArrow.localPosition = localPosition;
+                this.gameObject.transform.localPosition = panelPos;
+                this._transArrow.localPosition = arrowPos;
                 this.gameObject.SetActive(true);
             }
             else

@@ -6,18 +6,18 @@ namespace MiniGamesStar
     {
         private void Awake()
         {
-            Camera component = base.GetComponent<Camera>();
+            Camera camera = base.GetComponent<Camera>();
             // Fixes the visible width at 720 units: a 720x1280 screen gives orthographic size 640.
-            float num = 720f * ((float)Screen.height * 1f / (float)Screen.width);
-            component.orthographicSize = num * 0.5f;
+            float viewHeight = 720f * ((float)Screen.height * 1f / (float)Screen.width);
+            camera.orthographicSize = viewHeight * 0.5f;
             // Screens under 1.45 height to width lose the bottom gap.
             if ((float)Screen.height * 1f / (float)Screen.width < 1.45f)
             {
                 this.HeightBetweenBottom = 0f;
             }
-            this.TransStarRoot.localPosition = new Vector3(-360f, -component.orthographicSize + this.HeightBetweenBottom, 0f);
+            this.TransStarRoot.localPosition = new Vector3(-360f, -camera.orthographicSize + this.HeightBetweenBottom, 0f);
             // With size 640 this puts the score target at y 495.
-            MatchMgr.FlyScoreEndPoint = Vector3.up * (component.orthographicSize - component.orthographicSize * 145f / 640f);
+            MatchMgr.FlyScoreEndPoint = Vector3.up * (camera.orthographicSize - camera.orthographicSize * 145f / 640f);
         }
 
         public Transform TransStarRoot;

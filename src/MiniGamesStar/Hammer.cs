@@ -11,9 +11,9 @@ namespace MiniGamesStar
                 this.gameObject.transform.localPosition = showStarItem.transform.localPosition;
                 // Facing is set by Point / 10000: 4 or less faces normally, higher mirrors, so
                 // Point 52000 gives 5 and flips.
-                int num = showStarItem.Point / 10000;
+                int column = showStarItem.Point / 10000;
                 Vector3 localScale = this.gameObject.transform.localScale;
-                if (num <= 4)
+                if (column <= 4)
                 {
                     localScale.x = 1f;
                 }

@@ -282,26 +282,26 @@ namespace MiniGamesStar
             if (_listSpriteDefault.Count > 0)
                 _listSpriteDefault.Clear();
             //暂时简单写下，因为Item图片全部分散在各图片
-            var tArray = Resources.LoadAll<Sprite>("Star/Sprites/AtlasItem");
-            Debug.Log("AtlasItem：" + tArray.Length);
-            var array = System.Enum.GetValues(typeof(E_StarType));
-            string strName = string.Empty;
-            string valStr = string.Empty;
-            for (int i = 0; i < array.Length; i++)
+            var sprites = Resources.LoadAll<Sprite>("Star/Sprites/AtlasItem");
+            Debug.Log("AtlasItem：" + sprites.Length);
+            var starTypes = System.Enum.GetValues(typeof(E_StarType));
+            string spriteName = string.Empty;
+            string typeName = string.Empty;
+            for (int i = 0; i < starTypes.Length; i++)
             {
-                valStr = array.GetValue(i).ToString();
-                for (int j = 0; j < tArray.Length; j++)
+                typeName = starTypes.GetValue(i).ToString();
+                for (int j = 0; j < sprites.Length; j++)
                 {
-                    strName = tArray[j].name;
-                    if (strName == valStr)
+                    spriteName = sprites[j].name;
+                    if (spriteName == typeName)
                     {
-                        _listSpriteDefault.Add(tArray[j]);
+                        _listSpriteDefault.Add(sprites[j]);
                     }
                     // Tested once per enum value, so the border sprite is reassigned on every
                     // outer pass; the last match wins.
-                    if (strName == "block_select")
+                    if (spriteName == "block_select")
                     {
-                        _spriteSelectedBorder = tArray[j];
+                        _spriteSelectedBorder = sprites[j];
                     }
                 }
             }

@@ -123,8 +123,8 @@ namespace MiniGamesStar
         {
             // A hit rebuilds the shared Friends list from this star, replacing any earlier
             // selection.
-            var flag = _rect.Contains(pos);
-            if (flag)
+            var isTouched = _rect.Contains(pos);
+            if (isTouched)
             {
                 MatchMgr.Instance.Friends.Clear();
                 MatchMgr.Instance.GetFriends(this, MatchMgr.Instance.Friends);
@@ -136,7 +136,7 @@ namespace MiniGamesStar
                 }
             }
 
-            return flag;
+            return isTouched;
         }
 
         /// <summary>

@@ -117,12 +117,12 @@ namespace MiniGamesStar
                             TouchOnStar(mouse);
                         }
 
-                        Vector3 vector = Vector3.zero;
+                        Vector3 touchPos = Vector3.zero;
                         for (int i = 0; i < MatchMgr.Instance.Friends.Count; i++)
                         {
                             if (MatchMgr.Instance.Friends[i].IsTouchOn(mouse))
                             {
-                                vector = MatchMgr.Instance.Friends[i].transform.position;
+                                touchPos = MatchMgr.Instance.Friends[i].transform.position;
                                 isSelectState = true;
                                 break;
                             }
@@ -139,7 +139,7 @@ namespace MiniGamesStar
                         if (isSelectState)
                         {
                             TouchMgr.IsCanTouch = false;
-                            MatchMgr.Instance.RemoveSelectedCats(vector);
+                            MatchMgr.Instance.RemoveSelectedCats(touchPos);
                         }
                         else
                         {

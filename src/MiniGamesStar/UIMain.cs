@@ -52,9 +52,9 @@ namespace MiniGamesStar
             _labelCoin = comNum.GetChild("LabelStarNum").asTextField;
             _animNewGameBtn = this.contentPane.GetTransition("AnimBtnStartGame");
             this.contentPane.GetChild("BtnHome").onClick.Add(OnBtnBackHomeClick);
-            var _btnSound = this.contentPane.GetChild("BtnSound").asButton;
-            _btnSound.onClick.Add(OnSoundBtnClick);
-            _controllerSound = _btnSound.GetController("c1");
+            var btnSound = this.contentPane.GetChild("BtnSound").asButton;
+            btnSound.onClick.Add(OnSoundBtnClick);
+            _controllerSound = btnSound.GetController("c1");
         }
         protected override void OnShown()
         {

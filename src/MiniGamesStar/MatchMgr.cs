@@ -69,7 +69,7 @@ namespace MiniGamesStar
         /// <summary>
         /// True while any item mode is active. Lets callers tell item use apart from normal taps.
         /// </summary>
-        public bool IsUseCnt
+        public bool IsUsingItem
         {
             get { return _isShuffling || _isChangingColor || _isHammering; }
         }
@@ -329,7 +329,7 @@ namespace MiniGamesStar
             {
                 for (int i = 0; i < ListStars.Count; i++)
                 {
-                    ModuleStar.Instance.RemoveCat(ListStars[i]);
+                    ModuleStar.Instance.RemoveStarItem(ListStars[i]);
                 }
 
                 ListStars.Clear();
@@ -372,18 +372,18 @@ namespace MiniGamesStar
         /// </summary>
         private void HighlightRandomMatch()
         {
-            StarItem firstFindCat = null;
+            StarItem firstFindStar = null;
             //找到第一个有相同小猫的格子
             for (int i = 0; i < ListStars.Count; i++)
             {
                 if (FindOneLength(ListStars[i]).Count > 0)
                 {
-                    firstFindCat = ListStars[i];
+                    firstFindStar = ListStars[i];
                     break;
                 }
             }
 
-            if (firstFindCat != null)
+            if (firstFindStar != null)
             {
                 //显示第一个有相同小猫的格子
                 ClearHint();
@@ -391,7 +391,7 @@ namespace MiniGamesStar
                 // The first star is found through its neighbours' recursion, so the group list
                 // includes it. A lone star would give an empty list, but the check above excludes
                 // that case.
-                GetFriends(firstFindCat, _listSuggestStar);
+                GetFriends(firstFindStar, _listSuggestStar);
 
                 _isSuggestedMatch = true;
                 for (int n = 0; n < _listSuggestStar.Count; n++)
@@ -582,7 +582,7 @@ namespace MiniGamesStar
                     // Touch stays locked until RepairColumn's callback sets it back, so no tap
                     // lands while stars are moving.
                     TouchMgr.IsCanTouch = false;
-                    RemoveSelectedCats(touchPos);
+                    RemoveSelectedStars(touchPos);
                     UIGame.Instance.StopHammerAnim();
                     return false;
                 }
@@ -714,21 +714,21 @@ namespace MiniGamesStar
         /// <summary>
         /// 获取相邻的相同类型的猫数组
         /// </summary>
-        /// <param name="cat"></param>
+        /// <param name="star"></param>
         /// <param name="listFriends"></param>
         /// <returns></returns>
-        public void GetFriends(StarItem cat, List<StarItem> listFriends)
+        public void GetFriends(StarItem star, List<StarItem> listFriends)
         {
-            List<StarItem> batchCats = FindOneLength(cat);
-            for (int i = 0; i < batchCats.Count; i++)
+            List<StarItem> batchStars = FindOneLength(star);
+            for (int i = 0; i < batchStars.Count; i++)
             {
                 // Contains guards the recursion, so each star is visited once and a loop of
                 // same-coloured stars cannot recurse forever. Cost grows with group size times
                 // list length, which is acceptable for at most 100 cells.
-                if (cat.ItemType == batchCats[i].ItemType && !listFriends.Contains(batchCats[i]))
+                if (star.ItemType == batchStars[i].ItemType && !listFriends.Contains(batchStars[i]))
                 {
-                    listFriends.Add(batchCats[i]);
-                    GetFriends(batchCats[i], listFriends);
+                    listFriends.Add(batchStars[i]);
+                    GetFriends(batchStars[i], listFriends);
                 }
             }
         }
@@ -736,39 +736,39 @@ namespace MiniGamesStar
         /// <summary>
         /// 获取一格距离范围的的猫数组
         /// </summary>
-        public List<StarItem> FindOneLength(StarItem cat)
+        public List<StarItem> FindOneLength(StarItem star)
         {
             // Returns only orthogonal neighbours of the same type. Off-grid directions give point
             // -1, and FindItemByPoint turns that into null without a lookup.
-            List<StarItem> batchCats = new List<StarItem>(4);
+            List<StarItem> batchStars = new List<StarItem>(4);
 
-            int point = cat.Point;
+            int point = star.Point;
 
             StarItem itemLeft = LeftItem(point);
-            if (itemLeft != null && itemLeft.ItemType == cat.ItemType)
+            if (itemLeft != null && itemLeft.ItemType == star.ItemType)
             {
-                batchCats.Add(itemLeft);
+                batchStars.Add(itemLeft);
             }
 
             StarItem itemRight = RightItem(point);
-            if (itemRight != null && itemRight.ItemType == cat.ItemType)
+            if (itemRight != null && itemRight.ItemType == star.ItemType)
             {
-                batchCats.Add(itemRight);
+                batchStars.Add(itemRight);
             }
 
             StarItem itemTop = UpItem(point);
-            if (itemTop != null && itemTop.ItemType == cat.ItemType)
+            if (itemTop != null && itemTop.ItemType == star.ItemType)
             {
-                batchCats.Add(itemTop);
+                batchStars.Add(itemTop);
             }
 
             StarItem itemBottom = DownItem(point);
-            if (itemBottom != null && itemBottom.ItemType == cat.ItemType)
+            if (itemBottom != null && itemBottom.ItemType == star.ItemType)
             {
-                batchCats.Add(itemBottom);
+                batchStars.Add(itemBottom);
             }
 
-            return batchCats;
+            return batchStars;
         }
 
         #endregion
@@ -779,7 +779,7 @@ namespace MiniGamesStar
         /// 清空选中的小猫
         /// </summary>
         /// <param name="touchPos">长按获取的位置</param>
-        public void RemoveSelectedCats(Vector3 touchPos)
+        public void RemoveSelectedStars(Vector3 touchPos)
         {
             IsPauseMatch = true;
             ScoreMgr.Instance.Reset();
@@ -971,7 +971,7 @@ namespace MiniGamesStar
                     }
 
                     // Touch is re-enabled on both branches. The hammer path disables it before
-                    // calling RemoveSelectedCats.
+                    // calling RemoveSelectedStars.
                     TouchMgr.IsCanTouch = true;
                 });
         }
@@ -1103,10 +1103,10 @@ namespace MiniGamesStar
         /// <summary>
         /// 更新星星的位置
         /// </summary>
-        /// <param name="cat"></param>
-        public void UpdatePoint(StarItem cat)
+        /// <param name="star"></param>
+        public void UpdatePoint(StarItem star)
         {
-            _dicStars[cat.Point] = cat;
+            _dicStars[star.Point] = star;
         }
 
         /// <summary>

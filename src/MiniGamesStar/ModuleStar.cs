@@ -27,7 +27,7 @@ namespace MiniGamesStar
         private string _itemResFolder = string.Empty;
         private Queue<GameObject> _whiteBorderPool = new Queue<GameObject>();
         public bool HasGame;//暂时简单处理：游戏盘面是否服务过（初始化了小方块信息）
-        List<StarItem> _catsPool = new List<StarItem>(500);
+        List<StarItem> _starsPool = new List<StarItem>(500);
         /// <summary>
         /// Setting a new level persists it and recomputes TargetScore; assigning the current value
         /// does neither, so TargetScore is only refreshed on an actual change.
@@ -352,34 +352,34 @@ namespace MiniGamesStar
         /// <returns></returns>
         public StarItem GetStarItem(E_StarType type)
         {
-            StarItem tempCat;
+            StarItem tempStar;
             // Linear search for the first pooled tile of the requested type; removing it while
             // returning immediately keeps the loop index valid.
-            for (int i = 0; i < _catsPool.Count; i++)
+            for (int i = 0; i < _starsPool.Count; i++)
             {
-                if (_catsPool[i].ItemType == type)
+                if (_starsPool[i].ItemType == type)
                 {
-                    tempCat = _catsPool[i];
-                    _catsPool.Remove(tempCat);
-                    tempCat.gameObject.SetActive(true);
-                    return tempCat;
+                    tempStar = _starsPool[i];
+                    _starsPool.Remove(tempStar);
+                    tempStar.gameObject.SetActive(true);
+                    return tempStar;
                 }
             }
-            tempCat = (new GameObject("Star_" + type.ToString())).AddComponent<StarItem>();
-            tempCat.ItemType = type;
-            tempCat.Init();
+            tempStar = (new GameObject("Star_" + type.ToString())).AddComponent<StarItem>();
+            tempStar.ItemType = type;
+            tempStar.Init();
             // Requires _listSpriteDefault to hold one sprite per enum value in enum order.
-            tempCat.SetSprite(_listSpriteDefault[(int)type]);
-            return tempCat;
+            tempStar.SetSprite(_listSpriteDefault[(int)type]);
+            return tempStar;
         }
         /// <summary>
         /// 回收方块
         /// </summary>
-        /// <param name="cat"></param>
-        public void RemoveCat(StarItem cat)
+        /// <param name="star"></param>
+        public void RemoveStarItem(StarItem star)
         {
-            cat.gameObject.SetActive(false);
-            _catsPool.Add(cat);
+            star.gameObject.SetActive(false);
+            _starsPool.Add(star);
         }
         #endregion
 

@@ -354,7 +354,7 @@ namespace MiniGamesStar
 
         public void Remove()
         {
-            ModuleStar.Instance.RemoveCat(this);
+            ModuleStar.Instance.RemoveStarItem(this);
             ParticleMgr.Instance.AddParticle(transform.position, ItemType);
         }
 

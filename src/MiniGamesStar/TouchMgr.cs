@@ -139,7 +139,7 @@ namespace MiniGamesStar
                         if (isSelectState)
                         {
                             TouchMgr.IsCanTouch = false;
-                            MatchMgr.Instance.RemoveSelectedCats(touchPos);
+                            MatchMgr.Instance.RemoveSelectedStars(touchPos);
                         }
                         else
                         {

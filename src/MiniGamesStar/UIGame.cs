@@ -131,9 +131,9 @@ namespace MiniGamesStar
         }
         private void OnBtnSettingClick()
         {
-            // Settings is blocked while the match is over, paused, or MatchMgr reports IsUseCnt,
+            // Settings is blocked while the match is over, paused, or MatchMgr reports IsUsingItem,
             // so it cannot open on top of those states.
-            if (MatchMgr.IsGameOver || MatchMgr.IsPauseMatch || SeldeNex.SingletonMono<MatchMgr>.Instance.IsUseCnt)
+            if (MatchMgr.IsGameOver || MatchMgr.IsPauseMatch || SeldeNex.SingletonMono<MatchMgr>.Instance.IsUsingItem)
             {
                 return;
             }

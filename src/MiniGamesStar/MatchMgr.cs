@@ -1026,7 +1026,7 @@ namespace MiniGamesStar
                 score = ModuleStar.Instance.BonusScoreWithRetain(i + 1);
                 ListStars[i].Remove();
 
-                SoundMgr.PlaySoundByID(2002);
+                SoundMgr.PlaySoundByID(SoundDefine.Star_PopStar);
 
                 UIGame.Instance.ShowBonusTip(leftCnt, score, true);
 

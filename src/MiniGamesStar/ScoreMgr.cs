@@ -109,7 +109,7 @@ namespace MiniGamesStar
 				   });
 
 			DOTween.Sequence().AppendInterval(timeOffset).AppendCallback(()=> {
-				SoundMgr.PlaySoundByID(2002);
+				SoundMgr.PlaySoundByID(SoundDefine.Star_PopStar);
 			});
 
 

@@ -106,7 +106,7 @@ namespace MiniGamesStar
                         if (MatchMgr.Instance.Friends.Count > 0)
                         {
                             UIGame.Instance.ShowMatchTip(MatchMgr.Instance.Friends.Count);
-                            SeldeNex.SoundMgr.PlaySoundByID(2003);
+                            SeldeNex.SoundMgr.PlaySoundByID(SoundDefine.Star_Select);
                         }
                     }
                     else

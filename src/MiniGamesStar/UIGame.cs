@@ -307,7 +307,7 @@ namespace MiniGamesStar
             {
                 _loaderWord.url = _dicWord[type];
                 _loaderWord.visible = true;
-                SeldeNex.SoundMgr.PlayMusic(1001, SeldeNex.SoundMgr.PlayMode.Single);
+                SeldeNex.SoundMgr.PlayMusic(SoundDefine.Star_Bg_GuZhang, SeldeNex.SoundMgr.PlayMode.Single);
                 _animWord.Play();
             }
         }
@@ -389,7 +389,7 @@ namespace MiniGamesStar
         public void PlayGameOver()
         {
             _goGameOver.visible = true;
-            SeldeNex.SoundMgr.PlayMusic(1002, SeldeNex.SoundMgr.PlayMode.Single);
+            SeldeNex.SoundMgr.PlayMusic(SoundDefine.Star_Bg_GameOver, SeldeNex.SoundMgr.PlayMode.Single);
             // Progress is reset only after the game-over animation ends, so the animation plays
             // before the main page appears.
             _animGameOver.Play(1, 0, () =>

@@ -212,8 +212,7 @@ namespace MiniGamesStar
         public void SetTouchMode(bool isTwiceClick)
         {
             IsTouchTwiceMode = isTwiceClick;
-            int varMode = IsTouchTwiceMode ? 1 : 0;
-            PlayerPrefs.SetInt("TouchTwiceMode", varMode);
+            PlayerPrefs.SetInt("TouchTwiceMode", IsTouchTwiceMode ? 1 : 0);
         }
         /// <summary>
         /// 设置游戏音效开关

@@ -50,8 +50,7 @@ namespace MiniGamesStar
 			}
 			if (queue.Count > 0)
 				return queue.Dequeue();
-			var temp = GameObject.Instantiate(_dicPrefab[type]);
-			return temp;
+			return GameObject.Instantiate(_dicPrefab[type]);
 		}
 
 		void ReturnObj(GameObject obj, E_StarType type)

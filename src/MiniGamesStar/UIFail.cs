@@ -31,8 +31,7 @@ namespace MiniGamesStar
             // graph through a GoWrapper.
             GameObject go = GameObject.Instantiate<GameObject>(GameMgrStar.Instance.ParticleRain);
             _particle = go.GetComponent<ParticleSystem>();
-            GoWrapper goWrapper = new GoWrapper(go);
-            _graphEffect.SetNativeObject(goWrapper);
+            _graphEffect.SetNativeObject(new GoWrapper(go));
 
             var btnClose = contentPane.GetChild("BtnClose");
             btnClose.onClick.Add(OnBtnCloseClick);

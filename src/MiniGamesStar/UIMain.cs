@@ -38,12 +38,10 @@ namespace MiniGamesStar
             // the FairyGUI graph holders.
             var particlePoints = Object.Instantiate(GameMgrStar.Instance.ParticlePoint);
             _particlePoints = particlePoints.GetComponent<ParticleSystem>();
-            var goWarperPoints = new GoWrapper(particlePoints);
-            _graphEffectPoints.SetNativeObject(goWarperPoints);
+            _graphEffectPoints.SetNativeObject(new GoWrapper(particlePoints));
             var particleStar = Object.Instantiate(GameMgrStar.Instance.ParticleStar);
             _particleStar = particleStar.GetComponent<ParticleSystem>();
-            var gowarperStar = new GoWrapper(particleStar);
-            _graphEffectStar.SetNativeObject(gowarperStar);
+            _graphEffectStar.SetNativeObject(new GoWrapper(particleStar));
             _controller = this.contentPane.GetController("c1");
             this.contentPane.GetChild("BtnStartFirst").onClick.Add(OnBtnStartNewGameClick);
             this.contentPane.GetChild("BtnContinue").onClick.Add(OnBtnContinueGameClick);

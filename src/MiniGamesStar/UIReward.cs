@@ -35,9 +35,8 @@ namespace MiniGamesStar
 
             GameObject go = GameObject.Instantiate(GameMgrStar.Instance.ParticleRewardBg);
             _particle = go.GetComponent<ParticleSystem>();
-            GoWrapper wrapper = new GoWrapper(go);
 
-            _graphEffect.SetNativeObject(wrapper);
+            _graphEffect.SetNativeObject(new GoWrapper(go));
 
             contentPane.GetChild("BtnClose").onClick.Add(OnBtnCloseClick);
             contentPane.GetChild("BtnGetReward").onClick.Add(OnBtnGetRewardClick);

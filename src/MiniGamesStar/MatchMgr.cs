@@ -176,7 +176,7 @@ namespace MiniGamesStar
                 if (_hintWaitTime >= _timeBetweenMatchSuggestions)
                 {
                     _hintWaitTime = 0;
-                    HighlightRandomMatch();
+                    HighlightFirstMatch();
                 }
             }
             else
@@ -370,7 +370,7 @@ namespace MiniGamesStar
         /// <summary>
         /// 提示
         /// </summary>
-        private void HighlightRandomMatch()
+        private void HighlightFirstMatch()
         {
             StarItem firstFindStar = null;
             //找到第一个有相同小猫的格子

@@ -53,7 +53,7 @@ namespace MiniGamesStar
 
         private Transform _cachedStarRootTrans;
 
-        private Transform cacnedStarRootTrans
+        private Transform cachedStarRootTrans
         {
             get
             {
@@ -69,7 +69,7 @@ namespace MiniGamesStar
         /// <summary>
         /// True while any item mode is active. Lets callers tell item use apart from normal taps.
         /// </summary>
-        public bool IsUseCnt
+        public bool IsUsingItem
         {
             get { return _isShuffling || _isChangingColor || _isHammering; }
         }
@@ -176,7 +176,7 @@ namespace MiniGamesStar
                 if (_hintWaitTime >= _timeBetweenMatchSuggestions)
                 {
                     _hintWaitTime = 0;
-                    HighlightRandomMatch();
+                    HighlightFirstMatch();
                 }
             }
             else
@@ -269,7 +269,7 @@ namespace MiniGamesStar
                             if (ArrStarsType[id] != -1)
                             {
                                 item = ModuleStar.Instance.GetStarItem((E_StarType) ArrStarsType[id]);
-                                item.transform.SetParent(cacnedStarRootTrans);
+                                item.transform.SetParent(cachedStarRootTrans);
                                 item.Point = point;
                                 ListStars.Add(item);
                                 _dicStars.Add(item.Point, item);
@@ -291,7 +291,7 @@ namespace MiniGamesStar
 
             // An empty saved board with the target already reached means the level was cleared
             // before the save. Advance the level here and mark that a fresh board must be dealt on
-            // the next CreateStarts.
+            // the next CreateStars.
             if (!hasGame && ModuleStar.Instance.TargetScore <= ModuleStar.Instance.Score)
             {
                 hasGame = true;
@@ -310,7 +310,7 @@ namespace MiniGamesStar
         /// <param name="show"></param>
         public void ShowOrHideStar(bool show)
         {
-            cacnedStarRootTrans.gameObject.SetActive(show);
+            cachedStarRootTrans.gameObject.SetActive(show);
         }
 
         #endregion
@@ -329,7 +329,7 @@ namespace MiniGamesStar
             {
                 for (int i = 0; i < ListStars.Count; i++)
                 {
-                    ModuleStar.Instance.RemoveCat(ListStars[i]);
+                    ModuleStar.Instance.RemoveStarItem(ListStars[i]);
                 }
 
                 ListStars.Clear();
@@ -370,20 +370,20 @@ namespace MiniGamesStar
         /// <summary>
         /// 提示
         /// </summary>
-        private void HighlightRandomMatch()
+        private void HighlightFirstMatch()
         {
-            StarItem firstFindCat = null;
+            StarItem firstFindStar = null;
             //找到第一个有相同小猫的格子
             for (int i = 0; i < ListStars.Count; i++)
             {
                 if (FindOneLength(ListStars[i]).Count > 0)
                 {
-                    firstFindCat = ListStars[i];
+                    firstFindStar = ListStars[i];
                     break;
                 }
             }
 
-            if (firstFindCat != null)
+            if (firstFindStar != null)
             {
                 //显示第一个有相同小猫的格子
                 ClearHint();
@@ -391,7 +391,7 @@ namespace MiniGamesStar
                 // The first star is found through its neighbours' recursion, so the group list
                 // includes it. A lone star would give an empty list, but the check above excludes
                 // that case.
-                GetFriends(firstFindCat, _listSuggestStar);
+                GetFriends(firstFindStar, _listSuggestStar);
 
                 _isSuggestedMatch = true;
                 for (int n = 0; n < _listSuggestStar.Count; n++)
@@ -582,7 +582,7 @@ namespace MiniGamesStar
                     // Touch stays locked until RepairColumn's callback sets it back, so no tap
                     // lands while stars are moving.
                     TouchMgr.IsCanTouch = false;
-                    RemoveSelectedCats(touchPos);
+                    RemoveSelectedStars(touchPos);
                     UIGame.Instance.StopHammerAnim();
                     return false;
                 }
@@ -627,7 +627,7 @@ namespace MiniGamesStar
         /// <summary>
         /// 创建星星
         /// </summary>
-        public void CreateStarts()
+        public void CreateStars()
         {
             IsPauseMatch = true;
             ShowOrHideStar(true);
@@ -667,7 +667,7 @@ namespace MiniGamesStar
                     // Types 0 to 4 are dealt; Random.Range with ints excludes the upper bound.
                     randomType = Random.Range(0, 5);
                     item = ModuleStar.Instance.GetStarItem((E_StarType) randomType);
-                    item.transform.SetParent(cacnedStarRootTrans);
+                    item.transform.SetParent(cachedStarRootTrans);
                     item.Point = i * 10000 + j;
                     ListStars.Add(item);
                     _dicStars.Add(item.Point, item);
@@ -714,21 +714,21 @@ namespace MiniGamesStar
         /// <summary>
         /// 获取相邻的相同类型的猫数组
         /// </summary>
-        /// <param name="cat"></param>
+        /// <param name="star"></param>
         /// <param name="listFriends"></param>
         /// <returns></returns>
-        public void GetFriends(StarItem cat, List<StarItem> listFriends)
+        public void GetFriends(StarItem star, List<StarItem> listFriends)
         {
-            List<StarItem> batchCats = FindOneLength(cat);
-            for (int i = 0; i < batchCats.Count; i++)
+            List<StarItem> batchStars = FindOneLength(star);
+            for (int i = 0; i < batchStars.Count; i++)
             {
                 // Contains guards the recursion, so each star is visited once and a loop of
                 // same-coloured stars cannot recurse forever. Cost grows with group size times
                 // list length, which is acceptable for at most 100 cells.
-                if (cat.ItemType == batchCats[i].ItemType && !listFriends.Contains(batchCats[i]))
+                if (star.ItemType == batchStars[i].ItemType && !listFriends.Contains(batchStars[i]))
                 {
-                    listFriends.Add(batchCats[i]);
-                    GetFriends(batchCats[i], listFriends);
+                    listFriends.Add(batchStars[i]);
+                    GetFriends(batchStars[i], listFriends);
                 }
             }
         }
@@ -736,39 +736,39 @@ namespace MiniGamesStar
         /// <summary>
         /// 获取一格距离范围的的猫数组
         /// </summary>
-        public List<StarItem> FindOneLength(StarItem cat)
+        public List<StarItem> FindOneLength(StarItem star)
         {
             // Returns only orthogonal neighbours of the same type. Off-grid directions give point
             // -1, and FindItemByPoint turns that into null without a lookup.
-            List<StarItem> batchCats = new List<StarItem>(4);
+            List<StarItem> batchStars = new List<StarItem>(4);
 
-            int point = cat.Point;
+            int point = star.Point;
 
             StarItem itemLeft = LeftItem(point);
-            if (itemLeft != null && itemLeft.ItemType == cat.ItemType)
+            if (itemLeft != null && itemLeft.ItemType == star.ItemType)
             {
-                batchCats.Add(itemLeft);
+                batchStars.Add(itemLeft);
             }
 
             StarItem itemRight = RightItem(point);
-            if (itemRight != null && itemRight.ItemType == cat.ItemType)
+            if (itemRight != null && itemRight.ItemType == star.ItemType)
             {
-                batchCats.Add(itemRight);
+                batchStars.Add(itemRight);
             }
 
             StarItem itemTop = UpItem(point);
-            if (itemTop != null && itemTop.ItemType == cat.ItemType)
+            if (itemTop != null && itemTop.ItemType == star.ItemType)
             {
-                batchCats.Add(itemTop);
+                batchStars.Add(itemTop);
             }
 
             StarItem itemBottom = DownItem(point);
-            if (itemBottom != null && itemBottom.ItemType == cat.ItemType)
+            if (itemBottom != null && itemBottom.ItemType == star.ItemType)
             {
-                batchCats.Add(itemBottom);
+                batchStars.Add(itemBottom);
             }
 
-            return batchCats;
+            return batchStars;
         }
 
         #endregion
@@ -779,7 +779,7 @@ namespace MiniGamesStar
         /// 清空选中的小猫
         /// </summary>
         /// <param name="touchPos">长按获取的位置</param>
-        public void RemoveSelectedCats(Vector3 touchPos)
+        public void RemoveSelectedStars(Vector3 touchPos)
         {
             IsPauseMatch = true;
             ScoreMgr.Instance.Reset();
@@ -971,7 +971,7 @@ namespace MiniGamesStar
                     }
 
                     // Touch is re-enabled on both branches. The hammer path disables it before
-                    // calling RemoveSelectedCats.
+                    // calling RemoveSelectedStars.
                     TouchMgr.IsCanTouch = true;
                 });
         }
@@ -1004,7 +1004,7 @@ namespace MiniGamesStar
             int score = ModuleStar.Instance.BonusScoreWithRetain(0);
             UIGame.Instance.ShowBonusTip(leftCnt, score, false);
 
-            GameObject goRoot = cacnedStarRootTrans.gameObject;
+            GameObject goRoot = cachedStarRootTrans.gameObject;
             // Blinks the board five times at 0.2-second steps: hidden, shown, hidden, shown,
             // hidden. It is then forced visible below, and the blink time counts against the
             // pending wait.
@@ -1026,7 +1026,7 @@ namespace MiniGamesStar
                 score = ModuleStar.Instance.BonusScoreWithRetain(i + 1);
                 ListStars[i].Remove();
 
-                SoundMgr.PlaySoundByID(2002);
+                SoundMgr.PlaySoundByID(SoundDefine.Star_PopStar);
 
                 UIGame.Instance.ShowBonusTip(leftCnt, score, true);
 
@@ -1045,7 +1045,7 @@ namespace MiniGamesStar
             }
 
             // Clearing the lookup here leaves no keys at all, so the next board must be dealt
-            // through CreateStarts and CreateNewStar rather than reused.
+            // through CreateStars and CreateNewStar rather than reused.
             ListStars.Clear();
             _dicStars.Clear();
 
@@ -1078,7 +1078,7 @@ namespace MiniGamesStar
                 }
                 else
                 {
-                    NextLeveL();
+                    NextLevel();
                 }
             }
             else
@@ -1091,22 +1091,22 @@ namespace MiniGamesStar
             Debug.Log("BonusScore");
         }
 
-        public void NextLeveL()
+        public void NextLevel()
         {
             // The level start score is recorded before the level number goes up, matching the
             // order used when a cleared save is loaded.
             ModuleStar.Instance.LevelBeginScore = ModuleStar.Instance.Score;
             ModuleStar.Instance.Level++;
-            CreateStarts();
+            CreateStars();
         }
 
         /// <summary>
         /// 更新星星的位置
         /// </summary>
-        /// <param name="cat"></param>
-        public void UpdatePoint(StarItem cat)
+        /// <param name="star"></param>
+        public void UpdatePoint(StarItem star)
         {
-            _dicStars[cat.Point] = cat;
+            _dicStars[star.Point] = star;
         }
 
         /// <summary>

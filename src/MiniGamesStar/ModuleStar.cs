@@ -27,7 +27,7 @@ namespace MiniGamesStar
         private string _itemResFolder = string.Empty;
         private Queue<GameObject> _whiteBorderPool = new Queue<GameObject>();
         public bool HasGame;//暂时简单处理：游戏盘面是否服务过（初始化了小方块信息）
-        List<StarItem> _catsPool = new List<StarItem>(500);
+        List<StarItem> _starsPool = new List<StarItem>(500);
         /// <summary>
         /// Setting a new level persists it and recomputes TargetScore; assigning the current value
         /// does neither, so TargetScore is only refreshed on an actual change.
@@ -212,8 +212,7 @@ namespace MiniGamesStar
         public void SetTouchMode(bool isTwiceClick)
         {
             IsTouchTwiceMode = isTwiceClick;
-            int varMode = IsTouchTwiceMode ? 1 : 0;
-            PlayerPrefs.SetInt("TouchTwiceMode", varMode);
+            PlayerPrefs.SetInt("TouchTwiceMode", IsTouchTwiceMode ? 1 : 0);
         }
         /// <summary>
         /// 设置游戏音效开关
@@ -228,7 +227,7 @@ namespace MiniGamesStar
             _level = level;
             ObscuredPrefs.SetUInt("Level", level);
         }
-        public void SetHighSocre(ObscuredUInt highScore)
+        public void SetHighScore(ObscuredUInt highScore)
         {
             HighScore = highScore;
             ObscuredPrefs.SetUInt("HighScore", highScore);
@@ -242,7 +241,7 @@ namespace MiniGamesStar
             Score = score;
             ObscuredPrefs.SetUInt("Score", score);
             if (score > HighScore)
-                SetHighSocre(score);
+                SetHighScore(score);
             // These conditions repeat the guard in ShowPassLevel, so the panel only opens when a
             // UIGame exists.
             if (ShowLevelPass && Score >= TargetScore && !HasShowPassLevel && UIGame.Instance != null)
@@ -282,26 +281,26 @@ namespace MiniGamesStar
             if (_listSpriteDefault.Count > 0)
                 _listSpriteDefault.Clear();
             //暂时简单写下，因为Item图片全部分散在各图片
-            var tArray = Resources.LoadAll<Sprite>("Star/Sprites/AtlasItem");
-            Debug.Log("AtlasItem：" + tArray.Length);
-            var array = System.Enum.GetValues(typeof(E_StarType));
-            string strName = string.Empty;
-            string valStr = string.Empty;
-            for (int i = 0; i < array.Length; i++)
+            var sprites = Resources.LoadAll<Sprite>("Star/Sprites/AtlasItem");
+            Debug.Log("AtlasItem：" + sprites.Length);
+            var starTypes = System.Enum.GetValues(typeof(E_StarType));
+            string spriteName = string.Empty;
+            string typeName = string.Empty;
+            for (int i = 0; i < starTypes.Length; i++)
             {
-                valStr = array.GetValue(i).ToString();
-                for (int j = 0; j < tArray.Length; j++)
+                typeName = starTypes.GetValue(i).ToString();
+                for (int j = 0; j < sprites.Length; j++)
                 {
-                    strName = tArray[j].name;
-                    if (strName == valStr)
+                    spriteName = sprites[j].name;
+                    if (spriteName == typeName)
                     {
-                        _listSpriteDefault.Add(tArray[j]);
+                        _listSpriteDefault.Add(sprites[j]);
                     }
                     // Tested once per enum value, so the border sprite is reassigned on every
                     // outer pass; the last match wins.
-                    if (strName == "block_select")
+                    if (spriteName == "block_select")
                     {
-                        _spriteSelectedBorder = tArray[j];
+                        _spriteSelectedBorder = sprites[j];
                     }
                 }
             }
@@ -352,34 +351,34 @@ namespace MiniGamesStar
         /// <returns></returns>
         public StarItem GetStarItem(E_StarType type)
         {
-            StarItem tempCat;
+            StarItem tempStar;
             // Linear search for the first pooled tile of the requested type; removing it while
             // returning immediately keeps the loop index valid.
-            for (int i = 0; i < _catsPool.Count; i++)
+            for (int i = 0; i < _starsPool.Count; i++)
             {
-                if (_catsPool[i].ItemType == type)
+                if (_starsPool[i].ItemType == type)
                 {
-                    tempCat = _catsPool[i];
-                    _catsPool.Remove(tempCat);
-                    tempCat.gameObject.SetActive(true);
-                    return tempCat;
+                    tempStar = _starsPool[i];
+                    _starsPool.Remove(tempStar);
+                    tempStar.gameObject.SetActive(true);
+                    return tempStar;
                 }
             }
-            tempCat = (new GameObject("Star_" + type.ToString())).AddComponent<StarItem>();
-            tempCat.ItemType = type;
-            tempCat.Init();
+            tempStar = (new GameObject("Star_" + type.ToString())).AddComponent<StarItem>();
+            tempStar.ItemType = type;
+            tempStar.Init();
             // Requires _listSpriteDefault to hold one sprite per enum value in enum order.
-            tempCat.SetSprite(_listSpriteDefault[(int)type]);
-            return tempCat;
+            tempStar.SetSprite(_listSpriteDefault[(int)type]);
+            return tempStar;
         }
         /// <summary>
         /// 回收方块
         /// </summary>
-        /// <param name="cat"></param>
-        public void RemoveCat(StarItem cat)
+        /// <param name="star"></param>
+        public void RemoveStarItem(StarItem star)
         {
-            cat.gameObject.SetActive(false);
-            _catsPool.Add(cat);
+            star.gameObject.SetActive(false);
+            _starsPool.Add(star);
         }
         #endregion
 

@@ -106,7 +106,7 @@ namespace MiniGamesStar
                         if (MatchMgr.Instance.Friends.Count > 0)
                         {
                             UIGame.Instance.ShowMatchTip(MatchMgr.Instance.Friends.Count);
-                            SeldeNex.SoundMgr.PlaySoundByID(2003);
+                            SeldeNex.SoundMgr.PlaySoundByID(SoundDefine.Star_Select);
                         }
                     }
                     else
@@ -117,12 +117,12 @@ namespace MiniGamesStar
                             TouchOnStar(mouse);
                         }
 
-                        Vector3 vector = Vector3.zero;
+                        Vector3 touchPos = Vector3.zero;
                         for (int i = 0; i < MatchMgr.Instance.Friends.Count; i++)
                         {
                             if (MatchMgr.Instance.Friends[i].IsTouchOn(mouse))
                             {
-                                vector = MatchMgr.Instance.Friends[i].transform.position;
+                                touchPos = MatchMgr.Instance.Friends[i].transform.position;
                                 isSelectState = true;
                                 break;
                             }
@@ -139,7 +139,7 @@ namespace MiniGamesStar
                         if (isSelectState)
                         {
                             TouchMgr.IsCanTouch = false;
-                            MatchMgr.Instance.RemoveSelectedCats(vector);
+                            MatchMgr.Instance.RemoveSelectedStars(touchPos);
                         }
                         else
                         {

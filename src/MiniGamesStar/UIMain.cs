@@ -38,12 +38,10 @@ namespace MiniGamesStar
             // the FairyGUI graph holders.
             var particlePoints = Object.Instantiate(GameMgrStar.Instance.ParticlePoint);
             _particlePoints = particlePoints.GetComponent<ParticleSystem>();
-            var goWarperPoints = new GoWrapper(particlePoints);
-            _graphEffectPoints.SetNativeObject(goWarperPoints);
+            _graphEffectPoints.SetNativeObject(new GoWrapper(particlePoints));
             var particleStar = Object.Instantiate(GameMgrStar.Instance.ParticleStar);
             _particleStar = particleStar.GetComponent<ParticleSystem>();
-            var gowarperStar = new GoWrapper(particleStar);
-            _graphEffectStar.SetNativeObject(gowarperStar);
+            _graphEffectStar.SetNativeObject(new GoWrapper(particleStar));
             _controller = this.contentPane.GetController("c1");
             this.contentPane.GetChild("BtnStartFirst").onClick.Add(OnBtnStartNewGameClick);
             this.contentPane.GetChild("BtnContinue").onClick.Add(OnBtnContinueGameClick);
@@ -52,9 +50,9 @@ namespace MiniGamesStar
             _labelCoin = comNum.GetChild("LabelStarNum").asTextField;
             _animNewGameBtn = this.contentPane.GetTransition("AnimBtnStartGame");
             this.contentPane.GetChild("BtnHome").onClick.Add(OnBtnBackHomeClick);
-            var _btnSound = this.contentPane.GetChild("BtnSound").asButton;
-            _btnSound.onClick.Add(OnSoundBtnClick);
-            _controllerSound = _btnSound.GetController("c1");
+            var btnSound = this.contentPane.GetChild("BtnSound").asButton;
+            btnSound.onClick.Add(OnSoundBtnClick);
+            _controllerSound = btnSound.GetController("c1");
         }
         protected override void OnShown()
         {
@@ -116,7 +114,7 @@ namespace MiniGamesStar
             _animNewGameBtn.Stop(true, false);
             HideSelf(); // 关闭开始页面
             UIMgr.Instance.ShowUI(E_UIType.Star_Game); // 显示对局界面
-            SeldeNex.SingletonMono<MatchMgr>.Instance.CreateStarts();
+            SeldeNex.SingletonMono<MatchMgr>.Instance.CreateStars();
         }
         /// <summary>
         /// 返回主页

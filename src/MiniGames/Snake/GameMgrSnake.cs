@@ -189,7 +189,7 @@ namespace MiniGames.Snake
             BlockContainer.transform.position = new Vector3(_screenRect.x,(_screenRect.height+_widthBlock)*0.5f,0);
           
             _blockIndex = 0;
-            _nextAllBlockRowIndex = FirstAllBloclRowIndex;
+            _nextAllBlockRowIndex = FirstAllBlockRowIndex;
             for (int i = 0; i < _numberOfColumn; i++)
             {
                 _lastRow[i] = E_GoType.Empty;
@@ -289,7 +289,7 @@ namespace MiniGames.Snake
         /// <summary>
         /// Row 4 is the first full row of blocks; ordinary blocks and walls appear only after it.
         /// </summary>
-        private const int FirstAllBloclRowIndex = 4;
+        private const int FirstAllBlockRowIndex = 4;
         private int _blockIndex = 0;
         private int _nextAllBlockRowIndex;
         private float _lastCreateLineY;
@@ -319,7 +319,7 @@ namespace MiniGames.Snake
                     var blockItem = go.GetComponent<Block>();
                     // The first full row holds only 1 or 2, so the opening chain of 4 can get
                     // through it.
-                    if (_blockIndex == FirstAllBloclRowIndex)
+                    if (_blockIndex == FirstAllBlockRowIndex)
                     {
                         blockItem.Num = UnityEngine.Random.Range(1, 3);
                     }
@@ -339,13 +339,13 @@ namespace MiniGames.Snake
                         go.GetComponent<Food>().SetNum(GetFoodNum());
                         _currentRow[i] = E_GoType.Food;
                     }
-                    else if (isPreBlockNone && _blockIndex>FirstAllBloclRowIndex && rate > _gaiLvFood && rate <= _gaiLvBlock+ _gaiLvFood)
+                    else if (isPreBlockNone && _blockIndex>FirstAllBlockRowIndex && rate > _gaiLvFood && rate <= _gaiLvBlock+ _gaiLvFood)
                     {
                         go = PoolMgr.Instance.Get(E_GoType.Block);
                         go.GetComponent<Block>().Num = GetScore();
                         _currentRow[i] = E_GoType.Block;
                     }
-                    else if (i!=0 &&_blockIndex > FirstAllBloclRowIndex && _currentRow[i - 1] != E_GoType.Block && rate > _gaiLvBlock + _gaiLvFood && rate <= _gaiLvBlock + _gaiLvFood + _gaiLvWall)
+                    else if (i!=0 &&_blockIndex > FirstAllBlockRowIndex && _currentRow[i - 1] != E_GoType.Block && rate > _gaiLvBlock + _gaiLvFood && rate <= _gaiLvBlock + _gaiLvFood + _gaiLvWall)
                     {
                         go = PoolMgr.Instance.Get(E_GoType.Wall);
                         _currentRow[i] = E_GoType.Wall;

@@ -206,9 +206,8 @@ namespace MiniGames.Snake
             }
             
             _player.StartGame();
-            var pos = _player.transform.position;
             // Row creation carries on from the player's start height.
-            _lastCreateLineY = pos.y;
+            _lastCreateLineY = _player.transform.position.y;
             if (startGameImme)
             {
                 IsGameOver = false;
@@ -221,7 +220,7 @@ namespace MiniGames.Snake
             // The width in design units at a fixed 1280-unit height. A 1080x1920 screen gives
             // 1080*1280/1920 = 720.
             _screenWidth = (float) Screen.width*DesignHeight/Screen.height;
-            _screenRect = new Rect((-_screenWidth)*0.5f, -640, _screenWidth, 1280);
+            _screenRect = new Rect((-_screenWidth)*0.5f, -640, _screenWidth, DesignHeight);
         }
 
         private void SetUpGrid()

@@ -244,11 +244,11 @@ namespace MiniGames.Tower
         {
             // Taps over UI elements are ignored after the first tap, so buttons don't also drop a
             // block; the first tap always starts the game.
-            bool tapToStart =     Input.touchCount > 0 && EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId);
-            bool onTapLevelButton = EventSystem.current.IsPointerOverGameObject();
+            bool touchOverUI =     Input.touchCount > 0 && EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId);
+            bool pointerOverUI = EventSystem.current.IsPointerOverGameObject();
             // Only a mouse-down frame passes; on touch devices the first touch also reports as
             // mouse button 0.
-            if ((!isFirstTap && (tapToStart || onTapLevelButton)) || !Input.GetMouseButtonDown(0))
+            if ((!isFirstTap && (touchOverUI || pointerOverUI)) || !Input.GetMouseButtonDown(0))
             {
                 return;
             }
@@ -493,18 +493,18 @@ namespace MiniGames.Tower
             brokenBlock.GetComponent<BlockProperties>().setScale(new Vector3(newScaleX, oldBlockScale.y, oldBlockScale.z));
 
             // Configure the appearance of the brokenBlock
-            Material brokenMaterialRenderer = brokenBlock.GetComponentInChildren<Renderer>().material;
-            brokenMaterialRenderer.color = activeBlock.GetComponentInChildren<Renderer>().material.color;
+            Material brokenBlockMaterial = brokenBlock.GetComponentInChildren<Renderer>().material;
+            brokenBlockMaterial.color = activeBlock.GetComponentInChildren<Renderer>().material.color;
             // These settings switch the material to alpha blending so the fade component can make
             // the piece transparent; render queue 3000 draws it with transparent objects.
-            brokenMaterialRenderer.SetFloat("_Mode", 2f);
-            brokenMaterialRenderer.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
-            brokenMaterialRenderer.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
-            brokenMaterialRenderer.SetInt("_ZWrite", 0);
-            brokenMaterialRenderer.DisableKeyword("_ALPHATEST_ON");
-            brokenMaterialRenderer.EnableKeyword("_ALPHABLEND_ON");
-            brokenMaterialRenderer.DisableKeyword("_ALPHAPREMULTIPLY_ON");
-            brokenMaterialRenderer.renderQueue = 3000;
+            brokenBlockMaterial.SetFloat("_Mode", 2f);
+            brokenBlockMaterial.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
+            brokenBlockMaterial.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
+            brokenBlockMaterial.SetInt("_ZWrite", 0);
+            brokenBlockMaterial.DisableKeyword("_ALPHATEST_ON");
+            brokenBlockMaterial.EnableKeyword("_ALPHABLEND_ON");
+            brokenBlockMaterial.DisableKeyword("_ALPHAPREMULTIPLY_ON");
+            brokenBlockMaterial.renderQueue = 3000;
 
             // Give the brokenBlock all the properties
             brokenBlock.gameObject.AddComponent<BrokenBlockMovement>();

@@ -152,8 +152,7 @@ namespace MiniGames.Tower
             // Offsets the effect by half the block width so it spawns toward the block's right
             // edge.
             pos.x += activeBlockProperties.getWidth() / 2;
-            var obj =  Instantiate(perfectFxPrefab,pos, Quaternion.identity);
-            obj.GetComponent<Perfect>().SetText(_perfectIndex);
+            Instantiate(perfectFxPrefab,pos, Quaternion.identity).GetComponent<Perfect>().SetText(_perfectIndex);
             totalPerfectScore++;
             onPerfectScoreEvent();
         }
@@ -204,7 +203,6 @@ namespace MiniGames.Tower
         private void Awake()
         {
             Instance = this;
-            int reliveTime = ReliveData.reliveTime;
             tipUI.gameObject.SetActive(false);
         }
         // Use this for initialization
@@ -438,7 +436,7 @@ namespace MiniGames.Tower
             }
 
             // Create the activeBlock
-            activeBlock = (GameObject)Instantiate(blockPrefab);
+            activeBlock = Instantiate(blockPrefab);
             activeBlockProperties = activeBlock.GetComponent<BlockProperties>();
             activeBlockMovement = activeBlock.GetComponent<BlockMovement>();
 
@@ -485,7 +483,7 @@ namespace MiniGames.Tower
         public void createBrokenBlock(float newScaleX)
         {
             // Create the brokenBlock
-            brokenBlock = (GameObject)Instantiate(blockPrefab);
+            brokenBlock = Instantiate(blockPrefab);
 
             // Resize the brokenBlock
             Vector3 oldBlockScale = activeBlockProperties.getScale();
@@ -519,8 +517,7 @@ namespace MiniGames.Tower
             _perfectIndex = 0;
 
 			// Remove all of the (stacked model)blocks
-			GameObject[] gameObjects = GameObject.FindGameObjectsWithTag("Block");
-            foreach (GameObject item in gameObjects)
+            foreach (GameObject item in GameObject.FindGameObjectsWithTag("Block"))
             {
                 Destroy(item);
             }

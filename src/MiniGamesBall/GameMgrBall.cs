@@ -119,8 +119,6 @@ namespace MiniGamesBall
         private TextMesh           ballText;
         private void Awake()
         {
-            // This read is not used.
-            var time        = ReliveData.reliveTime;
             tipUI.gameObject.SetActive(false);
             // Instance is set in Awake, so other components must not use it before then.
             Instance        = this;
